@@ -1,0 +1,11 @@
+namespace Candlelight
+{
+	/// <summary>
+	/// CaseSensitive comes first, so it is the default.
+	/// </summary>
+	public enum CaseMatchMode
+	{
+		CaseSensitive,
+		IgnoreCase
+	}
+}

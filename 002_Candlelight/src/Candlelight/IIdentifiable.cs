@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.Internal;
+
+namespace Candlelight
+{
+	/// <summary>
+	/// The identifier type is chosen by each implementer.
+	/// </summary>
+	public interface IIdentifiable<T>
+	{
+		T Identifier { get; }
+	}
+}

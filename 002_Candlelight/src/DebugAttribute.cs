@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker attribute with no data.
+/// </summary>
+public class DebugAttribute : PropertyAttribute
+{
+	public DebugAttribute()
+	{
+	}
+}

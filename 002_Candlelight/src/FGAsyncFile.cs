@@ -1,0 +1,121 @@
+using UnityEngine;
+using System.IO;
+using System;
+using System.Security.Cryptography;
+using System.Threading;
+
+/// <summary>
+/// Reads or writes one file on a thread-pool thread. The caller polls IsBusy or IsDone and then
+/// takes GetData.
+/// </summary>
+public class FGAsyncFile
+{
+	private byte[] data = null;
+	private string path;
+	
+	private bool busy = false;
+	private bool done = false;
+	
+	private ThreadPriority priority = ThreadPriority.Normal;
+	
+	public FGAsyncFile()
+	{
+
+	}
+	
+	public void SetPriority( ThreadPriority priority )
+	{
+		this.priority = priority;
+	}
+	
+	public void WriteCurrentData( string path )
+	{
+		WriteBytes(path, data);
+	}
+	
+	public void WriteBytes ( string path, byte[] bytes )
+	{
+		data = null;
+		busy = true;
+		this.path = path;
+		// The array itself is written, so the caller should leave it unchanged until the write
+		// finishes.
+		this.data = bytes;
+
+		ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadWriteBytes));
+	}
+	
+	private void ThreadWriteBytes( object stateInfo )
+	{
+		Thread.CurrentThread.Priority = priority;
+
+		try
+		{
+			// Missing parent folders are created first. Any failure is swallowed, so done turning
+			// true does not mean the file exists.
+			Directory.CreateDirectory(Directory.GetParent(path).ToString());
+			File.WriteAllBytes(path, data);
+		}
+		catch( Exception )
+		{
+		}
+		done = true;
+		busy = false;
+	}
+	
+	public void ReadBytes ( string path )
+	{
+		data = null;
+		this.path = path;
+
+		ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadReadyBytes));
+	}
+	
+	private void ThreadReadyBytes( object stateInfo )
+	{
+		Thread.CurrentThread.Priority = priority;
+		
+		try
+		{
+			// On an IOException data stays null, so ContainData reports false.
+			byte[] dataRead = File.ReadAllBytes( path );
+			data = dataRead;
+		}
+		catch( IOException )
+		{
+			
+		}
+		done = true;
+		busy = false;
+	}
+	
+	public void Dispose()
+	{
+		data = null;
+	}
+	
+	public bool IsBusy()
+	{
+		return busy;
+	}
+	
+	public bool IsDone()
+	{
+		return done;
+	}
+	
+	public bool ContainData()
+	{
+		return data != null;
+	}
+	
+	public byte[] GetData()
+	{
+		return data;
+	}
+	
+	public void SetData( byte[] data )
+	{
+		this.data = data;
+	}
+}

@@ -1,0 +1,7 @@
+public interface IDragAndDropContainerReceiveDrop
+{
+    /// <summary>
+    /// Unlike the other container callbacks, this one returns a bool to its caller.
+    /// </summary>
+    bool OnReceiveDrop(DragAndDropElement dragAndDropElement); 
+}

@@ -1,0 +1,7 @@
+public interface IDragAndDropElementCancel
+{
+    /// <summary>
+    /// Cancel passes no container.
+    /// </summary>
+    void OnCancel();
+}

@@ -1,0 +1,18 @@
+using System;
+using Sfs2X.Entities.Data;
+
+public static class ISFSObjectExtensions  
+{
+    // extend isfsobject class with getFloat2
+    public static float GetFloat2(this ISFSObject sfsObj, String value)
+    {
+        try
+        {
+            return sfsObj.GetFloat(value);
+        }
+        catch (System.InvalidCastException) {
+    
+            return (float)sfsObj.GetDouble(value);
+        }
+    }
+}

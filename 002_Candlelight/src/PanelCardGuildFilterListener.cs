@@ -1,0 +1,4 @@
+public interface PanelCardGuildFilterListener
+{
+    void OnFilterUpdated();
+}

@@ -1,0 +1,4 @@
+public interface PanelCardOtherFilterListener
+{
+    void OnFilterUpdated();
+}

@@ -1,0 +1,4 @@
+public interface PanelCardRaceFilterListener
+{
+    void OnFilterUpdated();
+}

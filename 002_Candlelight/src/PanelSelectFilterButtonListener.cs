@@ -1,0 +1,4 @@
+public interface PanelSelectFilterButtonListener
+{
+    void OnFilterUpdated();
+}

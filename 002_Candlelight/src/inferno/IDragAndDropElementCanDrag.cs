@@ -1,0 +1,12 @@
+namespace inferno{
+	
+	public interface IDragAndDropElementCanDrag {
+
+		/// <summary>
+		/// Returning false keeps this element from starting a drag.
+		/// </summary>
+		bool CanDrag( DragAndDropManager manager, DragAndDropElement element );
+
+	}
+	
+}
