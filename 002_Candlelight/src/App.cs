@@ -219,6 +219,3 @@ public class App : MonoBehaviour {
 	public AppState GetState(){return state;}
 }
 
-public enum AppState{
-	Loading,Loaded
-}

@@ -34,7 +34,7 @@ public class CardsDownloader {
 		private IEnumerator CoroutineDownload(MonoBehaviour executor) {
 			iconRequests = new WWW[3];
 			cardRequests = new WWW[3];
-			CardData[] cardsGroup = Pokedex.instance.getCardGroup(cardGroupID);
+			CardData[] cardsGroup = Pokedex.GetInstance().getCardGroup(cardGroupID);
 			string networkURL = GameManager.instance.config.url_root_image;
 			for(int j=0;j<3;j++){
 				// An image is requested when its cached version is older than the card version, or

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using ULIB;
 using Candlelight.UI;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 
 public class EredanGameManager : GameManager

@@ -16,14 +16,14 @@ public class FGAsyncFile
 	private bool busy = false;
 	private bool done = false;
 	
-	private ThreadPriority priority = ThreadPriority.Normal;
+	private System.Threading.ThreadPriority priority = System.Threading.ThreadPriority.Normal;
 	
 	public FGAsyncFile()
 	{
 
 	}
 	
-	public void SetPriority( ThreadPriority priority )
+	public void SetPriority( System.Threading.ThreadPriority priority )
 	{
 		this.priority = priority;
 	}

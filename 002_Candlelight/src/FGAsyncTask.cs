@@ -18,7 +18,7 @@ public abstract class FGAsyncTask {
 	
 	private MonoBehaviour executor;
 	
-	private ThreadPriority priority;
+	private System.Threading.ThreadPriority priority;
 	private IEnumerator RoutineTaskContainer;
 			
 	private IEnumerator RoutineTask;
@@ -31,7 +31,7 @@ public abstract class FGAsyncTask {
 	/// <summary>
 	/// The other constructor leaves priority at the enum default, Lowest.
 	/// </summary>
-	public FGAsyncTask( MonoBehaviour gameObjectExecutor, ThreadPriority priority )
+	public FGAsyncTask( MonoBehaviour gameObjectExecutor, System.Threading.ThreadPriority priority )
 	{
 		this.executor = gameObjectExecutor;
 		this.priority = priority;

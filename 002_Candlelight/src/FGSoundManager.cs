@@ -93,7 +93,7 @@ public partial class FGSoundManager : MonoBehaviour
 	#region Musics
 	public void PlayMusic(AudioClip clip)
 	{
-		PlayMusic(clip, 0.0f);
+		PlayMusic(clip.name, 0.0f, null);
 	}
 
 	public void PlayMusic(AudioSource source)

@@ -7,6 +7,11 @@ using ULIB;
 using ULIB.Additions;
 
 /// <summary>
+/// The value arrives as System.Object; each receiver casts it to the type it expects.
+/// </summary>
+public delegate void FGatewayResponseCallback(System.Object value);
+
+/// <summary>
 /// Static front over one lazily created instance. Each call gets the device and device id added,
 /// and each top-level reply key goes to its registered listener before the caller's callback runs.
 /// </summary>

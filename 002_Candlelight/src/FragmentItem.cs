@@ -66,7 +66,7 @@ public class FragmentItem : MonoBehaviour
     public void RefreshItemUI()
     {
         FragmentDatas.SetImage(FragmentAsyncImage, id);
-        FragmentText.text = TextManager.Tr(nameTranslationKey);
+        FragmentText.text = TextManager.Tr(nameTranslationKey, string.Empty);
         // The progression shows the raw total, such as "250/100", not the remainder.
         FragmentProgression.text = totalAmount.ToString() + "/" + neededFragments.ToString();
     }

@@ -35,9 +35,9 @@ public class GlobalCardFilter : ICardFilter {
         while (wantBlinking)
         {
             isBlinking = true;
-            Pokedex.instance.textNotFound.GetComponent<Text>().text = blankText;
+            Pokedex.GetInstance().textNotFound.GetComponent<Text>().text = blankText;
             yield return new WaitForSeconds(.3f);
-            Pokedex.instance.textNotFound.GetComponent<Text>().text = textToFlash;
+            Pokedex.GetInstance().textNotFound.GetComponent<Text>().text = textToFlash;
             yield return new WaitForSeconds(.3f);
         }
     }
@@ -76,9 +76,9 @@ public class GlobalCardFilter : ICardFilter {
     /// </summary>
     public void countCards() {
         int nbExist = 0;
-        List<CardData> cardsL = Pokedex.instance.GetCards().Values.ToList<CardData>();
+        List<CardData> cardsL = Pokedex.GetInstance().GetCards().Values.ToList<CardData>();
         foreach (CardData c in cardsL) {
-            Dictionary<int, CardData> d = Pokedex.instance.GetCardsOwned();
+            Dictionary<int, CardData> d = Pokedex.GetInstance().GetCardsOwned();
             CardData val = null;
             d.TryGetValue(c.GetGroup(), out val);
             if (IsValid(c)) {
@@ -89,22 +89,22 @@ public class GlobalCardFilter : ICardFilter {
             }
         }
         if (nbExist == 0) {
-            Pokedex.instance.textNbCardsExist.gameObject.SetActive(false);
+            Pokedex.GetInstance().textNbCardsExist.gameObject.SetActive(false);
             wantBlinking = true;
-            Pokedex.instance.text.gameObject.SetActive(false);
-            Pokedex.instance.textNotFound.gameObject.SetActive(true);
+            Pokedex.GetInstance().text.gameObject.SetActive(false);
+            Pokedex.GetInstance().textNotFound.gameObject.SetActive(true);
             // isBlinking keeps a second blink loop from starting.
             if (!isBlinking)
-                Pokedex.instance.StartCoroutine(BlinkText());
+                Pokedex.GetInstance().StartCoroutine(BlinkText());
         } else {
-            Pokedex.instance.StopCoroutine(BlinkText());
+            Pokedex.GetInstance().StopCoroutine(BlinkText());
             // Clearing wantBlinking is what ends the running loop after its current step.
             wantBlinking = false;
             isBlinking = false;
-            Pokedex.instance.textNotFound.gameObject.SetActive(false);
-            Pokedex.instance.textNbCardsExist.gameObject.SetActive(true);
-            Pokedex.instance.text.gameObject.SetActive(true);
-            Pokedex.instance.textNbCardsExist.text = nbExist.ToString();
+            Pokedex.GetInstance().textNotFound.gameObject.SetActive(false);
+            Pokedex.GetInstance().textNbCardsExist.gameObject.SetActive(true);
+            Pokedex.GetInstance().text.gameObject.SetActive(true);
+            Pokedex.GetInstance().textNbCardsExist.text = nbExist.ToString();
 
         }
     }

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using API;
 
 /// <summary>
 /// Launcher panel controller; panels are addressed by index into parallel lists built in Awake.

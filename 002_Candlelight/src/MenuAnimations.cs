@@ -57,7 +57,7 @@ public class MenuAnimations : MonoBehaviour
 	}
 
 	void Update () {
-		int currentPanel = SocialMenu.Instance.GetCurrentPanel();
+		int currentPanel = SocialMenu.get_Instance().GetCurrentPanel();
 
         foreach (PanelButton button in panelButtons) {
 			//Apply animation

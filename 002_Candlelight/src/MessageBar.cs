@@ -80,7 +80,7 @@ public abstract class MessageBar : MonoBehaviour
 
 		if (popupMadeUp)
 		{
-			SocialPopup.instance.ShowPopup();
+			SocialPopup.instance.ShowPopup(1);
 		}
 	}
 

@@ -25,19 +25,19 @@ public class MessageBarItem : FGListItem
         }
 
         // Matching is on the exact type. Subclasses and any other proxy type produce no bar.
-        if (message.GetType().Equals(type: typeof(MessageTextProxy)))
+        if (message.GetType().Equals(typeof(MessageTextProxy)))
         {
             MessageTextBar messagetextbar = Instantiate(messageTextBarPrefab) as MessageTextBar;
             messagetextbar.SetMessageText(message as MessageTextProxy);
             messagetextbar.transform.SetParent(transform, false);
         }
-        else if (message.GetType().Equals(type: typeof(MessageTeamInvitationProxy)))
+        else if (message.GetType().Equals(typeof(MessageTeamInvitationProxy)))
         {
             MessageTeamInvitationBar teamInvitationBar = Instantiate(messageTeamInvitationBarPrefab) as MessageTeamInvitationBar;
             teamInvitationBar.transform.SetParent(transform, false);
             teamInvitationBar.SetMessage((message as MessageTeamInvitationProxy));
         }
-		else if (message.GetType().Equals(type: typeof(MessageRequestEntityProxy)))
+		else if (message.GetType().Equals(typeof(MessageRequestEntityProxy)))
 		{
 			MessageRequestEntitySummaryBar requestEntityBar = Instantiate(messageRequestEntitySummaryBarPrefab) as MessageRequestEntitySummaryBar;
 			requestEntityBar.transform.SetParent(transform, false);

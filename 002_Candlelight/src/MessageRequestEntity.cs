@@ -3,8 +3,6 @@ using System.Collections;
 using Sfs2X;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
-using Sfs2X.Logging;
 
 /// <summary>
 /// Message carrying one request entity ID, nested under its own class-named key beside the base

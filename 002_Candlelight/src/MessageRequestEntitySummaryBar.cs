@@ -79,7 +79,7 @@ public class MessageRequestEntitySummaryBar : MonoBehaviour {
 			TeamWindow.instance.Show();
 		});
 		
-		SocialPopup.instance.ShowPopup();
+		SocialPopup.instance.ShowPopup(1);
 	}
 
 	private void Update()

@@ -84,7 +84,7 @@ public class PopupConfirm : Popup
 		return popup;
 	}
 
-	public static PopupConfirm Show(string title, string message, string positiveText, string negativeText, UnityAction positiveCallback, UnityAction negativeCallback, bool showNegativeBtnHasCancelBtn, bool force = false, UnityAction closeCallback = null)
+	public static PopupConfirm Show(string title, string message, string positiveText, string negativeText, UnityAction positiveCallback, UnityAction negativeCallback, bool showNegativeBtnHasCancelBtn = false, bool force = false, UnityAction closeCallback = null)
 	{
 		PopupConfirm popup = Create();
 		ShowPopup (popup, title, message, positiveText, negativeText, positiveCallback, negativeCallback, showNegativeBtnHasCancelBtn, force, closeCallback);

@@ -30,7 +30,7 @@ namespace inferno {
 
 		Dictionary<int, GameObject> redirectPointerDowns = new Dictionary<int, GameObject>();
 
-		public DragBehaviour dragBehaviour = null;
+		public DragBehaviour dragBehaviour;
 		public float pushTimeBeforeDrag = 0;
 
 		public void OnPointerClick (PointerEventData eventData)

@@ -1,4 +1,3 @@
-using SmartFoxClientAPI.Data;
 
 namespace SmartFoxClientAPI.Handlers
 {
