@@ -13,21 +13,11 @@ public class MessageRequestEntityGiverBar : MonoBehaviour {
 	private long playerID;
 	private string nickname;
 
-	public void SetRequestEntityGiver(RequestEntityGiverUI giver) {
-		playerID = giver.GetPlayerID();
-		gameObject.name = "Giver " + giver.GetNickname();
-		nicknameText.text = giver.GetNickname();
-		// Only this overload stores the nickname, so GetNickname keeps an older value after the
-		// other overload runs.
-		nickname = giver.GetNickname();
-		amount = giver.amount;
-		amountText.text = amount.ToString();
-	}
-
 	public void SetRequestEntityGiver(RequestEntityGiver giver) {
 		playerID = giver.GetPlayerID();
 		gameObject.name = "Giver " + giver.GetPlayerNickname();
 		nicknameText.text = giver.GetPlayerNickname();
+		nickname = giver.GetPlayerNickname();
 		amount = giver.GetAmount();
 		amountText.text = amount.ToString();
 	}

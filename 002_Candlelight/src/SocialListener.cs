@@ -51,4 +51,6 @@ public interface SocialListener {
 	/// </summary>
 	void OnUpdateRequestEntityMessage(RequestEntity newRequestEntity, RequestEntityGiver giver);
 	void OnRequestEntityGiveSuccess();
+	void OnCreateItemRequestSuccess();
+	void OnCreateItemRequestFailed();
 }

@@ -10,4 +10,19 @@ namespace EnhancedUI
     public delegate void ItemSelectedFloatDelegate(ListItemBase listItemBase, float arg);
     public delegate void ItemSelectedIntDelegate(ListItemBase listItemBase, int arg);
     public delegate void ItemSelectedStringDelegate(ListItemBase listItemBase, string arg);
+
+    // Stand-in for the project's own ListItemBase (source missing), written from its callers: the base of the
+    // rows an EnhancedScroller builds; the scroller hands each row its data and hears which one is selected.
+    public class ListItemBase : MonoBehaviour
+    {
+        internal ItemSelectedDelegate selected;
+
+        public virtual void SetData(System.Collections.Hashtable objectData) {}
+
+        protected void Select()
+        {
+            if (selected != null)
+                selected(this);
+        }
+    }
 }

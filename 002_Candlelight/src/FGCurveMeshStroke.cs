@@ -1,0 +1,7 @@
+// Stand-in for the project's own FGCurveMeshStroke (source missing): FGCurveMeshInstance only holds one as its
+// mesh generator and calls nothing on it.
+using UnityEngine;
+
+public class FGCurveMeshStroke : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+// Missing project class, written from its callers: the scene component ConnectManager.facebookManager points to.
+using UnityEngine;
+
+public class FacebookManager : MonoBehaviour {
+
+	public bool IsLoggedIn() {
+		return SPFacebook.Instance.IsLoggedIn;
+	}
+}

@@ -1,0 +1,155 @@
+// Missing project class, written from its callers: the scene's manager. It sets the gateway up from its
+// config, drives the login through ConnectManager, then loads the texts in the player's language, and keeps
+// the back functions of the open popups (the back key runs the top one).
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+public class GameManager : MonoBehaviour {
+
+	public static string ADD_POPUP_BACK_FUNCTION = "ADD_POPUP_BACK_FUNCTION";
+	public static string REMOVE_POPUP_BACK_FUNCTION = "REMOVE_POPUP_BACK_FUNCTION";
+	public static string ON_MAINTENANCE_GAME_CHANGE = "ON_MAINTENANCE_GAME_CHANGE";
+	public static string ON_MAINTENANCE_SOCIAL_CHANGE = "ON_MAINTENANCE_SOCIAL_CHANGE";
+	public static string LOG_IN_CONSOLE_GAME_MANAGER = "LOG_IN_CONSOLE_GAME_MANAGER";
+
+	public delegate void BackFunction();
+
+	public static GameManager instance;
+
+	public ConfigSite config;
+	public ConnectManager connectManager;
+	public string appVersion;
+
+	private bool connecting;
+	private bool connected;
+	private bool gameIsLocked;
+	private bool socialIsLocked;
+	private List<BackFunction> backFunctions = new List<BackFunction>();
+
+	public static GameManager GetInstance() {
+		return instance;
+	}
+
+	// Like App: with reload allowed each scene's manager replaces the last; without, the first one is kept.
+	void Awake() {
+		if (instance != null && instance != this && !allowReload()) {
+			Destroy(gameObject);
+			return;
+		}
+		if (!allowReload())
+			DontDestroyOnLoad(gameObject);
+		instance = this;
+		FGateway.InitGateway(config.gateway_host, config.gateway_folder, config.gateway_file, config.gateway_app_name);
+	}
+
+	void Start() {
+		Messenger.AddListener<BackFunction>(ADD_POPUP_BACK_FUNCTION, AddBackFunction);
+		Messenger.AddListener(REMOVE_POPUP_BACK_FUNCTION, RemoveBackFunction);
+		Messenger.AddListener<string>(LOG_IN_CONSOLE_GAME_MANAGER, LogInConsole);
+	}
+
+	void OnDestroy() {
+		Messenger.RemoveListener<BackFunction>(ADD_POPUP_BACK_FUNCTION, AddBackFunction);
+		Messenger.RemoveListener(REMOVE_POPUP_BACK_FUNCTION, RemoveBackFunction);
+		Messenger.RemoveListener<string>(LOG_IN_CONSOLE_GAME_MANAGER, LogInConsole);
+	}
+
+	void Update() {
+		if (Input.GetKeyDown(KeyCode.Escape) && backFunctions.Count > 0) {
+			// Popup.CloseWithBackButton does not broadcast its removal, so the function leaves the stack here.
+			BackFunction back = backFunctions[backFunctions.Count - 1];
+			backFunctions.RemoveAt(backFunctions.Count - 1);
+			back();
+		}
+	}
+
+	void AddBackFunction(BackFunction back) {
+		backFunctions.Add(back);
+	}
+
+	void RemoveBackFunction() {
+		if (backFunctions.Count > 0)
+			backFunctions.RemoveAt(backFunctions.Count - 1);
+	}
+
+	void LogInConsole(string message) {
+		Debug.Log(message);
+	}
+
+	public virtual bool allowReload() {
+		return true;
+	}
+
+	public virtual string retrieveLang(Hashtable _hashtable) {
+		return _hashtable["lang"].ToString();
+	}
+
+	public ConfigSite GetCurrentConfig() {
+		return config;
+	}
+
+	public string GetAppVersion() {
+		return appVersion;
+	}
+
+	public int GetPlayerID() {
+		return connectManager.GetPlayerID();
+	}
+
+	public bool GetSocialIsLocked() {
+		return socialIsLocked;
+	}
+
+	// Logs in unless already connected or connecting.
+	public void Connect() {
+		if (!IsConnected() && !connecting)
+			StartCoroutineConnect(null);
+	}
+
+	public void StartCoroutineConnect(Hashtable args) {
+		connecting = true;
+		StartCoroutine(CoroutineConnect(args));
+	}
+
+	public bool IsConnecting() {
+		return connecting || connectManager.IsConnecting();
+	}
+
+	public bool IsConnected() {
+		return connected;
+	}
+
+	public void SetConnected(bool value) {
+		connected = value;
+	}
+
+	IEnumerator CoroutineConnect(Hashtable args) {
+		// One frame first, so that a device id the caller sets right after this call goes with the login.
+		yield return null;
+		connectManager.Connect(args);
+		while (connectManager.IsConnecting())
+			yield return null;
+		connected = connectManager.IsConnected();
+		connecting = false;
+		if (connected)
+			OnConnected(connectManager.GetResult());
+	}
+
+	// The login reply gives the language of the texts and the optional maintenance flags.
+	void OnConnected(Hashtable result) {
+		if (result.ContainsKey("lang"))
+			TextManager.LoadText(true, retrieveLang(result), config.url_root, GetPlayerID());
+		bool game = result.ContainsKey("maintenance_game") && bool.Parse(result["maintenance_game"].ToString());
+		bool social = result.ContainsKey("maintenance_social") && bool.Parse(result["maintenance_social"].ToString());
+		if (game != gameIsLocked) {
+			gameIsLocked = game;
+			Messenger.Broadcast<bool>(ON_MAINTENANCE_GAME_CHANGE, game);
+		}
+		if (social != socialIsLocked) {
+			socialIsLocked = social;
+			Messenger.Broadcast<bool>(ON_MAINTENANCE_SOCIAL_CHANGE, social);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Project class rebuilt from its callers: a team mail in the inbox (MessageTextBar).
+public class MessageTextProxy : MessageProxy {
+
+	public MessageText GetMessageText() { return message as MessageText; }
+
+	protected override Message NewMessage() { return new MessageText(); }
+}
