@@ -55,6 +55,8 @@ public partial class SfsServer {
 	}
 
 	void PushMessage(MessageRec m) {
+		TeamRec t;
+		if (Store.Teams.TryGetValue(m.TargetTeamId, out t) && m.Id > t.LastMessageId) t.LastMessageId = m.Id;
 		SendToTeam(m.TargetTeamId, "RP_TEAM_MESSAGES", new SfsObj().Put("messages", new List<object> { Proxy(m) }));
 	}
 

@@ -38,7 +38,7 @@ namespace UnityEngine {
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		internal Component AddComponent(Type t) {
+		public Component AddComponent(Type t) {
 			if (typeof(Transform).IsAssignableFrom(t)) return t == typeof(RectTransform) ? MakeRect() : tr;
 			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
 				if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);

@@ -9,7 +9,6 @@ namespace Sfs2X.Entities.Data {
 		bool ContainsKey(string key);
 		string[] GetKeys();
 		SFSDataWrapper GetData(string key);
-		bool GetBool(string key);
 		int GetInt(string key);
 		long GetLong(string key);
 		float GetFloat(string key);
@@ -20,11 +19,7 @@ namespace Sfs2X.Entities.Data {
 		void PutBool(string key, bool val);
 		void PutInt(string key, int val);
 		void PutLong(string key, long val);
-		void PutFloat(string key, float val);
-		void PutDouble(string key, double val);
 		void PutUtfString(string key, string val);
-		void PutSFSObject(string key, ISFSObject val);
-		void PutSFSArray(string key, ISFSArray val);
 	}
 
 	public interface ISFSArray {
@@ -43,15 +38,12 @@ namespace Sfs2X.Entities.Data {
 	public class SFSObject : ISFSObject {
 		readonly Dictionary<string, object> data = new Dictionary<string, object>();
 
-		public static SFSObject NewInstance() { return new SFSObject(); }
-
 		public bool ContainsKey(string key) { return data.ContainsKey(key); }
 		public string[] GetKeys() { return new List<string>(data.Keys).ToArray(); }
 		object Get(string key) { object v; data.TryGetValue(key, out v); return v; }
 		public SFSDataWrapper GetData(string key) { return data.ContainsKey(key) ? new SFSDataWrapper(data[key]) : null; }
 		// Value getters unbox exactly, so a value of another type throws InvalidCastException; a missing key gives 0.
 		T Val<T>(string key) where T : struct { object v = Get(key); return v == null ? default(T) : (T)v; }
-		public bool GetBool(string key) { return Val<bool>(key); }
 		public int GetInt(string key) { return Val<int>(key); }
 		public long GetLong(string key) { return Val<long>(key); }
 		public float GetFloat(string key) { return Val<float>(key); }
@@ -62,11 +54,7 @@ namespace Sfs2X.Entities.Data {
 		public void PutBool(string key, bool val) { data[key] = val; }
 		public void PutInt(string key, int val) { data[key] = val; }
 		public void PutLong(string key, long val) { data[key] = val; }
-		public void PutFloat(string key, float val) { data[key] = val; }
-		public void PutDouble(string key, double val) { data[key] = val; }
 		public void PutUtfString(string key, string val) { data[key] = val; }
-		public void PutSFSObject(string key, ISFSObject val) { data[key] = val; }
-		public void PutSFSArray(string key, ISFSArray val) { data[key] = val; }
 
 		internal void Write(Utf8JsonWriter w) {
 			w.WriteStartObject();
