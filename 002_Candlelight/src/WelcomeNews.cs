@@ -251,7 +251,7 @@ public class WelcomeNews : MonoBehaviour
 			}
 			else if( clickFunction.getDico().ContainsKey("url") )
 			{
-				Application.OpenURL(clickFunction["url"].ToString());
+				Application.OpenURL(clickFunction["url"].Value);
 			}
 			SoundManager.Play("click");
 		}

@@ -4,6 +4,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
+namespace StandInServer;
+
 public static partial class Commands {
 	public const string Anonymous = "anonymous";
 	static readonly Dictionary<string, string> LangCodes = new Dictionary<string, string> {

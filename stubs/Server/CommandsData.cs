@@ -2,6 +2,8 @@
 using System;
 using System.Collections;
 
+namespace StandInServer;
+
 public static partial class Commands {
 	// Everything the app loads at start. Fields the app re-parses with JSON.Parse(x.ToString()) go as JSON text.
 	public static object DataLoader_getAllData(Call c) {

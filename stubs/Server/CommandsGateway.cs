@@ -3,6 +3,8 @@
 using System;
 using System.Collections;
 
+namespace StandInServer;
+
 public static class GatewayCommands {
 	static Hashtable H(params object[] kv) {
 		return Commands.H(kv);

@@ -5,6 +5,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
+namespace StandInServer;
+
 public static partial class Commands {
 	internal static Hashtable Envelope(Hashtable data, params string[] errors) {
 		return H("className", "GatewayMessage", "GatewayMessage", H("data", data ?? new Hashtable(), "errors", new ArrayList(errors)));

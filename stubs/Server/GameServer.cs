@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Security;
 using System.Text;
 
+namespace StandInServer;
+
 public class GameServer {
 	static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 

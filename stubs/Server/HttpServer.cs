@@ -9,6 +9,8 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 
+namespace StandInServer;
+
 public class HttpRequest {
 	public string Method, Path, Query = "";
 	public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);

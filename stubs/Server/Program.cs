@@ -2,6 +2,8 @@
 using System;
 using System.Threading;
 
+namespace StandInServer;
+
 public static class Program {
 	public static void Main(string[] args) {
 		GameServer server = new GameServer(args.Length > 0 ? int.Parse(args[0]) : 0, args.Length > 1 ? int.Parse(args[1]) : 0);

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json;
 
+namespace StandInServer;
+
 public class SfsObj {
 	public readonly Dictionary<string, object> Data = new Dictionary<string, object>();
 

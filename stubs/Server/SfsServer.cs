@@ -13,6 +13,8 @@ using System.Text;
 using System.Text.Json;
 using System.Threading;
 
+namespace StandInServer;
+
 public partial class SfsServer {
 	public static readonly string[] Zones = { "EredanArena_Social", "EredanArena_Lobby" };
 

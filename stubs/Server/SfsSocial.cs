@@ -5,6 +5,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
+namespace StandInServer;
+
 public partial class SfsServer {
 	readonly List<Session> clanPvpQueue = new List<Session>();
 

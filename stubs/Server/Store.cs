@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 
+namespace StandInServer;
+
 public class PlayerRec {
 	public int Id, Rank, Score, LastDonation;
 	public string Token, Nickname = "", Lang = "us";
