@@ -1,16 +1,41 @@
+// Starts the stand-in server and the app's start scene (or, with "loader", the card-game loader's), then runs frames
+// in real time, printing the log: for the seconds given, or until stopped.
+//   dotnet run --project start -- [loader] [seconds]
 using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.Threading;
+using StandInServer;
 using UnityEngine;
 
-/// <summary>
-/// Starts the stand-in server and the app's start scene, then runs frames: for the seconds given, or until stopped.
-/// </summary>
 public static class Program {
 	public static void Main(string[] args) {
+		bool loader = args.Length > 0 && args[0] == "loader";
+		int next = loader ? 1 : 0;
+		double seconds = args.Length > next ? double.Parse(args[next], CultureInfo.InvariantCulture) : double.MaxValue;
 		GameServer server = new GameServer();
 		server.Start();
-		Console.WriteLine("stand-in server on " + server.BaseUrl);
-		float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : float.MaxValue;
-		EngineHost.RunFor(seconds);
+		Console.WriteLine("stand-in server on " + server.BaseUrl + ", SmartFox port " + server.SfsPort);
+		if (loader) LoaderScene.Build(server); else AppScene.Build(server);
+		Stopwatch wall = Stopwatch.StartNew();
+		float last = 0f;
+		string shown = null;
+		while (wall.Elapsed.TotalSeconds < seconds) {
+			Thread.Sleep(20);
+			float now = (float)wall.Elapsed.TotalSeconds;
+			EngineHost.Frame(now - last);
+			last = now;
+			string state = loader ? null : State();
+			if (state != shown) Console.WriteLine("[start] " + (shown = state));
+		}
 		server.Stop();
+	}
+
+	// What the app's own accessors say of the start.
+	static string State() {
+		if (App.instance == null || SocialPlayer.instance == null || SocialBehaviour.instance == null) return "no scene";
+		return "app " + App.instance.GetState() + ", player " + GameManager.instance.GetPlayerID() + " " + SocialPlayer.instance.GetState()
+			+ (SocialPlayer.instance.IsAnonymous() ? " (anonymous)" : "") + ", unread " + SocialPlayer.instance.GetMailboxUnreadsCount()
+			+ ", social server " + (SocialBehaviour.instance.IsConnected() ? "connected" : "not connected");
 	}
 }

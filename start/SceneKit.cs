@@ -63,11 +63,17 @@ public static class SceneKit {
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) {
 					bool project = ft.Assembly != typeof(Component).Assembly;
 					if (prefab) v = MakePrefab(ft, f.Name, depth - 1);
-					else if (project && Existing(ft) != null) v = Existing(ft);
+					else if (project && Singleton(ft) && Existing(ft) != null) v = Existing(ft);
 					else v = Make(ft, f.Name, c.transform, project ? depth - 1 : 0);
 				}
 				if (v != null) f.SetValue(c, v);
 			}
+	}
+
+	// A singleton holds a static field or property of its own type (instance, _instance ...).
+	static bool Singleton(Type t) {
+		const BindingFlags all = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		return Array.Exists(t.GetFields(all), f => f.FieldType == t) || Array.Exists(t.GetProperties(all), p => p.PropertyType == t);
 	}
 
 	static UnityEngine.Object Existing(Type t) {

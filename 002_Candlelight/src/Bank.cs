@@ -40,6 +40,7 @@ public class Bank : MonoBehaviour , IStoreListener
         this.siteID = _siteID;
         this.playerID = _playerID;
         Messenger.Broadcast<List<Hashtable>>(Bank.PURCHASE_READY, new List<Hashtable>());
+        UnityPurchasing.Initialize(this, ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()));
     }
 
     public void OnInitialized(IStoreController controller, IExtensionProvider extensions)

@@ -97,8 +97,8 @@ public class InboxPanel : MonoBehaviour
                 if (nbUnreads > 0)
                 {
                     // Writes the count into the first Text found under the badge object.
-                    notifMessage.GetComponentInChildren<Text>().text = nbUnreads.ToString();
                     notifMessage.SetActive(true);
+                    notifMessage.GetComponentInChildren<Text>().text = nbUnreads.ToString();
                 }
                 else
                 {

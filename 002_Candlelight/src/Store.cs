@@ -10,6 +10,11 @@ public class Store : MonoBehaviour {
     public Transform prefabProduct;
     public Transform list;
 
+    void Start () {
+        Messenger.AddListener<List<Hashtable>> (Bank.PURCHASE_READY, Init);
+        FindObjectOfType<Bank> ().Init (0, GameManager.instance.GetPlayerID (), null);
+    }
+
     /// <summary>
     /// Adds one prefab instance per product under list; existing children are kept. The prefab must
     /// carry a BankProduct.

@@ -116,7 +116,7 @@ namespace ULIB.Additions {
 			if (n == null) return null;
 			switch (n.Tag) {
 				case JSONBinaryTag.Class:
-					Hashtable h = new OrderedHashtable();
+					Hashtable h = new Hashtable(new StableKeys());
 					foreach (KeyValuePair<string, JSONNode> e in n.AsObject) h[e.Key] = Decode(e.Value);
 					return h;
 				case JSONBinaryTag.Array:
@@ -164,30 +164,16 @@ namespace ULIB.Additions {
 		}
 	}
 
-	// A reply object keeps the order of its keys, as the server wrote them (TextManager.ConnectDB reads rows in order).
-	public class OrderedHashtable : Hashtable, IEnumerable {
-		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
-		private readonly ArrayList order = new ArrayList();
-		public override object this[object key] { get { return base[key]; } set { if (!ContainsKey(key)) order.Add(key); base[key] = value; } }
-		public override void Add(object key, object value) { base.Add(key, value); order.Add(key); }
-		public override void Remove(object key) { base.Remove(key); order.Remove(key); }
-		public override void Clear() { base.Clear(); order.Clear(); }
-		public override ICollection Keys { get { return order.ToArray(); } }
-		public override ICollection Values { get { ArrayList v = new ArrayList(); foreach (object k in order) v.Add(base[k]); return v; } }
-		public override IDictionaryEnumerator GetEnumerator() {
-			ArrayList rows = new ArrayList();
-			foreach (object k in order) rows.Add(new DictionaryEntry(k, base[k]));
-			return new Rows(rows);
-		}
-		private class Rows : IDictionaryEnumerator {
-			private readonly ArrayList rows; private int i = -1;
-			public Rows(ArrayList rows) { this.rows = rows; }
-			public DictionaryEntry Entry { get { return (DictionaryEntry)rows[i]; } }
-			public object Key { get { return Entry.Key; } }
-			public object Value { get { return Entry.Value; } }
-			public object Current { get { return Entry; } }
-			public bool MoveNext() { return ++i < rows.Count; }
-			public void Reset() { i = -1; }
+	// Reply objects are plain Hashtables whose string keys hash the same in every run (string.GetHashCode differs per
+	// process here), so the order in which a reply's keys enumerate is fixed, as on the engine's own runtime.
+	class StableKeys : IEqualityComparer {
+		public new bool Equals(object a, object b) { return object.Equals(a, b); }
+		public int GetHashCode(object o) {
+			string s = o as string;
+			if (s == null) return o.GetHashCode();
+			int h = 5381;
+			foreach (char c in s) h = h * 33 + c;
+			return h & 0x7fffffff;
 		}
 	}
 }

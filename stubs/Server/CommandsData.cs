@@ -15,8 +15,8 @@ public static partial class Commands {
 		ArrayList roles = new ArrayList(), aggregats = new ArrayList(), news = new ArrayList();
 		foreach (Hashtable r in (ArrayList)s.Data["team_roles"]) roles.Add(H("properties", r));
 		d["team_system_data"] = H("roles", roles);
-		foreach (string kind in new[] { "sponsors", "classe", "race" })
-			foreach (Hashtable a in (ArrayList)((Hashtable)s.Data["aggregats"])[kind]) aggregats.Add(H("id", a["id"], "slug", a["slug"]));
+		foreach (ArrayList kind in ((Hashtable)s.Data["aggregats"]).Values)
+			foreach (Hashtable a in kind) aggregats.Add(H("id", a["id"], "slug", a["slug"]));
 		d["aggregats"] = aggregats;
 		foreach (Hashtable n in (ArrayList)s.Data["news"]) {
 			Hashtable item = (Hashtable)n.Clone();
@@ -44,18 +44,18 @@ public static partial class Commands {
 		return H("success", true, "fragments", list, "last_donation", c.Player == null ? 0 : c.Player.LastDonation);
 	}
 
-	// The numbered texts (card names, skills...), one {id, text} row each.
+	// The numbered texts (card names, skills...), one {text_id, text} row each (keys that enumerate number first).
 	public static object TextManager_loadText(Call c) {
 		ArrayList rows = new ArrayList();
 		Hashtable textes = (Hashtable)c.Store.Data["textes"];
-		foreach (DictionaryEntry e in textes) rows.Add(H("id", int.Parse((string)e.Key), "text", e.Value));
+		foreach (DictionaryEntry e in textes) rows.Add(H("text_id", int.Parse((string)e.Key), "text", e.Value));
 		rows.Sort(new RowOrder());
 		return rows;
 	}
 
 	class RowOrder : IComparer {
 		public int Compare(object a, object b) {
-			return ((int)((Hashtable)a)["id"]).CompareTo((int)((Hashtable)b)["id"]);
+			return ((int)((Hashtable)a)["text_id"]).CompareTo((int)((Hashtable)b)["text_id"]);
 		}
 	}
 

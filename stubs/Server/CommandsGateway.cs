@@ -2,6 +2,7 @@
 // Also answers the card count/list GETs (gateway.php?action=Collection_...). Runs under lock(store).
 using System;
 using System.Collections;
+using System.Text.RegularExpressions;
 
 namespace StandInServer;
 
@@ -10,10 +11,11 @@ public static class GatewayCommands {
 		return Commands.H(kv);
 	}
 
-	// params [uuid]: the device's account, created on first sight, becomes the session's player.
+	// params [uuid]: the device's account, created on first sight, becomes the session's player. Only ids of the
+	// 8-4-4-4-12 form (as the app's UIDUtils makes them) are taken.
 	public static object LoginGateway_autologin(Call c) {
 		string uuid = c.Params.Count > 0 ? c.Params[0] as string : null;
-		if (string.IsNullOrEmpty(uuid)) return H("success", false, "error", "no uuid");
+		if (uuid == null || !Regex.IsMatch(uuid, "^.{8}-.{4}-.{4}-.{4}-.{12}$")) return H("success", false, "error", "invalid uuid");
 		PlayerRec p = c.Store.FindPlayer(uuid) ?? c.Store.CreatePlayer(uuid);
 		c.Store.Sessions[c.Session] = p.Id;
 		return H("success", true, "player_id", p.Id);
@@ -35,12 +37,22 @@ public static class GatewayCommands {
 			"textes", c.Store.Data["textes"], "defines", defines, "ligues", c.Store.Data["ligues"], "ligue_player", League(p));
 	}
 
+	// A player not yet placed in a league (ligue 0) has none in its data until the welcome page places it.
 	static Hashtable League(PlayerRec p) {
-		return H("ligue", p.Wallet["ligue"], "points", p.Wallet["points"]);
+		Hashtable h = H("points", p.Wallet["points"]);
+		if ((int)p.Wallet["ligue"] != 0) h["ligue"] = p.Wallet["ligue"];
+		return h;
 	}
 
+	// Places the player in the highest league whose points_min its points reach.
 	public static object Load_on_load_welcome(Call c) {
 		if (c.Player == null) return H("success", false, "error", "not logged in");
+		Hashtable w = c.Player.Wallet;
+		if ((int)w["ligue"] == 0) {
+			int best = -1;
+			foreach (Hashtable l in ((Hashtable)c.Store.Data["ligues"]).Values)
+				if ((int)l["points_min"] <= (int)w["points"] && (int)l["points_min"] > best) { best = (int)l["points_min"]; w["ligue"] = l["id"]; }
+		}
 		return H("success", true, "ligue_player", League(c.Player));
 	}
 

@@ -77,8 +77,8 @@ public static partial class Commands {
 		if (c.Player == null) return Error("_TEAM_ERROR_ANONYMOUS");
 		if (c.Store.MemberOf(c.Player.Id) != null) return Error("_TEAM_ERROR_ALREADY_IN_TEAM");
 		string name = (c.Str("team_name") ?? "").Trim();
-		if (name.Length < 3 || name.Length > 24) return Error("_TEAM_ERROR_NAME_LENGTH");
-		foreach (TeamRec o in c.Store.Teams.Values) if (string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase)) return Error("_TEAM_ERROR_NAME_EXISTS");
+		if (name.Length < 3 || name.Length > 24) return Error("Illegal name: 3 to 24 characters");
+		foreach (TeamRec o in c.Store.Teams.Values) if (string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase)) return Error("Illegal name: already taken");
 		string bad = CheckTeamFields(c);
 		if (bad != null) return Error(bad);
 		TeamRec t = new TeamRec { Id = c.Store.NextId(), Name = name, Created = Store.Now() };
@@ -210,8 +210,9 @@ public static partial class Commands {
 		if (me == null || me.TeamId != t.Id || c.Store.Power(me) < 127) return Error("_TEAM_ERROR_NO_RIGHT");
 		if (target == null) return Error("_TEAM_ERROR_PLAYER_NOT_FOUND");
 		if (c.Store.MemberOf(target.Id) != null) return Error("_TEAM_ERROR_ALREADY_IN_TEAM");
-		MessageRec inv = c.Store.AddMessage("MessageTeamInvitation", c.Player.Id, target.Id, t.Id, "");
-		inv.Fields["team_id"] = t.Id;
+		if (c.Store.Messages.Exists(m => m.Kind == "MessageTeamInvitation" && m.TargetPlayerId == target.Id && m.TargetTeamId == t.Id && m.State == "pending"))
+			return Error("_TEAM_ERROR_INVITATION_PENDING");
+		c.Store.AddMessage("MessageTeamInvitation", c.Player.Id, target.Id, t.Id, "");
 		return Envelope(null);
 	}
 
@@ -298,29 +299,75 @@ public static partial class Commands {
 	static Hashtable Signature(Store s, int playerId, int teamId) {
 		PlayerRec p = s.GetPlayer(playerId);
 		TeamRec t = FindTeam(s, teamId);
-		Hashtable sig = H("className", "MessageSignaturePlayerWithTeam", "MessageSignaturePlayer", H("player_name", p == null ? "" : p.Nickname));
-		sig["MessageSignaturePlayerWithTeam"] = H("team_id", teamId, "team_name", t == null ? "" : t.Name);
+		Hashtable sig = H("className", "MessageSignaturePlayer", "MessageSignaturePlayer", H("player_name", p == null ? "" : p.Nickname));
+		if (t == null) return sig;
+		sig["className"] = "MessageSignaturePlayerWithTeam";
+		sig["MessageSignaturePlayerWithTeam"] = H("team_id", t.Id, "team_name", t.Name);
 		return sig;
 	}
 
-	// A MessageText or MessageTeamInvitation of the inbox, as its proxy.
+	static string Nickname(Store s, object playerId) {
+		PlayerRec p = playerId is int ? s.GetPlayer((int)playerId) : null;
+		return p == null ? "" : p.Nickname;
+	}
+
+	// A message of the inbox as its proxy; an invitation or a join request still open carries its TeamInvitation /
+	// TeamApplication (an invitation from a team that is gone has none: it shows as canceled).
 	internal static Hashtable MessageProxyObject(Store s, MessageRec m) {
-		Hashtable message = H("className", m.Kind, "Message", H("id", m.Id, "date", m.Time));
-		Hashtable own = new Hashtable();
-		if (m.Kind == "MessageText") message["MessageText"] = H("text", m.Text);
-		else message["MessageTeamInvitation"] = H("team_invitation_id", m.Id, "state", m.State);
-		if (m.Kind == "MessageTeamInvitation" && m.State == "pending") own["team_invitation"] = Serialized("TeamInvitation", H("id", m.Id));
-		int team = m.Fields["team_id"] is int ? (int)m.Fields["team_id"] : 0;
-		Hashtable proxy = H("className", m.Kind + "Proxy", "MessageProxy", H("message", message, "signature", Signature(s, m.OwnerId, team)));
-		proxy[m.Kind + "Proxy"] = own;
+		string kind = m.Kind, proxyName = m.Kind + "Proxy";
+		Hashtable fields = null, own = new Hashtable();
+		int team = m.Fields["team_id"] is int ? (int)m.Fields["team_id"] : m.TargetTeamId;
+		switch (m.Kind) {
+		case "MessageText":
+			fields = H("text", m.Text);
+			break;
+		case "MessageTeamInvitation":
+			fields = H("team_invitation_id", m.Id, "state", m.State);
+			if (m.State == "pending" && FindTeam(s, m.TargetTeamId) != null) own["team_invitation"] = Serialized("TeamInvitation", H("id", m.Id));
+			break;
+		case "MessageTeamRequest":
+			fields = H("state", m.State, "actor_member_name", m.Fields["actor_member_name"] as string ?? "", "text", m.Text);
+			if (m.State == "pending") own["team_request"] = Serialized("TeamApplication", H("id", m.Id));
+			team = 0;
+			break;
+		case "RequestEntity":
+			kind = "MessageRequestEntity";
+			proxyName = "MessageRequestEntityProxy";
+			fields = H("request_entity_id", m.Fields["request_entity_id"]);
+			own["request_entity"] = Serialized("RequestEntity", H("id", m.Fields["request_entity_id"], "owner_player_id", m.OwnerId, "entity_id", m.Fields["entity_id"],
+				"amount_received", m.Fields["amount_received"], "amount_expected", m.Fields["amount_expected"]));
+			ArrayList givers = new ArrayList();
+			foreach (Hashtable g in (List<Hashtable>)m.Fields["givers"])
+				givers.Add(Serialized("RequestEntityGiver", H("id", g["id"], "request_entity_id", m.Fields["request_entity_id"], "player_id", g["player_id"],
+					"player_nickname", Nickname(s, g["player_id"]), "amount", g["amount"])));
+			own["givers"] = givers;
+			break;
+		case "TeamChallengeResult":
+			kind = "Message";
+			proxyName = "MessageTeamChallengeResultProxy";
+			own = H("owner_name", Nickname(s, m.Fields["owner_id"]), "owner_score", m.Fields["owner_score"],
+				"opponent_name", Nickname(s, m.Fields["opponent_id"]), "opponent_score", m.Fields["opponent_score"]);
+			break;
+		}
+		Hashtable message = H("className", kind, "Message", H("id", m.Id, "date", m.Time));
+		if (fields != null) message[kind] = fields;
+		Hashtable proxy = H("className", proxyName, "MessageProxy", H("message", message, "signature", Signature(s, m.OwnerId, team)));
+		proxy[proxyName] = own;
 		return proxy;
 	}
 
+	// Mails and invitations to the player, the player's own join and fragment requests, the clan games played.
 	static bool InInbox(MessageRec m, PlayerRec p) {
-		return p != null && m.TargetPlayerId == p.Id && (m.Kind == "MessageText" || m.Kind == "MessageTeamInvitation");
+		if (p == null) return false;
+		switch (m.Kind) {
+		case "MessageText": case "MessageTeamInvitation": return m.TargetPlayerId == p.Id;
+		case "MessageTeamRequest": case "RequestEntity": return m.OwnerId == p.Id;
+		case "TeamChallengeResult": return p.Id.Equals(m.Fields["owner_id"]) || p.Id.Equals(m.Fields["opponent_id"]);
+		default: return false;
+		}
 	}
 
-	// The player's mails and invitations, newest first; fetching them reads them.
+	// The player's inbox, newest first; fetching it reads it.
 	public static object MessageGateway_getLastMessages(Call c) {
 		if (c.Player == null) return Error("_MESSAGE_ERROR_ANONYMOUS");
 		List<MessageRec> mine = c.Store.Messages.FindAll(m => InInbox(m, c.Player));
@@ -329,7 +376,7 @@ public static partial class Commands {
 		foreach (MessageRec m in mine) {
 			if (list.Count >= 50) break;
 			list.Add(MessageProxyObject(c.Store, m));
-			m.Read = true;
+			m.ReadBy.Add(c.Player.Id);
 		}
 		return Envelope(H("messages", list));
 	}
@@ -338,8 +385,9 @@ public static partial class Commands {
 		return Envelope(H("unreads_count", Unreads(c.Store, c.Player)));
 	}
 
+	// What others sent to the player and the player has not fetched yet.
 	internal static int Unreads(Store s, PlayerRec p) {
-		return s.Messages.FindAll(m => InInbox(m, p) && !m.Read).Count;
+		return s.Messages.FindAll(m => InInbox(m, p) && m.OwnerId != p.Id && !m.ReadBy.Contains(p.Id)).Count;
 	}
 
 	// A mail to every other member of the sender's team.

@@ -16,6 +16,7 @@ public class GameServer {
 	int sfsPort;
 	public SfsServer Sfs;
 	public Store Store;
+	public readonly ArrayList BankCallbacks = new ArrayList();
 
 	public int HttpPort { get { return http.Port; } }
 	public int SfsPort { get { return Sfs.Port; } }
@@ -59,6 +60,8 @@ public class GameServer {
 		string path = req.Path.ToLowerInvariant();
 		if (path.EndsWith("toxml.php")) return HttpResponse.Text(ToXml(req.Field("lang")), "text/xml; charset=utf-8");
 		if (path.Contains("/callback_") && path.EndsWith(".php")) {
+			// The billing server: it keeps each callback's form (receipt, cout, currency, jid, site) and refuses it.
+			lock (BankCallbacks) BankCallbacks.Add(req.Fields);
 			Console.WriteLine("[server] bank receipt refused");
 			return HttpResponse.Text("{\"result\":false,\"error\":\"receipt refused\"}", "application/json");
 		}

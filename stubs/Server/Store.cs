@@ -32,12 +32,13 @@ public class MemberRec {
 }
 
 // One message. Kind (the app's Message class): MessageText (a mail to a player), MessageTeamInvitation (to a player,
-// State pending/accepted/rejected), MessageTeamRequest (to a team, State), and whatever the SmartFox part keeps
-// (chat lines, challenges, fragment requests) with its own values in Fields.
+// State pending/accepted/rejected), MessageTeamRequest (to a team, State), TeamChallengeResult (sent by the game,
+// Fields owner_id, owner_score, opponent_id, opponent_score), and whatever the SmartFox part keeps (chat lines,
+// challenges, fragment requests) with its own values in Fields. ReadBy: the players who have fetched it in their inbox.
 public class MessageRec {
 	public int Id, OwnerId, TargetPlayerId, TargetTeamId, Time;
 	public string Kind, Text = "", State = "pending";
-	public bool Read;
+	public HashSet<int> ReadBy = new HashSet<int>();
 	public Hashtable Fields = new Hashtable();
 }
 

@@ -3,9 +3,13 @@
 // {"t":"ext","cmd","p","room"}; server->client {"t":"login","ok":true,"id","name","zone","p"} /
 // {"t":"login","ok":false,"error","code"} and {"t":"ext","cmd","p"}. "p" is an SFSObject (see Data.cs).
 // Events are queued by the network thread and, in ThreadSafeMode, dispatched by ProcessEvents on the caller's thread.
+// While connecting, or for up to 0.5 s of real time after a request until the server's next line, the client tells
+// the engine stand-in it waits for a reply (EngineHost.InFlight), so that reply timeouts counted on the game clock
+// (SfsBase2X's ping) do not run out while the server answers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -17,6 +21,7 @@ using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Sfs2X.Util;
+using UnityEngine;
 
 namespace Sfs2X {
 	public class SmartFox {
@@ -27,12 +32,19 @@ namespace Sfs2X {
 			public volatile bool closed;
 		}
 
+		static readonly List<SmartFox> open = new List<SmartFox>();
+
+		static SmartFox() {
+			EngineHost.InFlight.Add(() => { lock (open) return open.Exists(s => s.Awaiting()); });
+		}
+
 		readonly Dictionary<string, List<EventListenerDelegate>> listeners = new Dictionary<string, List<EventListenerDelegate>>();
 		readonly Queue<BaseEvent> queue = new Queue<BaseEvent>();
 		readonly object sendLock = new object();
 		ConfigData config;
 		Conn conn;
 		volatile bool connected, connecting;
+		long awaitingSince;
 
 		public bool ThreadSafeMode { get; set; }
 		public bool IsConnected { get { return connected; } }
@@ -64,6 +76,7 @@ namespace Sfs2X {
 			config = cfg;
 			connecting = true;
 			Conn c = conn = new Conn();
+			lock (open) open.Add(this);
 			Thread t = new Thread(() => Run(c, cfg.Host, cfg.Port));
 			t.IsBackground = true;
 			t.Start();
@@ -85,6 +98,16 @@ namespace Sfs2X {
 			if (c.client == null) return;
 			connected = false;
 			c.client.Close();
+		}
+
+		bool Awaiting() {
+			long t = Interlocked.Read(ref awaitingSince);
+			return connecting || t != 0 && Stopwatch.GetTimestamp() - t < Stopwatch.Frequency / 2;
+		}
+
+		void Ended() {
+			Interlocked.Exchange(ref awaitingSince, 0);
+			lock (open) open.Remove(this);
 		}
 
 		// Dispatches the events queued so far; those queued meanwhile wait for the next call.
@@ -130,6 +153,7 @@ namespace Sfs2X {
 				ms.WriteByte((byte)'\n');
 				line = ms.ToArray();
 			}
+			Interlocked.CompareExchange(ref awaitingSince, Stopwatch.GetTimestamp(), 0);
 			try {
 				lock (sendLock) c.stream.Write(line, 0, line.Length);
 			} catch (Exception) {
@@ -157,6 +181,7 @@ namespace Sfs2X {
 			} catch (Exception ex) {
 				Exception inner = ex is AggregateException ? ex.InnerException : ex;
 				connecting = false;
+				Ended();
 				if (c.client != null) c.client.Close();
 				if (c.closed) return;
 				Hashtable fail = new Hashtable();
@@ -174,12 +199,14 @@ namespace Sfs2X {
 				StreamReader reader = new StreamReader(c.stream, new UTF8Encoding(false));
 				string line;
 				while ((line = reader.ReadLine()) != null) {
+					Interlocked.Exchange(ref awaitingSince, 0);
 					if (line.Length > 0) Receive(line);
 				}
 			} catch (Exception) {
 			}
 			connected = false;
 			c.client.Close();
+			Ended();
 			MySelf = null;
 			Hashtable lost = new Hashtable();
 			lost["reason"] = c.lostReason;

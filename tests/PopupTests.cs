@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class PopupTests : AppTest {
+	static void Click(Button b) { b.OnPointerClick(new PointerEventData(null)); }
+
+	static void BackKey() {
+		Input.SetKey(KeyCode.Escape, true);
+		EngineHost.Frame();
+		Input.SetKey(KeyCode.Escape, false);
+		EngineHost.Frame();
+	}
+
+	// A part of a prefab, as its author would have added it.
+	static T Part<T>(Component parent, string name) where T : Component {
+		GameObject go = EngineHost.Prefab(name);
+		go.transform.SetParent(parent.transform, false);
+		return go.AddComponent<T>();
+	}
+
+	// J34: one popup shows at a time, later ones wait in order, a forced one shows at once over the current;
+	// buttons run their callbacks and close; the back key (GameManager's back functions) closes the top popup
+	// and does nothing to a blocking one or to the popups hidden behind it.
+	[Fact]
+	public void PopupStackButtonsAndBackKey() {
+		TestScene.GameManager();
+		PopupManager pm = TestScene.Popups();
+		EngineHost.Frame();
+		int confirmed = 0, yes = 0, no = 0;
+		PopupAlert a = PopupAlert.Show("Alert", "Hello", () => confirmed++);
+		PopupConfirm b = PopupConfirm.Show("Sure?", "Really?", "Yes", "No", () => yes++, () => no++);
+		EngineHost.Frame();
+		Assert.Same(a, PopupManager.current);
+		Assert.Same(pm.popupParent, a.transform.parent);
+		Assert.Equal("Hello", a.GetMessage());
+		Assert.False(b.gameObject.activeSelf);
+		Assert.True(pm.GetBackground().gameObject.activeSelf);
+
+		PopupBlockAlert c = PopupBlockAlert.Show("Wait", "Loading", true);
+		EngineHost.Frame();
+		Assert.Same(c, PopupManager.current);
+		Assert.False(a.gameObject.activeSelf);
+		BackKey();
+		BackKey();
+		Assert.Same(c, PopupManager.current);
+		Assert.Equal(0, confirmed);
+
+		c.Close();
+		EngineHost.Frame();
+		Assert.True(c == null);
+		Assert.Same(a, PopupManager.current);
+		Assert.True(a.gameObject.activeSelf);
+		BackKey();
+		Assert.Equal(1, confirmed);
+		Assert.Same(b, PopupManager.current);
+		Assert.True(b.gameObject.activeSelf);
+		Click(b.positiveButton);
+		EngineHost.Frame();
+		Assert.Equal(1, yes);
+		Assert.Equal(0, no);
+		Assert.Null(PopupManager.current);
+		Assert.False(pm.GetBackground().gameObject.activeSelf);
+		BackKey();
+		Assert.Equal(1, confirmed);
+	}
+
+	// J34: the popups built from lists (choices, enum values, paragraphs), the connect popup, the asset-bundle
+	// popup (no bundle can load: it closes), and the social popup with its background catcher.
+	[Fact]
+	public void ListPopupsAndSocialPopup() {
+		TestScene.GameManager();
+		PopupManager pm = TestScene.Popups();
+		Button choice = OtherPopupTemplateBehaviour.instance.defaultTemplate.defaultMultiChoices.buttonToDuplicate;
+		Part<Text>(choice, "Label");
+		PopupEnum en = BasicPopupTemplateBehaviour.instance.defaultTemplate.defaultEnum;
+		en.prefabEnumValue = Part<PopupEnumValue>(en, "Value");
+		en.prefabEnumValue.popupEnum = en;
+		en.prefabEnumValue.enumValueButtonTitleText = Part<Text>(en.prefabEnumValue, "Title");
+		SocialPopup social = null;
+		EngineHost.Build(() => social = SceneKit.Make<SocialPopup>("SocialPopup", pm.popupParent));
+		EngineHost.Frame();
+		List<string> log = new List<string>();
+
+		PopupMultiChoices multi = PopupMultiChoices.Show("Link", "Which device?", "Tap one", new Dictionary<string, UnityAction> {
+			{ "Old", () => log.Add("old") }, { "New", () => log.Add("new") } });
+		Assert.Equal(2, multi.panelButton.childCount);
+		Assert.Equal("New", multi.GetConfirmText(1));
+		Assert.False(multi.backButton.gameObject.activeSelf);
+		Click(multi.panelButton.GetChild(1).GetComponent<Button>());
+		EngineHost.Frame();
+		Assert.True(multi == null);
+
+		PopupEnum popupEnum = PopupEnum.Show("Pick", new object[] { 4, 7 }, null, v => log.Add("enum " + v), () => log.Add("enum closed"));
+		EngineHost.Frame();
+		PopupEnumValue seven = popupEnum.enumValuesContainer.GetChild(1).GetComponent<PopupEnumValue>();
+		Assert.Equal("7", seven.enumValueButtonTitleText.text);
+		seven.OnEnumValueClick();
+		EngineHost.Frame();
+		Assert.True(popupEnum == null);
+
+		PopupAlertMultiText text = PopupAlertMultiText.Show("Help", "Read this", new List<string> { "one", "two", "three" }, null, () => log.Add("preview"), () => log.Add("text closed"));
+		EngineHost.Frame();
+		Assert.Equal(3, text.panelText.childCount);
+		Assert.Equal("three", text.panelText.GetChild(2).GetComponent<Text>().text);
+		Assert.False(text.confirmButton.gameObject.activeSelf);
+		BackKey();
+		Assert.True(text == null);
+
+		PopupConnect connect = PopupConnect.Show("Connect", "Your name", () => log.Add("connect"));
+		connect.ActivateGameServicesConnect(() => log.Add("game services"));
+		EngineHost.Frame();
+		Click(connect.confirmButton);
+		Click(connect.buttonConnectGameServices);
+		EngineHost.Frame();
+		Assert.Same(connect, PopupManager.current);
+		connect.Close();
+		EngineHost.Frame();
+
+		PopupAssetsBundles bundle = PopupAssetsBundles.Show("missing");
+		EngineHost.Frame();
+		Assert.True(bundle == null);
+		Assert.True(PopupManager.current == null);
+		Assert.False(pm.GetBackground().gameObject.activeSelf);
+
+		social.AddAction("Show team", () => log.Add("show team"));
+		social.ShowPopup(1);
+		Assert.True(social.uiPanel.gameObject.activeSelf && social.catcher.gameObject.activeSelf);
+		Click(social.buttonContainer.GetChild(0).GetComponent<SocialPopupButton>().button);
+		EngineHost.Frame();
+		Assert.Equal(0, social.buttonContainer.childCount);
+		Assert.False(social.uiPanel.gameObject.activeSelf);
+		social.AddAction("Leave", () => log.Add("leave"));
+		social.ShowPopup(1);
+		social.catcher.OnPointerClick(new PointerEventData(null));
+		EngineHost.Frame();
+		Assert.Equal(0, social.buttonContainer.childCount);
+		Assert.False(social.catcher.gameObject.activeSelf);
+
+		Assert.Equal(new[] { "new", "enum 7", "preview", "connect", "game services", "show team" }, log);
+	}
+}

@@ -1,0 +1,63 @@
+using System.IO;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+// J1: the app's start, from App.Start to AppState.Loaded and SocialPlayer's pull loop.
+public class StartTests : AppTest {
+	static bool Loaded() {
+		return App.instance.GetState() == AppState.Loaded;
+	}
+
+	[Fact]
+	public void AnonymousPlayerStartsToLoaded() {
+		AppScene.Build(server);
+		RunUntil(Loaded);
+		Assert.Equal("anonymous", TokenLoader.token);
+		Assert.True(SocialPlayer.instance.IsAnonymous());
+		Assert.Equal(SocialPlayerState.Loaded, SocialPlayer.instance.GetState());
+		Assert.Equal(-1, GameManager.instance.GetPlayerID());
+		Assert.True(DataLoader.instance.GetState() == DataLoaderState.Loaded && Datas_Aggregats.guilds != null && Datas_Card.card != null);
+		Assert.False(SocialBehaviour.instance.loadingPopup.activeSelf);
+		RunUntil(() => SocialMenu.get_Instance().GetCurrentPanel() == SocialMenu.HOME);
+	}
+
+	[Fact]
+	public void PlayerWithTokenAndCompanionGameLoadsAndPullsTheirData() {
+		PlayerRec me, friend;
+		lock (server.Store) {
+			me = server.Store.CreatePlayer("phone");
+			me.Nickname = "Aldo";
+			friend = server.Store.CreatePlayer("other phone");
+		}
+		File.WriteAllText(AppScene.TokenFile, me.Token);
+		EngineHost.InstalledPackages.Add(AppLauncher.package);
+		AppScene.Build(server);
+		RunUntil(Loaded);
+		Assert.Equal(me.Token, TokenLoader.token);
+		Assert.False(SocialPlayer.instance.IsAnonymous());
+		Assert.Equal(me.Id, GameManager.instance.GetPlayerID());
+		Assert.Equal("Aldo", EredanPlayer.nickname);
+		Assert.Equal(0, SocialPlayer.instance.GetMailboxUnreadsCount());
+		// A mail arrives after the load: the next pull of the loop brings its count.
+		lock (server.Store) server.Store.AddMessage("MessageText", friend.Id, me.Id, 0, "Welcome!");
+		RunUntil(() => SocialPlayer.instance.GetMailboxUnreadsCount() == 1, SocialPlayer.instance.pullInfoDelay + 5);
+	}
+
+	[Fact]
+	public void FailedDataLoadShowsTheRetryPopupAndTriesAgain() {
+		AppScene.Build(server);
+		// The login is on its way when the device loses the network: the data request that follows fails.
+		RunUntil(() => GameManager.instance.connectManager.IsConnecting());
+		EngineHost.WebServer = "http://127.0.0.1:1";
+		RunUntil(() => PopupManager.current is PopupBlockAlert);
+		PopupBlockAlert popup = (PopupBlockAlert)PopupManager.current;
+		Assert.Equal("Connection failed", popup.GetTitle());
+		Assert.StartsWith("Failed to retrieve data", popup.GetMessage());
+		Assert.Equal(AppState.Loading, App.instance.GetState());
+		EngineHost.WebServer = server.BaseUrl;
+		RunUntil(Loaded, 10);
+		Assert.True(popup == null);
+		Assert.Null(PopupManager.current);
+	}
+}
