@@ -1,6 +1,5 @@
 // The app's start scene (App + EredanGameManager and the social launcher): the objects and field values the scene
 // file would hold, built with SceneKit. Singletons come first, so that the components made after them find them.
-using System.Collections.Generic;
 using EnhancedUI;
 using StandInServer;
 using UnityEngine;
@@ -34,7 +33,7 @@ public static class AppScene {
 		tokenLoader.androidPath = TokenFile;
 		SceneKit.Wire(tokenLoader);
 		appGo.AddComponent<App>().tokenLoader = tokenLoader;
-		appGo.AddComponent<MessengerHelper>();
+		new GameObject("MessengerHelper").AddComponent<MessengerHelper>();
 		SceneKit.Make<SocialPlayer>("SocialPlayer");
 		SceneKit.Make<ImageManager>("ImageManager");
 		SceneKit.Make<Datas_Aggregats>("Datas_Aggregats");
@@ -45,11 +44,10 @@ public static class AppScene {
 		SceneKit.Make<ConnectionPopupTemplateBehaviour>("ConnectionPopupTemplates");
 
 		Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
-		PopupManager popups = SceneKit.Make<PopupManager>("PopupManager", canvas);
-		popups.popupParent.SetAsLastSibling();
+		SceneKit.Make<PopupManager>("PopupManager", canvas);
 
 		TeamChatWindow chat = SceneKit.Make<TeamChatWindow>("TeamChatWindow", canvas);
-		Window(chat, new SocialWindowTab[0], new SocialWindowPanel[0]);
+		chat.teamChatPannel.gameObject.SetActive(false);
 		Label(chat.unreadBadge.transform);
 		TeamWindow team = SceneKit.Make<TeamWindow>("TeamWindow", canvas);
 		team.searchPanel.teamScrollList = List<TeamBar>(team.searchPanel.teamScrollList);
@@ -69,7 +67,6 @@ public static class AppScene {
 		mail.inboxPanel.inboxScrollList = List<MessageBarItem>(mail.inboxPanel.inboxScrollList);
 		Label(mail.inboxPanel.notifMessage.transform);
 		mail.inboxPanel.transform.SetParent(mail.socialWindowVisibleUI, false);
-		Window(mail, new SocialWindowTab[0], new SocialWindowPanel[0]);
 		SceneKit.Make<SocialPopup>("SocialPopup", canvas);
 
 		SocialMenu menu = SceneKit.Make<SocialMenu>("SocialMenu", canvas);
@@ -81,7 +78,7 @@ public static class AppScene {
 		foreach (GameObject bar in new[] { launch.navigationBarAccount, launch.navigationBarSocial })
 			Child("Notif", Child("NotifHolder", bar.transform));
 		SocialBehaviour social = SceneKit.Make<SocialBehaviour>("SocialBehaviour", canvas);
-		social.teamChatButtons = new[] { chat.requestSpellsButton, SceneKit.Make<Button>("teamChatButton", social.transform) };
+		social.teamChatButtons = new[] { SceneKit.Make<Button>("TeamChatButton", launch.mainMenuPanel.transform), SceneKit.Make<Button>("TeamChatButton", launch.navigationBarSocial.transform) };
 		foreach (Button b in social.teamChatButtons) Holder(b.transform);
 		SceneKit.Make<SocialNavigationMenu>("SocialNavigationMenu", canvas);
 		WelcomeNews news = SceneKit.Make<WelcomeNews>("WelcomeNews", canvas);

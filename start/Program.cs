@@ -2,6 +2,7 @@
 // in real time, printing the log: for the seconds given, or until stopped.
 //   dotnet run --project start -- [loader] [seconds]
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
@@ -16,7 +17,10 @@ public static class Program {
 		GameServer server = new GameServer();
 		server.Start();
 		Console.WriteLine("stand-in server on " + server.BaseUrl + ", SmartFox port " + server.SfsPort);
-		if (loader) LoaderScene.Build(server); else AppScene.Build(server);
+		if (loader) LoaderScene.Build(server); else {
+			AppScene.Build(server);
+			FGateway.SetResponseCallbackListener("GatewayMessage", ShowPull);
+		}
 		Stopwatch wall = Stopwatch.StartNew();
 		float last = 0f;
 		string shown = null;
@@ -29,6 +33,12 @@ public static class Program {
 			if (state != shown) Console.WriteLine("[start] " + (shown = state));
 		}
 		server.Stop();
+	}
+
+	// Only SocialPlayer's pull loop asks for the unread count at the start.
+	static void ShowPull(object reply) {
+		Hashtable data = reply is Hashtable ? ((Hashtable)reply)["data"] as Hashtable : null;
+		if (data != null && data.ContainsKey("unreads_count")) Console.WriteLine("[start] social pull: " + data["unreads_count"] + " unread");
 	}
 
 	// What the app's own accessors say of the start.

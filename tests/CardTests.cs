@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -104,7 +105,16 @@ public class CardTests : AppTest {
 		return dex;
 	}
 
-	Pokedex Restart() {
+	// A later launch, once the background threads have written the image versions file and left it for a while.
+	Pokedex Restart(Pokedex dex) {
+		ImageVersionManager file = new ImageVersionManager();
+		string path = Path.Combine(device, "versions.bin");
+		Assert.True(SpinWait.SpinUntil(() => {
+			Thread.Sleep(20);
+			file.ReadVersions();
+			return DateTime.UtcNow - File.GetLastWriteTimeUtc(path) > TimeSpan.FromSeconds(0.3)
+				&& dex.GetCards().Values.All(c => file.GetImageVersion("shibi", c.GetID() + ".png") == c.GetVersion() && file.GetImageVersion("cards_bg", c.GetID() + ".png") == c.GetVersion());
+		}, 10000));
 		EngineHost.Reset();
 		EngineHost.WebServer = server.BaseUrl;
 		return Start();
@@ -135,11 +145,11 @@ public class CardTests : AppTest {
 		Assert.Equal("12", File.ReadAllText(version).Trim());
 
 		File.WriteAllText(list, File.ReadAllText(list).Replace("Sun Knight", "Cached Knight"));
-		dex = Restart();
+		dex = Restart(dex);
 		Assert.Equal("Cached Knight", dex.GetText(1001));
 
 		File.WriteAllText(version, "11");
-		dex = Restart();
+		dex = Restart(dex);
 		Assert.Equal("Sun Knight", dex.GetText(1001));
 		Assert.Equal("12", File.ReadAllText(version).Trim());
 	}
@@ -162,7 +172,7 @@ public class CardTests : AppTest {
 		string kept = Path.Combine(pictures, "shibi", "101.png"), lost = Path.Combine(pictures, "cards_bg", "201.png");
 		DateTime written = File.GetLastWriteTimeUtc(kept);
 		File.Delete(lost);
-		Restart();
+		Restart(dex);
 		Assert.True(File.Exists(lost));
 		Assert.Equal(written, File.GetLastWriteTimeUtc(kept));
 	}

@@ -30,14 +30,15 @@ public abstract class AppTest : IDisposable {
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
 
-	/// <summary>The app's static state that outlives a scene (as it would between two launches).</summary>
+	/// <summary>The app's and the libraries' static state starts as in a new process, as between two launches.</summary>
 	static void ResetStatics() {
-		Messenger.Cleanup();
-		SignInStandIn.AllowGameServices(null);
-		SignInStandIn.AllowFacebook(null);
-		typeof(FGateway).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		TokenLoader.tokenExists = false;
-		TokenLoader.token = string.Empty;
+		foreach (Assembly asm in new[] { typeof(App).Assembly, typeof(SignInStandIn).Assembly })
+			foreach (Type t in asm.GetTypes()) {
+				if (t.IsGenericTypeDefinition) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+			}
 	}
 
 	/// <summary>Runs frames until the condition holds; fails the test if it never does.</summary>

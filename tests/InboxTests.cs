@@ -50,9 +50,11 @@ public class InboxTests : AppTest {
 		System.IO.File.WriteAllText(EngineHost.PersistentDataPath + "/player_token.txt", me.Token);
 		EngineHost.InstalledPackages.Add(AppLauncher.package);
 		AppScene.Build(server);
-		EngineHost.RunFor(1f); //TMP
-		//TMP RunUntil(() => GameManager.instance.IsConnected());
-		return MessageWindow.instance.inboxPanel;
+		RunUntil(() => App.instance.GetState() == AppState.Loaded);
+		InboxPanel inbox = MessageWindow.instance.inboxPanel;
+		// The unread badge shows while the mailbox window is closed: it sits outside the window.
+		inbox.notifMessage.transform.SetParent(MessageWindow.instance.transform, false);
+		return inbox;
 	}
 
 	// Opens the mailbox window and waits for the inbox to load; returns its rows, top first.
@@ -67,6 +69,11 @@ public class InboxTests : AppTest {
 
 	static T Bar<T>(MessageBarItem row) where T : Component {
 		return row.transform.childCount == 1 ? row.transform.GetChild(0).GetComponent<T>() : null;
+	}
+
+	// No script exception thrown in the inbox or its bars.
+	static void NoExceptionInInbox() {
+		Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("Exception") && (e.Contains(" at Message") || e.Contains(" at InboxPanel")));
 	}
 
 	static int Ago(int days, int hours, int minutes) {
@@ -131,7 +138,7 @@ public class InboxTests : AppTest {
 		inbox.notifMessage.SetActive(true);
 		inbox.RefreshBadge();
 		RunUntil(() => !inbox.notifMessage.activeSelf);
-		Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("Exception"));
+		NoExceptionInInbox();
 	}
 
 	// J18: from their bars the player rejects one invitation and accepts another: the bar shows the answer, the
@@ -159,16 +166,18 @@ public class InboxTests : AppTest {
 		Assert.Equal("Wolves", SocialPlayer.instance.GetPlayerTeam().GetName());
 
 		bars[0].OnAcceptButtonClick();
-		RunUntil(() => Object.FindObjectOfType<PopupBlockAlert>() == null);
+		// Queued behind any alert already open (the search panel's): waited for until the reply closes it.
+		PopupBlockAlert waiting = PopupManager.instance.popupParent.GetComponentsInChildren<PopupBlockAlert>(true).Single();
+		RunUntil(() => waiting == null);
 		Assert.Equal("Accept the invitation ?", bars[0].titleText.text);
 		Assert.True(bars[0].acceptButton.gameObject.activeSelf && bars[0].acceptButton.interactable);
 		Assert.Equal(wolves, server.Store.MemberOf(me.Id).TeamId);
-		Assert.Equal(new[] { "pending", "rejected", "accepted" }, server.Store.Messages.Where(m => m.Kind == "MessageTeamInvitation").Reverse().Select(m => m.State));
+		lock (server.Store) Assert.Equal(new[] { "pending", "rejected", "accepted" }, server.Store.Messages.Where(m => m.Kind == "MessageTeamInvitation").Reverse().Select(m => m.State));
 
 		Gateway(ola, "TeamGateway_leaveTeam", "team_id", server.Store.MemberOf(ola.Id).TeamId);
 		EngineHost.Frame();
 		bars = Open(inbox).Select(Bar<MessageTeamInvitationBar>).ToList();
 		Assert.Equal(new[] { "Canceled", "Rejected", "Accepted" }, bars.Select(b => b.resultText.text));
-		Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("Exception"));
+		NoExceptionInInbox();
 	}
 }

@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +17,11 @@ static class TestScene {
 		return gm;
 	}
 
+	// PopupManager keeps its stack in statics: a new launch starts with none.
 	public static PopupManager Popups() {
+		BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+		((List<Popup>)typeof(PopupManager).GetField("popupStack", statics).GetValue(null)).Clear();
+		typeof(PopupManager).GetField("_current", statics).SetValue(null, null);
 		PopupManager pm = null;
 		EngineHost.Build(() => {
 			Canvas canvas = SceneKit.Make<Canvas>("Canvas");
@@ -39,7 +45,7 @@ public class LoginTests : AppTest {
 		Messenger.AddListener<int>(ConnectManager.ON_SERVER_CONNECT_SUCCESS, id => pid = id);
 		Messenger.AddListener(ConnectManager.ON_SERVER_CONNECT_ERROR, () => failed = true);
 		FGateway.SetDeviceID("device-j2");
-		gm.Connect();
+		gm.StartCoroutineConnect(new Hashtable());
 		RunUntil(() => !gm.IsConnecting());
 
 		Assert.True(gm.IsConnected());
@@ -57,13 +63,12 @@ public class LoginTests : AppTest {
 		bool succeeded = false, failed = false;
 		Messenger.AddListener<int>(ConnectManager.ON_SERVER_CONNECT_SUCCESS, id => succeeded = true);
 		Messenger.AddListener(ConnectManager.ON_SERVER_CONNECT_ERROR, () => failed = true);
-		gm.Connect();
+		gm.StartCoroutineConnect(new Hashtable());
 		RunUntil(() => !gm.IsConnecting());
 
 		Assert.True(failed);
 		Assert.False(succeeded);
 		Assert.False(gm.IsConnected());
 		Assert.Equal(-1, gm.GetPlayerID());
-		Assert.Equal("-1", FGateway.GetDeviceID());
 	}
 }

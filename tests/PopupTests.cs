@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -24,7 +25,8 @@ public class PopupTests : AppTest {
 
 	// J34: one popup shows at a time, later ones wait in order, a forced one shows at once over the current;
 	// buttons run their callbacks and close; the back key (GameManager's back functions) closes the top popup
-	// and does nothing to a blocking one or to the popups hidden behind it.
+	// and does nothing to a blocking one or to the popups hidden behind it; a tap on the background closes only
+	// a popup that allows it.
 	[Fact]
 	public void PopupStackButtonsAndBackKey() {
 		TestScene.GameManager();
@@ -58,6 +60,9 @@ public class PopupTests : AppTest {
 		Assert.Equal(1, confirmed);
 		Assert.Same(b, PopupManager.current);
 		Assert.True(b.gameObject.activeSelf);
+		PopupBackground background = pm.GetBackground().GetComponent<PopupBackground>();
+		background.OnPointerDown(new PointerEventData(null));
+		Assert.Same(b, PopupManager.current);
 		Click(b.positiveButton);
 		EngineHost.Frame();
 		Assert.Equal(1, yes);
@@ -66,6 +71,14 @@ public class PopupTests : AppTest {
 		Assert.False(pm.GetBackground().gameObject.activeSelf);
 		BackKey();
 		Assert.Equal(1, confirmed);
+
+		PopupAlert d = PopupAlert.Show("Info", "Tap anywhere");
+		d.backgroundCanClose = true;
+		d.SetCloseCallback(() => no++);
+		background.OnPointerDown(new PointerEventData(null));
+		EngineHost.Frame();
+		Assert.True(d == null);
+		Assert.Equal(1, no);
 	}
 
 	// J34: the popups built from lists (choices, enum values, paragraphs), the connect popup, the asset-bundle
@@ -120,9 +133,10 @@ public class PopupTests : AppTest {
 		connect.Close();
 		EngineHost.Frame();
 
-		PopupAssetsBundles bundle = PopupAssetsBundles.Show("missing");
-		EngineHost.Frame();
-		Assert.True(bundle == null);
+		AssetsBundlesDatas.instance.LoadExternal(new System.Collections.ArrayList { new System.Collections.Hashtable { { "name", "rules" }, { "version", 2 } } });
+		PopupAssetsBundles bundle = PopupAssetsBundles.Show("rules");
+		Assert.Same(bundle, PopupManager.current);
+		RunUntil(() => bundle == null);
 		Assert.True(PopupManager.current == null);
 		Assert.False(pm.GetBackground().gameObject.activeSelf);
 
@@ -141,5 +155,41 @@ public class PopupTests : AppTest {
 		Assert.False(social.catcher.gameObject.activeSelf);
 
 		Assert.Equal(new[] { "new", "enum 7", "preview", "connect", "game services", "show team" }, log);
+	}
+
+	// J34/J3: the nickname popup after a login without nickname: 3 to 16 letters once trimmed, so a short or
+	// blank input is refused in red without a request; a taken name shows the server's "exists" error; a good one
+	// is saved and closes the popup.
+	[Fact]
+	public void NicknameInputChecksLength() {
+		EredanGameManager gm = TestScene.GameManager();
+		TestScene.Popups();
+		gm.connectManager.askForPseudo = true;
+		server.Store.CreatePlayer("device-other").Nickname = "Taken";
+		bool closed = false;
+		Messenger.AddListener(ConnectManager.POPUP_PSEUDO_CLOSED, () => closed = true);
+		FGateway.SetDeviceID("device-j3");
+		gm.StartCoroutineConnect(new Hashtable());
+		RunUntil(() => gm.IsConnected() && !TextManager.IsRetrieving());
+		PopupAlertInputText popup = PopupManager.current as PopupAlertInputText;
+		Assert.NotNull(popup);
+		Assert.False(popup.closeButton.gameObject.activeSelf);
+		foreach (string refused in new[] { "ab", "    ", "" }) {
+			popup.SetMessage("Enter your pseudo", Color.white);
+			popup.inputField.text = refused;
+			Click(popup.confirmButton);
+			EngineHost.RunFor(0.5f);
+			Assert.Equal(Color.red, popup.messageText.color);
+			Assert.Same(popup, PopupManager.current);
+		}
+		popup.inputField.text = "Taken";
+		Click(popup.confirmButton);
+		RunUntil(() => popup.GetMessage() == "This nickname is already taken.");
+		popup.inputField.text = "  Nick  ";
+		Click(popup.confirmButton);
+		RunUntil(() => closed);
+		EngineHost.Frame();
+		Assert.True(popup == null);
+		Assert.Equal("Nick", server.Store.FindPlayer("device-j3").Nickname);
 	}
 }

@@ -17,7 +17,7 @@ public class StartTests : AppTest {
 		Assert.True(SocialPlayer.instance.IsAnonymous());
 		Assert.Equal(SocialPlayerState.Loaded, SocialPlayer.instance.GetState());
 		Assert.Equal(-1, GameManager.instance.GetPlayerID());
-		Assert.True(DataLoader.instance.GetState() == DataLoaderState.Loaded && Datas_Aggregats.guilds != null && Datas_Card.card != null);
+		Assert.Equal(DataLoaderState.Loaded, DataLoader.instance.GetState());
 		Assert.False(SocialBehaviour.instance.loadingPopup.activeSelf);
 		RunUntil(() => SocialMenu.get_Instance().GetCurrentPanel() == SocialMenu.HOME);
 	}

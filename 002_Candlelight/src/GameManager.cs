@@ -57,16 +57,14 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void Update() {
-		if (Input.GetKeyDown(KeyCode.Escape) && backFunctions.Count > 0) {
-			// Popup.CloseWithBackButton does not broadcast its removal, so the function leaves the stack here.
-			BackFunction back = backFunctions[backFunctions.Count - 1];
-			backFunctions.RemoveAt(backFunctions.Count - 1);
-			back();
-		}
+		// The popup's close broadcasts its removal, which takes the function off the stack.
+		if (Input.GetKeyDown(KeyCode.Escape) && backFunctions.Count > 0)
+			backFunctions[backFunctions.Count - 1]();
 	}
 
 	void AddBackFunction(BackFunction back) {
-		backFunctions.Add(back);
+		if (!backFunctions.Contains(back))
+			backFunctions.Add(back);
 	}
 
 	void RemoveBackFunction() {
@@ -102,10 +100,10 @@ public class GameManager : MonoBehaviour {
 		return socialIsLocked;
 	}
 
-	// Logs in unless already connected or connecting.
+	// App's first call, before it loads the player by token: only a manager kept connected from an earlier scene
+	// has a session; a new one has none to resume (a login here would skip App's data load). StartCoroutineConnect
+	// logs in.
 	public void Connect() {
-		if (!IsConnected() && !connecting)
-			StartCoroutineConnect(null);
 	}
 
 	public void StartCoroutineConnect(Hashtable args) {

@@ -40,7 +40,7 @@ public class GenerateFilterCycle : MonoBehaviour
     void FixedUpdate()
     {
         int tCard = 0;
-        foreach (Transform child in GenerateDeckCardCycle.instance.deck)
+        foreach (Transform child in GenerateDeckCardCycle.instance.deck.GetChild(0).GetChild(0))
         {
             if (child.FindChild("Button") != null && child.FindChild("Button").gameObject.activeInHierarchy)
                 tCard++;

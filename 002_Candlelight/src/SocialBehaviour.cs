@@ -541,13 +541,13 @@ public class SocialBehaviour : MonoBehaviour
 
 	void OnCreateItemRequestSuccess()
 	{
-		popup.Close();
+		if (popup != null) popup.Close();
 		TeamChatWindow.instance.ScrollDown(true);
 	}
 
 	void OnCreateItemRequestFailed()
 	{
-		popup.Close();
+		if (popup != null) popup.Close();
 	}
 
 	void OnRemoveRequestEntityMessage(int messageRequestEntityID)

@@ -78,12 +78,20 @@ public static partial class Commands {
 		return null;
 	}
 
-	// Signing in to a game service: links it to this account, or reports the other account it is linked to.
+	// Signing in to a game service: links it to this account, or reports the other account it is linked to. A device
+	// with no account yet gets the service's account (a new one if none), by its token.
 	public static object AccountGateway_connectGameServices(Call c) {
-		if (c.Player == null) return Fail("no player");
 		string portal = c.Str("portal"), portalId = c.Str("portal_id");
 		if (string.IsNullOrEmpty(portal) || string.IsNullOrEmpty(portalId)) return Fail("no portal");
 		PlayerRec owner = ByPortal(c.Store, portal, portalId);
+		if (c.Player == null) {
+			if (string.IsNullOrEmpty(c.DeviceId) || c.DeviceId == "-1" || c.DeviceId == Anonymous) return Fail("no device id");
+			if (owner == null) {
+				owner = c.Store.CreatePlayer(c.DeviceId);
+				owner.Portals[portal] = portalId;
+			}
+			return H("success", true, "state", "connected", "token", owner.Token);
+		}
 		if (owner == null) {
 			c.Player.Portals[portal] = portalId;
 			return H("success", true, "state", "linked");
@@ -102,20 +110,20 @@ public static partial class Commands {
 		return H("success", true, "pid", owner.Id, "token", owner.Token);
 	}
 
-	// Old device: makes a one-time code, valid time_allocated seconds. An account can be linked once.
+	// Old device: makes a one-time code of 12 characters (PopupEnterCode takes 3 groups of 4), valid time_allocated seconds. An account can be linked once.
 	public static object AccountGateway_checkAndCreateKey(Call c) {
 		if (c.Player == null) return Fail("no player");
 		if (c.Player.Linked) return Fail("already linked");
 		int time = c.Int("time_allocated", 120);
-		c.Player.LinkKey = Store.RandomString(8, "ABCDEFGHJKLMNPQRSTUVWXYZ23456789");
+		c.Player.LinkKey = Store.RandomString(12, "ABCDEFGHJKLMNPQRSTUVWXYZ23456789");
 		c.Player.LinkKeyEnd = Store.Now() + time;
 		return H("success", true, "key", c.Player.LinkKey, "time", time);
 	}
 
-	// New device: checks a code and names the account it would load.
+	// New device: checks a code (as shown, in groups of 4) and names the account it would load.
 	public static object AccountGateway_checkCodeBeforeLinkedDevice(Call c) {
 		if (c.Player == null) return Fail("no player");
-		string key = (c.Str("key") ?? "").Trim().ToUpperInvariant();
+		string key = (c.Str("key") ?? "").Replace(" ", "").ToUpperInvariant();
 		foreach (PlayerRec o in c.Store.Players.Values) {
 			if (o == c.Player || o.LinkKey == null || o.LinkKey != key || o.LinkKeyEnd < Store.Now()) continue;
 			c.Player.LinkTarget = o.Id;

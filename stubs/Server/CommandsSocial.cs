@@ -198,7 +198,7 @@ public static partial class Commands {
 		if (refusal != null) return Error(refusal);
 		if (c.Store.Messages.Exists(m => m.Kind == "MessageTeamRequest" && m.OwnerId == c.Player.Id && m.TargetTeamId == t.Id && m.State == "pending"))
 			return Error("_TEAM_ERROR_REQUEST_PENDING");
-		c.Store.AddMessage("MessageTeamRequest", c.Player.Id, 0, t.Id, c.Str("message"));
+		c.Server.Sfs.TeamMessageAdded(c.Store.AddMessage("MessageTeamRequest", c.Player.Id, 0, t.Id, c.Str("message")));
 		return Envelope(null);
 	}
 

@@ -248,8 +248,10 @@ namespace UnityEngine {
 			List<GameObject> tree = new List<GameObject>();
 			Gather(go, tree);
 			foreach (GameObject g in tree) foreach (Component k in g.comps.ToArray()) if (k is Behaviour) Deactivate((Behaviour)k);
+			// As in Unity, every OnDestroy of the tree runs while its other components are still there.
+			foreach (GameObject g in tree) foreach (Component k in g.comps.ToArray()) if (k is Behaviour && ((Behaviour)k).awoken && !k.destroyed) Send(k, "OnDestroy", null, false);
 			foreach (GameObject g in tree) {
-				foreach (Component k in g.comps.ToArray()) Unmake(k);
+				foreach (Component k in g.comps.ToArray()) Unmake(k, false);
 				g.destroyed = true;
 				objects.Remove(g);
 			}
@@ -262,12 +264,12 @@ namespace UnityEngine {
 			foreach (Transform k in go.tr.kids) Gather(k.go, tree);
 		}
 
-		static void Unmake(Component c) {
+		static void Unmake(Component c, bool sendDestroy = true) {
 			if (c.destroyed) return;
 			Behaviour b = c as Behaviour;
 			if (b != null) {
 				Deactivate(b);
-				if (b.awoken) Send(b, "OnDestroy", null, false);
+				if (b.awoken && sendDestroy) Send(b, "OnDestroy", null, false);
 				StopAll(b);
 				behaviours.Remove(b);
 				invokes.RemoveAll(i => ReferenceEquals(i.owner, b));
