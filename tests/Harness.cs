@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -30,15 +33,30 @@ public abstract class AppTest : IDisposable {
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
 
-	/// <summary>The app's and the libraries' static state starts as in a new process, as between two launches.</summary>
+	static List<KeyValuePair<FieldInfo, object>> firstStatics;
+
+	/// <summary>The app's and the libraries' static state starts as in a new process, as between two launches:
+	/// each static field gets back the value it had when its class was first loaded (collections as fresh copies).</summary>
 	static void ResetStatics() {
-		foreach (Assembly asm in new[] { typeof(App).Assembly, typeof(SignInStandIn).Assembly })
-			foreach (Type t in asm.GetTypes()) {
-				if (t.IsGenericTypeDefinition) continue;
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-				if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
-			}
+		if (firstStatics == null) {
+			firstStatics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Assembly asm in new[] { typeof(App).Assembly, typeof(SignInStandIn).Assembly })
+				foreach (Type t in asm.GetTypes()) {
+					if (t.IsGenericTypeDefinition) continue;
+					RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) firstStatics.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+				}
+		}
+		foreach (KeyValuePair<FieldInfo, object> e in firstStatics) e.Key.SetValue(null, Copy(e.Value));
+	}
+
+	static object Copy(object v) {
+		if (v is Array || !(v is IList || v is IDictionary)) return v;
+		object c = Activator.CreateInstance(v.GetType());
+		if (v is IList) foreach (object o in (IList)v) ((IList)c).Add(o);
+		else foreach (DictionaryEntry d in (IDictionary)v) ((IDictionary)c)[d.Key] = d.Value;
+		return c;
 	}
 
 	/// <summary>Runs frames until the condition holds; fails the test if it never does.</summary>
