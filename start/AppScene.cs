@@ -56,12 +56,16 @@ public static class AppScene {
 		team.searchPanel.currencyMinText.text = "0";
 		team.searchPanel.onlyMatchTeamsTextYesNoColors = new[] { Color.green, Color.red };
 		team.infoPanel.fgScrollList = List<TeamMemberBar>(team.infoPanel.fgScrollList);
+		team.createPanel.currencyRequirmentValueText.text = "0";
 		team.createPanel.localizationDropdown.scrollList = List<CountryBar>(team.createPanel.localizationDropdown.scrollList);
 		team.modifyPanel.localizationDropdown.scrollList = List<CountryBar>(team.modifyPanel.localizationDropdown.scrollList);
 		Window(team, new[] { team.infoTab, team.searchTab, team.createTab, team.favoritesTab },
 			new SocialWindowPanel[] { team.infoPanel, team.searchPanel, team.createPanel, team.modifyPanel, team.favoritesPanel });
 		TopWindow top = SceneKit.Make<TopWindow>("TopWindow", canvas);
 		top.topTeamsPanel.scroller = List<TopTeamBar>(top.topTeamsPanel.scroller);
+		top.topTeamsPanel.scroller.listScroller.listItemPrefab.GetComponent<TopTeamBar>().topTeamColors = new[] { Color.red, Color.gray, Color.black, Color.white };
+		top.topTeamsPanel.seasonCountdownBaseColor = Color.white;
+		top.topTeamsPanel.seasonCountdownAlertColor = Color.red;
 		Window(top, new[] { top.teamsTab, top.playersTab }, new SocialWindowPanel[] { top.topTeamsPanel });
 		MessageWindow mail = SceneKit.Make<MessageWindow>("MessageWindow", canvas);
 		mail.inboxPanel.inboxScrollList = List<MessageBarItem>(mail.inboxPanel.inboxScrollList);
@@ -75,14 +79,26 @@ public static class AppScene {
 		launch.nbTeamMemberConnectedTexts = new[] { SceneKit.Make<Text>("nbTeamMemberConnected", launch.transform) };
 		Label(launch.notifMessage.transform);
 		Holder(launch.topTeamButton.transform).gameObject.AddComponent<Button>();
-		foreach (GameObject bar in new[] { launch.navigationBarAccount, launch.navigationBarSocial })
-			Child("Notif", Child("NotifHolder", bar.transform));
+		launch.settingsPanel.SetActive(false);
+		foreach (GameObject bar in new[] { launch.navigationBarAccount, launch.navigationBarSocial }) {
+			bar.SetActive(false);
+			Child("Notif", Child("NotifHolder", bar.transform)).gameObject.SetActive(false);
+		}
 		SocialBehaviour social = SceneKit.Make<SocialBehaviour>("SocialBehaviour", canvas);
 		social.teamChatButtons = new[] { SceneKit.Make<Button>("TeamChatButton", launch.mainMenuPanel.transform), SceneKit.Make<Button>("TeamChatButton", launch.navigationBarSocial.transform) };
 		foreach (Button b in social.teamChatButtons) Holder(b.transform);
 		SceneKit.Make<SocialNavigationMenu>("SocialNavigationMenu", canvas);
 		WelcomeNews news = SceneKit.Make<WelcomeNews>("WelcomeNews", canvas);
-		news.prefabDot = SceneKit.Prefab<WelcomeDot>("Dot").transform;
+		WelcomeDot dot = SceneKit.Prefab<WelcomeDot>("Dot");
+		dot.gameObject.AddComponent<Image>();
+		dot.imageSelected = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);
+		dot.imageDeselected = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);
+		news.prefabDot = dot.transform;
+		// The back key goes back through the social menu; the navigation buttons grow with the panel they open.
+		new GameObject("SwipeDetector", typeof(SwipeDetector)).GetComponent<SwipeDetector>().EventBackButton.AddListener(menu.OpenPreviousPanel);
+		MenuAnimations anim = new GameObject("MenuAnimations", typeof(RectTransform), typeof(MenuAnimations)).GetComponent<MenuAnimations>();
+		int[][] panels = { new[] { SocialMenu.HOME }, new[] { SocialMenu.MY_TEAM, SocialMenu.SEARCH_TEAM, SocialMenu.CREATE_TEAM }, new[] { SocialMenu.TOP_TEAMS, SocialMenu.TOP_PLAYERS }, new[] { SocialMenu.CHAT_TEAM } };
+		anim.panelButtons = System.Array.ConvertAll(panels, p => new MenuAnimations.PanelButton { gameobject = SceneKit.Make<LayoutElement>("NavButton", launch.navigationBarSocial.transform).gameObject, panels = p });
 		SceneKit.Make<PlayerProfile>("PlayerProfile", canvas);
 		new GameObject("EredanPlayer", typeof(RectTransform), typeof(Candlelight.UI.HyperText), typeof(EredanPlayer)).transform.SetParent(canvas, false);
 		new GameObject("TokenText", typeof(RectTransform), typeof(Text), typeof(TokenText)).transform.SetParent(canvas, false);

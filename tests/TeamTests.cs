@@ -21,11 +21,6 @@ public class TeamTests : AppTest {
 		tw = TeamWindow.instance;
 		top = TopWindow.instance;
 		menu = SocialMenu.get_Instance();
-		// Values the scene file holds that AppScene leaves empty.
-		tw.createPanel.currencyRequirmentValueText.text = "0";
-		top.topTeamsPanel.scroller.listScroller.listItemPrefab.GetComponent<TopTeamBar>().topTeamColors = new[] { Color.red, Color.gray, Color.black, Color.white };
-		top.topTeamsPanel.seasonCountdownBaseColor = Color.white;
-		top.topTeamsPanel.seasonCountdownAlertColor = Color.red;
 		RunUntil(() => App.instance.GetState() == AppState.Loaded && menu.GetCurrentPanel() != -1);
 		EngineHost.RunFor(1f);   // the clock stands until the opening requests end
 		return me;

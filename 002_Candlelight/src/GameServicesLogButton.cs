@@ -14,6 +14,7 @@ public class GameServicesLogButton : MonoBehaviour
         // Starts hidden together with its image, and appears only through DisplayButton(true).
         this.gameObject.SetActive(false);
         this.displayImage.gameObject.SetActive(false);
+        Messenger.AddListener<bool>(ConnectManager.DISPLAY_GAME_SERVICES_BUTTON, DisplayButton);
     }
 
 

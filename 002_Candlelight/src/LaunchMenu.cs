@@ -67,9 +67,8 @@ public class LaunchMenu : MonoBehaviour
     void Awake()
     {
         instance = this;
-        // Every list here is indexed by panel number: 0 account, 1 social. Both panel objects are
-        // null, so activating a non-social panel through them would throw.
-        panelsGO = new List<GameObject>() { null, null };
+        // Every list here is indexed by panel number: 0 account, 1 social (which has no panel object).
+        panelsGO = new List<GameObject>() { settingsPanel, null };
         // Account has no open function; social hides the main menu and shows its bar.
         openPanelFunctionList = new List<OpenFunction>() { null, new OpenFunction(CloseMainMenuAndShowNavBar) };
         closePanelFunctionList = new List<CloseFunction>() { new CloseFunction(CloseNavBarAndShowMainMenu), new CloseFunction(CloseSocialPanel) };
@@ -82,9 +81,9 @@ public class LaunchMenu : MonoBehaviour
 
     IEnumerator Start()
     {
-        // Waits one frame so the player data loaded elsewhere is available before reading the
-        // unread count.
-        yield return 0;
+        // Waits until the player data loaded elsewhere is available before reading the unread count.
+        while (SocialPlayer.instance.GetState() != SocialPlayerState.Loaded)
+            yield return 0;
 
         int nbUnreads = SocialPlayer.instance.GetMailboxUnreadsCount();
         
@@ -147,6 +146,13 @@ public class LaunchMenu : MonoBehaviour
     public void OpenPanelWithArgs(int _id, int _args)
     {
         SocialMenu.get_Instance().OpenPanel(_id);
+    }
+
+    // The forum button: the forum logs the player in with a fresh token.
+    public void OpenForum()
+    {
+        PopupBlockAlert.Show("Opening forum", string.Empty);
+        FGateway.ExecuteWithCallback("PlayerGateway_getToken", new Hashtable(), OnTokenResult);
     }
 
     private void OnTokenResult(object data)

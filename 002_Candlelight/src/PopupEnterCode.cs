@@ -33,7 +33,7 @@ public class PopupEnterCode : PopupAlertInputText
 	{
 		int dissocierCaracters = nbLettersMax / nbLettersGroup;
 		int charLimite = dissocierCaracters-1;
-		inputField.characterLimit = nbLettersMax - charLimite; //Dissociation des caracters en groupe de X caractères avec espace 
+		inputField.characterLimit = nbLettersMax; //Dissociation des caracters en groupe de X caractères avec espace 
 		inputField.onValueChanged.AddListener((string data) => { FormattingInpuflied(nbLettersGroup); });
 	}
 

@@ -34,8 +34,8 @@ namespace Sfs2X {
 
 		static readonly List<SmartFox> open = new List<SmartFox>();
 
-		static SmartFox() {
-			EngineHost.InFlight.Add(() => { lock (open) return open.Exists(s => s.Awaiting()); });
+		static bool AnyAwaiting() {
+			lock (open) return open.Exists(s => s.Awaiting());
 		}
 
 		readonly Dictionary<string, List<EventListenerDelegate>> listeners = new Dictionary<string, List<EventListenerDelegate>>();
@@ -77,6 +77,8 @@ namespace Sfs2X {
 			connecting = true;
 			Conn c = conn = new Conn();
 			lock (open) open.Add(this);
+			Func<bool> busy = AnyAwaiting;
+			if (!EngineHost.InFlight.Contains(busy)) EngineHost.InFlight.Add(busy);
 			Thread t = new Thread(() => Run(c, cfg.Host, cfg.Port));
 			t.IsBackground = true;
 			t.Start();
