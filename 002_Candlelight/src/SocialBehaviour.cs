@@ -326,6 +326,7 @@ public class SocialBehaviour : MonoBehaviour
 
 	public void sendRequestEntityCreate(int entityID)
 	{
+		popup = PopupBlockAlert.Show("Requesting fragments", string.Empty);
 		social.SendRequestEntityCreate(entityID);
 	}
 
@@ -541,13 +542,13 @@ public class SocialBehaviour : MonoBehaviour
 
 	void OnCreateItemRequestSuccess()
 	{
-		if (popup != null) popup.Close();
+		popup.Close();
 		TeamChatWindow.instance.ScrollDown(true);
 	}
 
 	void OnCreateItemRequestFailed()
 	{
-		if (popup != null) popup.Close();
+		popup.Close();
 	}
 
 	void OnRemoveRequestEntityMessage(int messageRequestEntityID)
