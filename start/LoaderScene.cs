@@ -18,7 +18,7 @@ public static class LoaderScene {
 			loader.AddComponent<Datas_Card>();
 			loader.AddComponent<Datas_Text>();
 			ImageLoader images = loader.AddComponent<ImageLoader>();
-			images.loadingImage = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);
+			images.loadingImage = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.one * 0.5f);
 			loader.AddComponent<Connection>();
 
 			MenuManager menus = SceneKit.Make<MenuManager>("Canvas");

@@ -70,7 +70,8 @@ public class LoaderTests : AppTest {
 	public void ShopListsBoostersWithImages() {
 		Boot().transform.Find("ShopButton").GetComponent<Button>().onClick.Invoke();
 		Transform rows = Menu.transform.Find("Shop/Scroll/Viewport/Content");
-		RunUntil(() => rows.childCount == 2 && PlayerPrefs.HasKey("boosters/2") && rows.GetChild(1).GetChild(0).GetComponent<Image>().sprite.texture.width == 1);
+		RunUntil(() => rows.childCount == 2 && PlayerPrefs.HasKey("boosters/1") && PlayerPrefs.HasKey("boosters/2")
+			&& rows.GetChild(0).GetChild(0).GetComponent<Image>().sprite.texture.width == 1 && rows.GetChild(1).GetChild(0).GetComponent<Image>().sprite.texture.width == 1);
 		for (int i = 0; i < 2; i++) {
 			Image icon = rows.GetChild(i).GetChild(0).GetComponent<Image>();
 			Assert.True(icon.sprite != null && icon.sprite.texture.height == 1);
