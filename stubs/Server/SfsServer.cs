@@ -100,6 +100,8 @@ public partial class SfsServer {
 
 	void Login(Session s, string zone, SfsObj p) {
 		PlayerRec player = Store.FindPlayer(p.Str("token"));
+		// The app without the companion game has no account (player -1): it joins as a guest with no team.
+		if (player == null && p.Str("token") == Commands.Anonymous) player = new PlayerRec { Id = -1, Token = Commands.Anonymous };
 		string error = null;
 		if (Array.IndexOf(Zones, zone) < 0) error = "Zone " + zone + " does not exist";
 		else if (s.Player != null) error = "Already logged in";
