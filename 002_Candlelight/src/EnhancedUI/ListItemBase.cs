@@ -11,7 +11,7 @@ namespace EnhancedUI
     public delegate void ItemSelectedIntDelegate(ListItemBase listItemBase, int arg);
     public delegate void ItemSelectedStringDelegate(ListItemBase listItemBase, string arg);
 
-    // Stand-in for the project's own ListItemBase (source missing), written from its callers: the base of the
+    // The project's ListItemBase (its source was missing), written from its callers: the base of the
     // rows an EnhancedScroller builds; the scroller hands each row its data and hears which one is selected.
     public class ListItemBase : MonoBehaviour
     {
