@@ -92,7 +92,9 @@ namespace UnityEngine {
 		public static void Build(Action build) {
 			loading++;
 			try { build(); } finally { loading--; }
-			if (loading == 0) foreach (Behaviour b in behaviours.ToArray()) Activate(b);
+			if (loading > 0) return;
+			sceneLoaded = true;  // what a top-level build makes is the scene now loaded
+			foreach (Behaviour b in behaviours.ToArray()) Activate(b);
 		}
 
 		// A prefab asset: outside the scene (no messages, not found), a template for Instantiate.
@@ -394,11 +396,11 @@ namespace UnityEngine {
 				if (!go.destroyed && go.tr.parentT == null && !go.keep && !go.asset) DestroyNow(go);
 			sceneIndex = e.index;
 			sceneName = e.name;
+			bool reload = sceneLoaded;
 			Build(e.build);
-			if (sceneLoaded)
+			if (reload)
 				foreach (Behaviour b in behaviours.ToArray())
 					if (b.awoken && !b.destroyed && b.go.activeInHierarchy) Send(b, "OnLevelWasLoaded", sceneIndex, true);
-			sceneLoaded = true;
 			foreach (AsyncOperation op in sceneOps) op.isDone = true;
 			sceneOps.Clear();
 		}
