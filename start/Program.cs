@@ -29,7 +29,7 @@ public static class Program {
 			float now = (float)wall.Elapsed.TotalSeconds;
 			EngineHost.Frame(now - last);
 			last = now;
-			string state = loader ? null : State();
+			string state = loader ? LoaderState() : State();
 			if (state != shown) Console.WriteLine("[start] " + (shown = state));
 		}
 		server.Stop();
@@ -39,6 +39,14 @@ public static class Program {
 	static void ShowPull(object reply) {
 		Hashtable data = reply is Hashtable ? ((Hashtable)reply)["data"] as Hashtable : null;
 		if (data != null && data.ContainsKey("unreads_count")) Console.WriteLine("[start] social pull: " + data["unreads_count"] + " unread");
+	}
+
+	// The loader's progress line, the top bar's player and whether the menu (ScreenList.Menu) shows.
+	static string LoaderState() {
+		MenuManager menus = UnityEngine.Object.FindObjectOfType<MenuManager>();
+		if (LoadingScreen.instance == null || Datas_Player.instance == null || menus == null) return "no scene";
+		return "loader: " + LoadingScreen.instance.Debug_Text.text + ", player " + Datas_Player.instance.playerName.text + " level " + Datas_Player.instance.level.text
+			+ ", menu " + (menus.menus[(int)ScreenList.Menu].gameObject.activeSelf ? "shown" : "hidden");
 	}
 
 	// What the app's own accessors say of the start.
