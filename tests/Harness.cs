@@ -24,6 +24,8 @@ public abstract class AppTest : IDisposable {
 		EngineHost.PersistentDataPath = dataPath;
 		server = new GameServer();
 		server.Start();
+		// Each test makes its own accounts: those that data.json seeds for the README's start are taken out.
+		server.Store.Players.Clear(); server.Store.Teams.Clear(); server.Store.Members.Clear(); server.Store.Messages.Clear();
 		EngineHost.WebServer = server.BaseUrl;
 	}
 

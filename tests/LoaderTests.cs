@@ -29,12 +29,12 @@ public class LoaderTests : AppTest {
 	public void LoaderBootsToMenuWithTopBar() {
 		Boot();
 		Datas_Player top = Datas_Player.instance;
-		Assert.Equal(new[] { "Player1", "1", "0/100", "10/10", "100", "5", "League Bronze", "0" },
+		PlayerRec p = server.Store.Players.Values.Single();
+		Assert.Equal(new[] { "Player" + p.Id, "1", "0/100", "10/10", "100", "5", "League Bronze", "0" },
 			new[] { top.playerName.text, top.level.text, top.level_progress.text, top.keys.text, top.crist.text, top.diams.text, top.ligue.text, top.elo.text });
 		Assert.False(Canvas.Find("Loading").gameObject.activeSelf);
 		Assert.Equal(new[] { 1, 23 }, new[] { Datas_Text.aggregatsList["sun"], Datas_Text.aggregatsList["dwarf"] });
 		Assert.Equal("Sun Knight", (string)Datas_Text.textes["1001"]);
-		PlayerRec p = server.Store.Players.Values.Single();
 		Assert.Equal(PlayerPrefs.GetString("uuidcached"), p.Devices.Single());
 		string session = server.Store.Sessions.Keys.Single();
 		Assert.Equal(p.Id, server.Store.Sessions[session]);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -22,26 +23,30 @@ public class StartTests : AppTest {
 		RunUntil(() => SocialMenu.get_Instance().GetCurrentPanel() == SocialMenu.HOME);
 	}
 
+	// As the README starts it: the companion game installed and the token of the player that data.json seeds.
 	[Fact]
 	public void PlayerWithTokenAndCompanionGameLoadsAndPullsTheirData() {
-		PlayerRec me, friend;
-		lock (server.Store) {
-			me = server.Store.CreatePlayer("phone");
-			me.Nickname = "Aldo";
-			friend = server.Store.CreatePlayer("other phone");
+		GameServer seeded = new GameServer();
+		seeded.Start();
+		try {
+			PlayerRec me = seeded.Store.Players.Values.First(p => p.Nickname == "Aldric");
+			File.WriteAllText(AppScene.TokenFile, me.Token);
+			EngineHost.InstalledPackages.Add(AppLauncher.package);
+			AppScene.Build(seeded);
+			RunUntil(Loaded);
+			Assert.Equal(me.Token, TokenLoader.token);
+			Assert.False(SocialPlayer.instance.IsAnonymous());
+			Assert.Equal(me.Id, GameManager.instance.GetPlayerID());
+			Assert.Equal("Aldric", EredanPlayer.nickname);
+			Assert.Equal("Dawn Riders", SocialPlayer.instance.GetPlayerTeam().GetName());
+			Assert.Equal(1, SocialPlayer.instance.GetMailboxUnreadsCount());
+			RunUntil(() => SocialBehaviour.instance.IsConnected());
+			// A mail arrives after the load: the next pull of the loop brings its count.
+			lock (seeded.Store) seeded.Store.AddMessage("MessageText", seeded.Store.Players.Values.First(p => p.Nickname == "Berin").Id, me.Id, 0, "Welcome!");
+			RunUntil(() => SocialPlayer.instance.GetMailboxUnreadsCount() == 2, SocialPlayer.instance.pullInfoDelay + 5);
+		} finally {
+			seeded.Stop();
 		}
-		File.WriteAllText(AppScene.TokenFile, me.Token);
-		EngineHost.InstalledPackages.Add(AppLauncher.package);
-		AppScene.Build(server);
-		RunUntil(Loaded);
-		Assert.Equal(me.Token, TokenLoader.token);
-		Assert.False(SocialPlayer.instance.IsAnonymous());
-		Assert.Equal(me.Id, GameManager.instance.GetPlayerID());
-		Assert.Equal("Aldo", EredanPlayer.nickname);
-		Assert.Equal(0, SocialPlayer.instance.GetMailboxUnreadsCount());
-		// A mail arrives after the load: the next pull of the loop brings its count.
-		lock (server.Store) server.Store.AddMessage("MessageText", friend.Id, me.Id, 0, "Welcome!");
-		RunUntil(() => SocialPlayer.instance.GetMailboxUnreadsCount() == 1, SocialPlayer.instance.pullInfoDelay + 5);
 	}
 
 	[Fact]

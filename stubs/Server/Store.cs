@@ -75,6 +75,25 @@ public class Store {
 			card["capacites"] = caps;
 			Cards[id.ToString()] = card;
 		}
+		// Accounts the companion game already made (it writes the player's token on the device), their teams and mails.
+		Dictionary<string, PlayerRec> byNick = new Dictionary<string, PlayerRec>();
+		foreach (Hashtable src in (ArrayList)Data["teams"]) {
+			TeamRec t = new TeamRec { Id = NextId(), Name = (string)src["name"], Description = (string)src["description"], Location = (string)src["location"], Created = Now() };
+			Teams[t.Id] = t;
+		}
+		foreach (Hashtable src in (ArrayList)Data["players"]) {
+			PlayerRec p = CreatePlayer(null);
+			p.Token = (string)src["token"];
+			p.Nickname = (string)src["nickname"];
+			byNick[p.Nickname] = p;
+			foreach (TeamRec t in Teams.Values) if (t.Name == (string)src["team"]) Join(p, t, (int)src["role"]);
+		}
+		foreach (Hashtable src in (ArrayList)Data["mails"]) {
+			PlayerRec from = byNick[(string)src["from"]];
+			MemberRec m = MemberOf(from.Id);
+			MessageRec mail = AddMessage("MessageText", from.Id, byNick[(string)src["to"]].Id, 0, (string)src["text"]);
+			if (m != null) mail.Fields["team_id"] = m.TeamId;
+		}
 	}
 
 	static Hashtable ById(ArrayList list) {

@@ -13,7 +13,7 @@ namespace UnityEngine {
 	public static class EngineHost {
 		public static string PersistentDataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") ?? Path.Combine(Directory.GetCurrentDirectory(), ".persistent");
 		public static string WebServer;
-		public static List<string> InstalledPackages = new List<string>();
+		public static List<string> InstalledPackages = Packages();
 		public static SystemLanguage Language = SystemLanguage.English;
 		public static RuntimePlatform Platform = RuntimePlatform.Android;
 		public static List<string> OpenedUrls = new List<string>();
@@ -110,6 +110,11 @@ namespace UnityEngine {
 				if (b.awoken && !b.destroyed && b.go.activeInHierarchy) Send(b, "OnApplicationPause", paused, true);
 		}
 
+		// The device's installed packages: UNITY_INSTALLED_PACKAGES, names separated by commas (none by default).
+		static List<string> Packages() {
+			return new List<string>((Environment.GetEnvironmentVariable("UNITY_INSTALLED_PACKAGES") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+		}
+
 		public static void Reset() {
 			pendingScene = null;
 			foreach (GameObject go in objects.ToArray()) if (go.tr.parentT == null) DestroyNow(go);
@@ -117,7 +122,7 @@ namespace UnityEngine {
 			web.Clear(); scenes.Clear(); sceneOps.Clear();
 			clock = delta = 0; frameCount = 0; sceneIndex = 0; sceneName = ""; loading = 0; sceneLoaded = false;
 			WebServer = null;
-			InstalledPackages = new List<string>();
+			InstalledPackages = Packages();
 			Language = SystemLanguage.English;
 			Platform = RuntimePlatform.Android;
 			OpenedUrls = new List<string>();
