@@ -85,6 +85,9 @@ public static class AppScene {
 			Child("Notif", Child("NotifHolder", bar.transform)).gameObject.SetActive(false);
 		}
 		SocialBehaviour social = SceneKit.Make<SocialBehaviour>("SocialBehaviour", canvas);
+		Object.DestroyImmediate(social.tokenLoader.gameObject);
+		social.tokenLoader = tokenLoader;
+		mail.inboxPanel.notifMessage.transform.SetParent(social.mailboxButton.transform, false);
 		social.teamChatButtons = new[] { SceneKit.Make<Button>("TeamChatButton", launch.mainMenuPanel.transform), SceneKit.Make<Button>("TeamChatButton", launch.navigationBarSocial.transform) };
 		foreach (Button b in social.teamChatButtons) Holder(b.transform);
 		SceneKit.Make<SocialNavigationMenu>("SocialNavigationMenu", canvas);
@@ -94,8 +97,9 @@ public static class AppScene {
 		dot.imageSelected = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);
 		dot.imageDeselected = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);
 		news.prefabDot = dot.transform;
-		// The back key goes back through the social menu; the navigation buttons grow with the panel they open.
-		new GameObject("SwipeDetector", typeof(SwipeDetector)).GetComponent<SwipeDetector>().EventBackButton.AddListener(menu.OpenPreviousPanel);
+		// The back key closes the top popup, or else goes back through the social menu; the navigation buttons grow
+		// with the panel they open.
+		new GameObject("SwipeDetector", typeof(SwipeDetector)).GetComponent<SwipeDetector>().EventBackButton.AddListener(() => { if (!gm.Back()) menu.OpenPreviousPanel(); });
 		MenuAnimations anim = new GameObject("MenuAnimations", typeof(RectTransform), typeof(MenuAnimations)).GetComponent<MenuAnimations>();
 		int[][] panels = { new[] { SocialMenu.HOME }, new[] { SocialMenu.MY_TEAM, SocialMenu.SEARCH_TEAM, SocialMenu.CREATE_TEAM }, new[] { SocialMenu.TOP_TEAMS, SocialMenu.TOP_PLAYERS }, new[] { SocialMenu.CHAT_TEAM } };
 		anim.panelButtons = System.Array.ConvertAll(panels, p => new MenuAnimations.PanelButton { gameobject = SceneKit.Make<LayoutElement>("NavButton", launch.navigationBarSocial.transform).gameObject, panels = p });

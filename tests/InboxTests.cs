@@ -51,10 +51,7 @@ public class InboxTests : AppTest {
 		EngineHost.InstalledPackages.Add(AppLauncher.package);
 		AppScene.Build(server);
 		RunUntil(() => App.instance.GetState() == AppState.Loaded);
-		InboxPanel inbox = MessageWindow.instance.inboxPanel;
-		// The unread badge shows while the mailbox window is closed: it sits outside the window.
-		inbox.notifMessage.transform.SetParent(MessageWindow.instance.transform, false);
-		return inbox;
+		return MessageWindow.instance.inboxPanel;
 	}
 
 	// Opens the mailbox window and waits for the inbox to load; returns its rows, top first.
@@ -114,10 +111,11 @@ public class InboxTests : AppTest {
 		Gateway(lea, "MessageGateway_sendMessageTextToTeamMembers", "message", "Training tonight");
 		Last("MessageText").Time = Ago(0, 1, 20);
 
-		inbox.notifMessage.SetActive(false);
-		inbox.RefreshBadge();
-		RunUntil(() => inbox.notifMessage.activeSelf);
+		// The social loop's next pull shows the count on the badge, with its sound.
+		SoundManager.instance.Source.oneShots.Clear();
+		RunUntil(() => inbox.notifMessage.activeSelf, SocialPlayer.instance.pullInfoDelay + 5);
 		Assert.Equal("3", inbox.notifMessage.GetComponentInChildren<Text>().text);
+		Assert.Equal(new[] { SoundManager.instance.Sounds[1].clip }, SoundManager.instance.Source.oneShots);
 
 		List<MessageBarItem> rows = Open(inbox);
 		Assert.False(inbox.emptyInbox.activeSelf);
@@ -136,8 +134,7 @@ public class InboxTests : AppTest {
 			new[] { invitation.sourcePlayerNameText.text, invitation.teamNameText.text, invitation.titleText.text, invitation.timeText.text });
 
 		inbox.notifMessage.SetActive(true);
-		inbox.RefreshBadge();
-		RunUntil(() => !inbox.notifMessage.activeSelf);
+		RunUntil(() => !inbox.notifMessage.activeSelf, SocialPlayer.instance.pullInfoDelay + 5);
 		NoExceptionInInbox();
 	}
 

@@ -157,9 +157,14 @@ public class MenuTests : AppTest {
 			MenuAnimations anim = Object.FindObjectOfType<MenuAnimations>();
 			Assert.Equal(new[] { 128f, 160f, 128f, 128f }, anim.panelButtons.Select(b => b.layoutElement.preferredWidth));
 
-			Input.SetKey(KeyCode.Escape, true);
+			System.Action back = () => { Input.SetKey(KeyCode.Escape, true); EngineHost.Frame(); Input.SetKey(KeyCode.Escape, false); EngineHost.Frame(); };
+			// One press does one thing: a popup open takes it, then the menu goes back a panel.
+			PopupAlert.Show("Info", "Back");
 			EngineHost.Frame();
-			Input.SetKey(KeyCode.Escape, false);
+			back();
+			Assert.Null(PopupManager.current);
+			Assert.Equal(SocialMenu.MY_TEAM, menu.GetCurrentPanel());
+			back();
 			Assert.Equal(SocialMenu.TOP_TEAMS, menu.GetCurrentPanel());
 			Assert.False(tw.infoPanel.gameObject.activeSelf);
 			menu.OpenPreviousPanel();
@@ -169,9 +174,14 @@ public class MenuTests : AppTest {
 			Assert.Equal(-1, menu.GetCurrentPanel());
 			Assert.False(menu.homeVisibleWindow.activeSelf);
 			Assert.Null(PopupManager.current);
-			menu.OpenPreviousPanel();
+			back();
 			Assert.Equal("Quitting", Popup<PopupConfirm>().GetTitle());
-			Popup<PopupConfirm>().positiveButton.onClick.Invoke();
+			PopupConfirm quit = Popup<PopupConfirm>();
+			back();
+			// The question is not closable by the client: it stays on the back key, and is not asked again.
+			Assert.Same(quit, PopupManager.current);
+			Assert.Single(Object.FindObjectsOfType<PopupConfirm>());
+			quit.positiveButton.onClick.Invoke();
 			Assert.Equal(new[] { "Quit" }, EngineHost.ExternalCalls);
 
 			menu.ForceOpenPanel(SocialMenu.CHAT_TEAM);

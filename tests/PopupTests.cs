@@ -9,10 +9,9 @@ using Xunit;
 public class PopupTests : AppTest {
 	static void Click(Button b) { b.OnPointerClick(new PointerEventData(null)); }
 
+	// What the scene's back key (its SwipeDetector) asks first.
 	static void BackKey() {
-		Input.SetKey(KeyCode.Escape, true);
-		EngineHost.Frame();
-		Input.SetKey(KeyCode.Escape, false);
+		GameManager.instance.Back();
 		EngineHost.Frame();
 	}
 
@@ -174,6 +173,8 @@ public class PopupTests : AppTest {
 		PopupAlertInputText popup = PopupManager.current as PopupAlertInputText;
 		Assert.NotNull(popup);
 		Assert.False(popup.closeButton.gameObject.activeSelf);
+		BackKey();
+		Assert.Same(popup, PopupManager.current);
 		foreach (string refused in new[] { "ab", "    ", "" }) {
 			popup.SetMessage("Enter your pseudo", Color.white);
 			popup.inputField.text = refused;

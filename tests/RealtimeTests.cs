@@ -108,15 +108,21 @@ public class RealtimeTests : AppTest {
 		RunUntil(() => SocialBehaviour.instance.IsConnected());
 		Assert.True(Chat.inputField.interactable);
 
-		// The login reply's maintenance_social flag, as GameManager broadcasts it.
-		Messenger.Broadcast<bool>(GameManager.ON_MAINTENANCE_SOCIAL_CHANGE, true);
-		RunUntil(() => server.Sfs.SocialSessions().Count == 0);
+		// The social maintenance, switched on the server, is heard with the next gateway reply (the social pull).
+		lock (server.Store) server.Store.MaintenanceSocial = true;
+		RunUntil(() => server.Sfs.SocialSessions().Count == 0, SocialPlayer.instance.pullInfoDelay + 5);
 		Assert.False(SocialBehaviour.instance.IsConnected());
 		Assert.False(SocialBehaviour.instance.teamButton.interactable);
-		Messenger.Broadcast<bool>(GameManager.ON_MAINTENANCE_SOCIAL_CHANGE, false);
-		RunUntil(() => SocialBehaviour.instance.IsConnected());
+		lock (server.Store) server.Store.MaintenanceSocial = false;
+		RunUntil(() => SocialBehaviour.instance.IsConnected(), SocialPlayer.instance.pullInfoDelay + 5);
 		Assert.True(SocialBehaviour.instance.teamButton.interactable);
 		NoErrors();
+
+		// Bob's token written on the device while the app is away: coming back reloads the scene as Bob.
+		EngineHost.Pause(true);
+		File.WriteAllText(AppScene.TokenFile, bob.Token);
+		EngineHost.Pause(false);
+		RunUntil(() => App.instance.GetState() == AppState.Loaded && GameManager.instance.GetPlayerID() == bob.Id);
 	}
 
 	// J11: Bob's line appears in Alice's chat, counted unread while she looks at another panel; opening the chat sends

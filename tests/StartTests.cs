@@ -50,12 +50,19 @@ public class StartTests : AppTest {
 	}
 
 	[Fact]
-	public void FailedDataLoadShowsTheRetryPopupAndTriesAgain() {
+	public void FailedLoginAndDataLoadShowTheRetryPopupAndTryAgain() {
+		// The server is out of reach from the login on (sent the frame after App asks for it): it is tried again
+		// until the server is back.
 		AppScene.Build(server);
-		// The login is on its way when the device loses the network: the data request that follows fails.
-		RunUntil(() => GameManager.instance.connectManager.IsConnecting());
+		RunUntil(() => GameManager.instance.IsConnecting());
 		EngineHost.WebServer = "http://127.0.0.1:1";
 		RunUntil(() => PopupManager.current is PopupBlockAlert);
+		Assert.StartsWith("Failed to connect GameManager", ((PopupBlockAlert)PopupManager.current).GetMessage());
+		EngineHost.WebServer = server.BaseUrl;
+		// The next login is on its way when the device loses the network again: the data request that follows fails.
+		RunUntil(() => GameManager.instance.connectManager.IsConnecting(), 10);
+		EngineHost.WebServer = "http://127.0.0.1:1";
+		RunUntil(() => PopupManager.current is PopupBlockAlert && ((PopupBlockAlert)PopupManager.current).GetMessage().StartsWith("Failed to retrieve data"));
 		PopupBlockAlert popup = (PopupBlockAlert)PopupManager.current;
 		Assert.Equal("Connection failed", popup.GetTitle());
 		Assert.StartsWith("Failed to retrieve data", popup.GetMessage());

@@ -55,6 +55,14 @@ public class TeamTests : AppTest {
 		}
 	}
 
+	// The server's season (origin, length) set so that the current one ends in the seconds given.
+	void SeasonEndsIn(int seconds) {
+		lock (server.Store) {
+			Hashtable season = (Hashtable)server.Store.Data["season"];
+			season["origin"] = StandInServer.Store.Now() + seconds - (int)season["length"];
+		}
+	}
+
 	int Role(string slug) {
 		return (int)((ArrayList)server.Store.Data["team_roles"]).Cast<Hashtable>().First(r => (string)r["slug"] == slug)["id"];
 	}
@@ -314,6 +322,7 @@ public class TeamTests : AppTest {
 		Team("Alpha", "opened", "FR", Player("Ann", 900), Player("Al", 50));
 		Team("Delta", "opened", "W", Player("Dan", 10));
 		Team("Beta", "opened", "W", Player("Bob", 500));
+		SeasonEndsIn(2 * 86400 + 3 * 3600 + 30);
 		Open();
 		menu.OpenPanel(SocialMenu.TOP_TEAMS);
 		FGScrollList list = top.topTeamsPanel.scroller;
@@ -321,14 +330,12 @@ public class TeamTests : AppTest {
 		Assert.Equal(new[] { "1. Alpha 950", "2. Beta 500", "3. Gamma 100", "4. Delta 10" }, Shown<TopTeamBar>(list).Select(b => b.rankText.text + " " + b.teamNameText.text + " " + b.scoreText.text));
 		Assert.Equal(new[] { Color.red, Color.white }, new[] { Shown<TopTeamBar>(list)[0].backgroundImage.color, Shown<TopTeamBar>(list)[3].backgroundImage.color });
 
-		// Nothing in the app sets the season's end (SeasonDatas.Update is empty): it is set here as its data.
-		SeasonDatas.instance.end = App.GetServerTime() + 2 * 86400 + 3 * 3600 + 30;
-		EngineHost.Frame();
+		// The season's end comes from the server with the data load; its next update finds the last day.
 		Assert.StartsWith("2d 3h", top.topTeamsPanel.seasonCountdown.text);
 		Assert.Equal(Color.white, top.topTeamsPanel.seasonCountdown.color);
-		SeasonDatas.instance.end = App.GetServerTime() + 30;
-		EngineHost.Frame();
-		Assert.Matches("^[0-9]+s$", top.topTeamsPanel.seasonCountdown.text);
+		SeasonEndsIn(30);
+		SeasonDatas.instance.Update();
+		RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(top.topTeamsPanel.seasonCountdown.text, "^[0-9]+s$"));
 		Color alert = top.topTeamsPanel.seasonCountdown.color;
 		Assert.Equal((1f, 0f, 0f), (alert.r, alert.g, alert.b));
 

@@ -1,6 +1,7 @@
 // Missing project class, written from its callers: the scene's manager. It sets the gateway up from its
-// config, drives the login through ConnectManager, then loads the texts in the player's language, and keeps
-// the back functions of the open popups (the back key runs the top one).
+// config, drives the login through ConnectManager (a failed one is tried again), then loads the texts in the
+// player's language, follows the maintenance flags of the gateway's replies, and keeps the back functions of the
+// open popups (the back key runs the top one).
 using UnityEngine;
 using System;
 using System.Collections;
@@ -48,6 +49,9 @@ public class GameManager : MonoBehaviour {
 		Messenger.AddListener<BackFunction>(ADD_POPUP_BACK_FUNCTION, AddBackFunction);
 		Messenger.AddListener(REMOVE_POPUP_BACK_FUNCTION, RemoveBackFunction);
 		Messenger.AddListener<string>(LOG_IN_CONSOLE_GAME_MANAGER, LogInConsole);
+		// Every gateway reply reports the maintenance flags, so a change is heard while the app runs.
+		FGateway.SetResponseCallbackListener("maintenance_game", value => SetMaintenance(bool.Parse(value.ToString()), socialIsLocked));
+		FGateway.SetResponseCallbackListener("maintenance_social", value => SetMaintenance(gameIsLocked, bool.Parse(value.ToString())));
 	}
 
 	void OnDestroy() {
@@ -56,10 +60,15 @@ public class GameManager : MonoBehaviour {
 		Messenger.RemoveListener<string>(LOG_IN_CONSOLE_GAME_MANAGER, LogInConsole);
 	}
 
-	void Update() {
-		// The popup's close broadcasts its removal, which takes the function off the stack.
-		if (Input.GetKeyDown(KeyCode.Escape) && backFunctions.Count > 0)
+	// The back key (the scene's SwipeDetector): the top popup's back function, unless its opener made it not
+	// closable by the client; true while a popup is open, as PopupManager.CloseByClient has it. The popup's close
+	// broadcasts its removal, which takes the function off the stack.
+	public bool Back() {
+		if (backFunctions.Count == 0)
+			return false;
+		if (PopupManager.current == null || PopupManager.current.IsClosableByClient())
 			backFunctions[backFunctions.Count - 1]();
+		return true;
 	}
 
 	void AddBackFunction(BackFunction back) {
@@ -126,21 +135,30 @@ public class GameManager : MonoBehaviour {
 	IEnumerator CoroutineConnect(Hashtable args) {
 		// One frame first, so that a device id the caller sets right after this call goes with the login.
 		yield return null;
-		connectManager.Connect(args);
+		// A copy: Connect adds the login's fields to the table it gets, and a retry starts from the caller's.
+		connectManager.Connect((Hashtable)args.Clone());
 		while (connectManager.IsConnecting())
 			yield return null;
 		connected = connectManager.IsConnected();
 		connecting = false;
-		if (connected)
+		if (connected) {
 			OnConnected(connectManager.GetResult());
+		} else {
+			// Tried again while App's retry popup waits its 5 seconds.
+			yield return new WaitForSeconds(3f);
+			StartCoroutineConnect(args);
+		}
 	}
 
 	// The login reply gives the language of the texts and the optional maintenance flags.
 	void OnConnected(Hashtable result) {
 		if (result.ContainsKey("lang"))
 			TextManager.LoadText(true, retrieveLang(result), config.url_root, GetPlayerID());
-		bool game = result.ContainsKey("maintenance_game") && bool.Parse(result["maintenance_game"].ToString());
-		bool social = result.ContainsKey("maintenance_social") && bool.Parse(result["maintenance_social"].ToString());
+		SetMaintenance(result.ContainsKey("maintenance_game") && bool.Parse(result["maintenance_game"].ToString()),
+			result.ContainsKey("maintenance_social") && bool.Parse(result["maintenance_social"].ToString()));
+	}
+
+	void SetMaintenance(bool game, bool social) {
 		if (game != gameIsLocked) {
 			gameIsLocked = game;
 			Messenger.Broadcast<bool>(ON_MAINTENANCE_GAME_CHANGE, game);

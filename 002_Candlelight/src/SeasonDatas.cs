@@ -1,5 +1,7 @@
+using System.Collections;
+
 /// <summary>
-/// Season bounds, both 0 until set; Update does nothing at present.
+/// Season bounds, both 0 until Update gets them from the server.
 /// </summary>
 public class SeasonDatas{
 
@@ -24,5 +26,14 @@ public class SeasonDatas{
 
     public void Update()
     {
+        FGateway.ExecuteWithCallback("DataLoader_getSeasonDatas", new Hashtable(), (_result) => {
+            Hashtable resultH = _result as Hashtable;
+            if (resultH != null && resultH.ContainsKey("season"))
+            {
+                Hashtable season = resultH["season"] as Hashtable;
+                start = season.getInt("start");
+                end = season.getInt("end");
+            }
+        });
     }
 }

@@ -80,6 +80,8 @@ public class SocialPlayer : MonoBehaviour {
 				if (success) mailboxUnreadsCount = nbUnreads;
 				unreadsPulled = true;
 			});
+			// The mailbox badge follows each pull.
+			if (MessageWindow.instance != null) MessageWindow.instance.inboxPanel.RefreshBadge();
 			while (!teamPulled || !unreadsPulled) yield return null;
 			yield return new WaitForSeconds(pullInfoDelay);
 		}

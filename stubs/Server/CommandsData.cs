@@ -8,7 +8,7 @@ public static partial class Commands {
 	// Everything the app loads at start. Fields the app re-parses with JSON.Parse(x.ToString()) go as JSON text.
 	public static object DataLoader_getAllData(Call c) {
 		Store s = c.Store;
-		Hashtable d = H("gddefines", c.Server.Defines(), "time", Store.Now(), "season", s.Season(),
+		Hashtable d = H("gddefines", c.Server.Defines(), "time", Store.Now(),
 			"cartes", Json.Write(s.Cards), "allowed_cards", Json.Write(s.Data["allowed_cards"]),
 			"textes", Json.Write(s.Data["textes"]), "aggregats_all", Json.Write(s.Data["aggregats"]),
 			"image_versions", s.Data["image_versions"], "localizations", s.Data["localizations"]);
@@ -32,6 +32,10 @@ public static partial class Commands {
 			d["decks_clan"] = Json.Write(new ArrayList { H("slot", 1, "cards", c.Player.Deck) });
 		}
 		return H("success", true, "data", d);
+	}
+
+	public static object DataLoader_getSeasonDatas(Call c) {
+		return H("success", true, "season", c.Store.Season());
 	}
 
 	public static object DataLoader_getFragmentDatas(Call c) {

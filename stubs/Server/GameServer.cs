@@ -97,7 +97,13 @@ public class GameServer {
 		call.DeviceId = call.Args["device_id"] as string;
 		lock (Store) {
 			call.Player = Store.FindPlayer(call.DeviceId);
-			return Run(typeof(Commands), command, call);
+			object reply = Run(typeof(Commands), command, call);
+			if (reply is Hashtable) {
+				reply = ((Hashtable)reply).Clone();
+				((Hashtable)reply)["maintenance_game"] = Store.MaintenanceGame;
+				((Hashtable)reply)["maintenance_social"] = Store.MaintenanceSocial;
+			}
+			return reply;
 		}
 	}
 

@@ -51,6 +51,7 @@ public class Store {
 	public Dictionary<string, int> Sessions = new Dictionary<string, int>();
 	public Hashtable Cards = new Hashtable();      // card id (string) -> full card object
 	public Hashtable Texts;                        // lang -> {key: text} for i18n/toXML.php
+	public bool MaintenanceGame, MaintenanceSocial;  // the operator's switches, reported with every old-gateway reply
 	int nextId = 1;
 
 	public Store(string dataFile) {
