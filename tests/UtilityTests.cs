@@ -71,7 +71,8 @@ public class UtilityTests : AppTest {
 		Assert.Throws<ArgumentException>(() => GatewayMessage.UnserializeNewInstance(new Hashtable { { "team", 4 } }));
 	}
 
-	// J41: a unix time stamp in seconds; a device UID in the 8-4-4-4-12 form, the same on every call.
+	// J41: a unix time stamp in seconds; a device UID in the 8-4-4-4-12 form, the same on every call; on Android
+	// another product's folder is the app's package folder with its last part swapped.
 	[Fact]
 	public void TimeStampAndDeviceUid() {
 		Assert.InRange(TimeUtils.GetTimeStamp(), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 2, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2);
@@ -81,6 +82,8 @@ public class UtilityTests : AppTest {
 		Assert.Equal(36, uid.Length);
 		Assert.Equal("----", "" + uid[8] + uid[13] + uid[18] + uid[23]);
 		Assert.Equal(uid, again);
+		EngineHost.PersistentDataPath = dataPath + "/Android/data/a.b.c/files";
+		Assert.Equal(dataPath + "/Android/data/a.b.d", FileUtils.GetExternalProductPath("d"));
 	}
 
 	// J41: tab buttons of a CustomToggleGroup: a press shows its tab only and plays the pressed pose on it, the

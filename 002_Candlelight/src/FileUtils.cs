@@ -47,8 +47,8 @@ public static class FileUtils
 		{
 			// "/Android/data/air.com.evlanor.eredanbattle/files"
 			string[] folders = UnityEngine.Application.persistentDataPath.Split('/');
-			// The last segment is split on '.' and only its final part is replaced.
-			string[] subFolders = folders[folders.Length - 1].Split('.');
+			// The package folder (before "files") is split on '.' and only its final part is replaced.
+			string[] subFolders = folders[folders.Length - 2].Split('.');
 			string subFolder = subFolders[subFolders.Length-1];
 
 			string path = UnityEngine.Application.persistentDataPath;
