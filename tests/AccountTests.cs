@@ -63,6 +63,7 @@ public class AccountTests : AppTest {
 			popup.inputField.text = bad;
 			Click(popup.confirmButton);
 			Assert.Equal(Color.red, popup.messageText.color);
+			Assert.Equal("This nickname is too short or too long (at least 3 characters).", popup.messageText.text);
 		}
 		popup.SetMessage("", Color.white);
 		popup.inputField.text = "taken";
