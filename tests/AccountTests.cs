@@ -85,7 +85,8 @@ public class AccountTests : AppTest {
 	}
 
 	// J4: a refused first sign-in falls back to a plain login; the game-services button then signs in to a service
-	// linked to another account: the player accepts it, types CONFIRM, the account is replaced and the scene reloads.
+	// linked to another account: the player accepts it, types CONFIRM, the account is replaced and the scene reloads,
+	// where the service, still signed in, signs the new scene in too: "Link a device" opens.
 	[Fact]
 	public void GameServicesConflictLoadsOtherAccount() {
 		ConnectManager cm = Scene();
@@ -128,6 +129,9 @@ public class AccountTests : AppTest {
 		Login(FGateway.GetDeviceID());
 		Assert.Equal(other.Id, GameManager.instance.GetPlayerID());
 		Assert.Equal(other.Token, FGateway.GetDeviceID());
+		GameManager.instance.connectManager.InitGameServices();
+		GameManager.instance.connectManager.Associate();
+		Assert.IsType<PopupMultiChoices>(PopupManager.current);
 		NoScriptErrors();
 	}
 

@@ -19,12 +19,10 @@ public static class MobileGameServices {
 		return SignInStandIn.GameServicesAccount != null;
 	}
 
-	// Does nothing while signed in. A sign-in broadcasts the portal and its account id; a refused interactive
+	// A sign-in, or one while already signed in, broadcasts the portal and its account id; a refused interactive
 	// sign-in (the prompt of a first launch) is broadcast as cancelled.
 	public static void SignIn(bool interactive) {
-		if (IsSignedIn())
-			return;
-		string account = SignInStandIn.SignInGameServices();
+		string account = IsSignedIn() ? SignInStandIn.GameServicesAccount : SignInStandIn.SignInGameServices();
 		if (account == null) {
 			Debug.Log("[MobileGameServices] sign-in refused (interactive " + interactive + ")");
 			if (interactive)
