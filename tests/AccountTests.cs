@@ -135,15 +135,27 @@ public class AccountTests : AppTest {
 		NoScriptErrors();
 	}
 
-	// J5 (new device): signed in to its game service, the player picks "new device", types the old device's code: a
-	// wrong one is refused and offers a retry, the right one names the account, which replaces this one.
+	// J5: on the old device, signed in to its game service, the player picks "old device", then "another device": the
+	// popup shows a code. On the new device, signed in to its own service, the player picks "new device", types the
+	// code: a wrong one is refused and offers a retry, the right one names the account, which replaces this one.
 	[Fact]
 	public void LinkCodeLoadsOldDeviceAccount() {
 		ConnectManager cm = Scene();
 		PlayerRec old = server.Store.CreatePlayer("old-device");
 		old.Nickname = "Bob";
 		old.Rank = 12;
-		string code = (string)((Hashtable)Commands.AccountGateway_checkAndCreateKey(new Call { Store = server.Store, Player = old }))["key"];
+		Login("old-device");
+		SignInStandIn.AllowGameServices("gc-old");
+		cm.InitGameServices();
+		RunUntil(() => "gc-old".Equals(old.Portals["GooglePlay"]));
+		cm.Associate();
+		Choose("This is the old device");
+		Choose("Another device");
+		RunUntil(() => PopupManager.current is PopupCodeGenerated);
+		string code = ((PopupCodeGenerated)PopupManager.current).displayCode.text;
+
+		SignInStandIn.AllowGameServices(null);
+		cm = Scene();
 		Login("device-j5");
 		PlayerRec me = server.Store.FindPlayer(FGateway.GetDeviceID());
 		SignInStandIn.AllowGameServices("gc-new");
@@ -151,8 +163,7 @@ public class AccountTests : AppTest {
 		RunUntil(() => "gc-new".Equals(me.Portals["GooglePlay"]));
 
 		cm.Associate();
-		PopupMultiChoices choices = Assert.IsType<PopupMultiChoices>(PopupManager.current);
-		Click(System.Array.Find(choices.panelButton.GetComponentsInChildren<Button>(), b => b.GetComponentInChildren<Text>().text == "This is the new device"));
+		Choose("This is the new device");
 		EnterCode("ABCDEFGHJKLM");
 		RunUntil(() => PopupManager.current is PopupAlertMultiText);
 		PopupAlertMultiText wrong = (PopupAlertMultiText)PopupManager.current;
@@ -174,6 +185,12 @@ public class AccountTests : AppTest {
 		Login(FGateway.GetDeviceID());
 		Assert.Equal(old.Id, GameManager.instance.GetPlayerID());
 		NoScriptErrors();
+	}
+
+	// The player taps the choice of the multi-choice popup with this label.
+	static void Choose(string label) {
+		PopupMultiChoices choices = Assert.IsType<PopupMultiChoices>(PopupManager.current);
+		Click(System.Array.Find(choices.panelButton.GetComponentsInChildren<Button>(), b => b.GetComponentInChildren<Text>().text == label));
 	}
 
 	// The player opens the keyboard of the code popup, types and closes it, then taps Okay.

@@ -669,6 +669,7 @@ public class ConnectManager : MonoBehaviour {
 	void LinkOldDevice()
 	{
 		Dictionary<string, UnityEngine.Events.UnityAction> buttons = new Dictionary<string, UnityEngine.Events.UnityAction> ();
+		buttons.Add(TextManager.Tr("_TXT_ANOTHER_DEVICE", "Another device"), LinkToAnotherDevice);
 		
 		newOrOldDevice = PopupMultiChoices.Show(
 			TextManager.Tr("_TXT_LINK_DEVICE", "Link a device"),
