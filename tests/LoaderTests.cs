@@ -65,10 +65,12 @@ public class LoaderTests : AppTest {
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	// J32: the menu's shop button opens the shop, one row per booster with its image downloaded and cached.
+	// J32: the menu's shop button opens the shop, one row per booster with its image downloaded and cached; reopened
+	// with fewer boosters, the old rows go.
 	[Fact]
 	public void ShopListsBoostersWithImages() {
-		Boot().transform.Find("ShopButton").GetComponent<Button>().onClick.Invoke();
+		Button shopButton = Boot().transform.Find("ShopButton").GetComponent<Button>();
+		shopButton.onClick.Invoke();
 		Transform rows = Menu.transform.Find("Shop/Scroll/Viewport/Content");
 		RunUntil(() => rows.childCount == 2 && PlayerPrefs.HasKey("boosters/1") && PlayerPrefs.HasKey("boosters/2")
 			&& rows.GetChild(0).GetChild(0).GetComponent<Image>().sprite.texture.width == 1 && rows.GetChild(1).GetChild(0).GetComponent<Image>().sprite.texture.width == 1);
@@ -78,6 +80,11 @@ public class LoaderTests : AppTest {
 			Assert.True(File.Exists(Path.Combine(dataPath, "boosters", (i + 1) + ".png")));
 			Assert.Equal("1", PlayerPrefs.GetString("boosters/" + (i + 1)));
 		}
+
+		Menu.transform.Find("Shop").gameObject.SetActive(false);
+		lock (server.Store) ((System.Collections.ArrayList)server.Store.Data["boosters"]).RemoveAt(1);
+		shopButton.onClick.Invoke();
+		RunUntil(() => rows.childCount == 1);
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -28,7 +28,7 @@ public class GenerateShopCycle : MonoBehaviour
         //destroy old
         for (int i = 1; i < list.childCount; i++)
         {
-            Destroy(list.GetChild(i));
+            DestroyImmediate(list.GetChild(i--).gameObject);
         }
         Debug.Log(datas[0].Count);
         for (int i = 0; i < datas[0].Count; i++)
