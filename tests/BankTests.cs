@@ -4,8 +4,9 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 public class BankTests : AppTest {
-	// J33: the bank panel lists the billing store's products; an unpaid purchase fails; a delivered one is sent to the
-	// billing server, which refuses the receipt, and the bank then refreshes the player and reports completion.
+	// J33: the bank panel lists the game server's products as the billing store prices them, with the server's hard
+	// amount and promo; an unpaid purchase fails; a delivered one is sent to the billing server, which refuses the
+	// receipt, and the bank then refreshes the player and reports completion.
 	[Fact]
 	public void StoreListsProductsAndPurchasesEndUnpaidOrRefused() {
 		EredanGameManager gm = TestScene.GameManager();
@@ -23,6 +24,8 @@ public class BankTests : AppTest {
 		BankProduct[] rows = store.list.GetComponentsInChildren<BankProduct>();
 		Assert.Equal(new[] { "100 gems", "550 gems" }, System.Array.ConvertAll(rows, r => r.title.text));
 		Assert.Equal(new[] { "0,99 €", "4,99 €" }, System.Array.ConvertAll(rows, r => r.price.text));
+		Assert.Equal(new[] { "100", "550" }, System.Array.ConvertAll(rows, r => r.hard.text));
+		Assert.Equal(new[] { false, true }, System.Array.ConvertAll(rows, r => r.promo.activeSelf));
 
 		// Unpaid: the billing store declines, the bank's failure path closes the wait popup, nothing is pending.
 		rows[0].buyButton.onClick.Invoke();

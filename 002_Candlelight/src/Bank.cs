@@ -40,7 +40,13 @@ public class Bank : MonoBehaviour , IStoreListener
         this.siteID = _siteID;
         this.playerID = _playerID;
         Messenger.Broadcast<List<Hashtable>>(Bank.PURCHASE_READY, new List<Hashtable>());
-        UnityPurchasing.Initialize(this, ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()));
+        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        foreach (Hashtable product in _products)
+        {
+            productDict[(string)product["id"]] = product;
+            builder.AddProduct((string)product["id"], ProductType.Consumable);
+        }
+        UnityPurchasing.Initialize(this, builder);
     }
 
     public void OnInitialized(IStoreController controller, IExtensionProvider extensions)

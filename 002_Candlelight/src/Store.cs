@@ -12,7 +12,9 @@ public class Store : MonoBehaviour {
 
     void Start () {
         Messenger.AddListener<List<Hashtable>> (Bank.PURCHASE_READY, Init);
-        FindObjectOfType<Bank> ().Init (0, GameManager.instance.GetPlayerID (), null);
+        FGateway.ExecuteWithCallback ("BankGateway_getProducts", null, delegate (object data) {
+            FindObjectOfType<Bank> ().Init (0, GameManager.instance.GetPlayerID (), (ArrayList)((Hashtable)data)["products"]);
+        });
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
-// Stand-in for the game's data server: DataLoader_*, TextManager_* and ClanGateway_* of the old (ULIB) gateway.
+// Stand-in for the game's data server: DataLoader_*, TextManager_*, ClanGateway_* and BankGateway_* of the old (ULIB)
+// gateway.
 using System;
 using System.Collections;
 
@@ -42,6 +43,11 @@ public static partial class Commands {
 			list.Add(H("id", f["id"], "total_amount", amount, "needed_fragments", f["needed_fragments"]));
 		}
 		return H("success", true, "fragments", list, "last_donation", c.Player == null ? 0 : c.Player.LastDonation);
+	}
+
+	// The bank's products: the billing store's id, the hard currency it gives and whether it shows a promo.
+	public static object BankGateway_getProducts(Call c) {
+		return H("success", true, "products", c.Store.Data["bank_products"]);
 	}
 
 	// The numbered texts (card names, skills...), one {text_id, text} row each (keys that enumerate number first).

@@ -1,7 +1,8 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing, a store billing service): the types Bank.cs uses and the entry
-// UnityPurchasing.Initialize. The store is BillingStandIn: it lists its catalogue and answers every purchase
-// unpaid, unless a test's own call (BillingStandIn.DeliverNextPurchase) makes it deliver the next one. As Unity
-// IAP does, it answers the listener from a hidden object of its own, on a later frame.
+// UnityPurchasing.Initialize. The store is BillingStandIn: it lists the products the builder asks for that its
+// catalogue prices, and answers every purchase unpaid, unless a test's own call (BillingStandIn.DeliverNextPurchase)
+// makes it deliver the next one. As Unity IAP does, it answers the listener from a hidden object of its own, on a
+// later frame.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,7 @@ namespace UnityEngine.Purchasing {
 	public enum InitializationFailureReason { PurchasingUnavailable }
 	public enum PurchaseFailureReason { PaymentDeclined, ProductUnavailable }
 	public enum PurchaseProcessingResult { Complete }
+	public enum ProductType { Consumable }
 
 	public class ProductDefinition {
 		public string id { get; private set; }
@@ -67,11 +69,13 @@ namespace UnityEngine.Purchasing {
 
 	public class ConfigurationBuilder {
 		public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
+		internal readonly List<string> products = new List<string>();
+		public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(id); return this; }
 	}
 
 	public static class UnityPurchasing {
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) {
-			BillingStandIn.Open(listener);
+			BillingStandIn.Open(listener, builder);
 		}
 	}
 
@@ -89,12 +93,12 @@ namespace UnityEngine.Purchasing {
 			session.paid++;
 		}
 
-		internal static void Open(IStoreListener listener) {
+		internal static void Open(IStoreListener listener, ConfigurationBuilder builder) {
 			GameObject go = new GameObject("IAPUtil");
 			Object.DontDestroyOnLoad(go);
 			StoreSession s = session = go.AddComponent<StoreSession>();
 			s.listener = listener;
-			s.products = new ProductCollection(Catalogue.ConvertAll(p => new Product(p.definition, p.metadata)).ToArray());
+			s.products = new ProductCollection(Catalogue.FindAll(p => builder.products.Contains(p.definition.id)).ConvertAll(p => new Product(p.definition, p.metadata)).ToArray());
 			s.Later(() => {
 				if (s.products.all.Length == 0) listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
 				else listener.OnInitialized(s, s);
