@@ -82,7 +82,7 @@ public class PopupTests : AppTest {
 	}
 
 	// J34: the popups built from lists (choices, enum values, paragraphs), the connect popup, the asset-bundle
-	// popup (no bundle can load: it closes), and the social popup with its background catcher.
+	// popup (built around the bundle's object), and the social popup with its background catcher.
 	[Fact]
 	public void ListPopupsAndSocialPopup() {
 		TestScene.GameManager();
@@ -133,10 +133,17 @@ public class PopupTests : AppTest {
 		connect.Close();
 		EngineHost.Frame();
 
+		OtherPopupTemplateBehaviour.instance.defaultTemplate.defaultAssetBundle.scroller.gameObject.AddComponent<ScrollRect>();
 		AssetsBundlesDatas.instance.LoadExternal(new System.Collections.ArrayList { new System.Collections.Hashtable { { "name", "rules" }, { "version", 2 } } });
 		PopupAssetsBundles bundle = PopupAssetsBundles.Show("rules");
 		Assert.Same(bundle, PopupManager.current);
-		RunUntil(() => bundle == null);
+		RunUntil(() => bundle.content.childCount == 1);
+		Assert.Equal("rules(Clone)", bundle.content.GetChild(0).name);
+		Assert.Same(bundle.content.GetChild(0), bundle.scroller.GetComponent<ScrollRect>().content);
+		Assert.False(bundle.loadAnim.activeSelf);
+		Assert.Equal(new Vector2(1400, 732), bundle.popup.sizeDelta);
+		bundle.Close();
+		EngineHost.Frame();
 		Assert.True(PopupManager.current == null);
 		Assert.False(pm.GetBackground().gameObject.activeSelf);
 

@@ -1,5 +1,5 @@
-// Stand-in for the game's servers (not rebuilt): the HTTP gateways, i18n, images and bank callback on 127.0.0.1,
-// plus the SmartFox socket (SfsServer). Hosted by Program.cs or in-process by tests and start/.
+// Stand-in for the game's servers (not rebuilt): the HTTP gateways, i18n, images, asset bundles and bank callback on
+// 127.0.0.1, plus the SmartFox socket (SfsServer). Hosted by Program.cs or in-process by tests and start/.
 using System;
 using System.Collections;
 using System.IO;
@@ -11,6 +11,8 @@ namespace StandInServer;
 
 public class GameServer {
 	static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+	// A bundle's signature and nothing in it.
+	static readonly byte[] BlankBundle = Encoding.ASCII.GetBytes("UnityFS\0");
 
 	HttpServer http;
 	int sfsPort;
@@ -68,6 +70,7 @@ public class GameServer {
 		if (req.Field("class") != null && req.Field("method") != null) return Json200(OldGateway(req));
 		if (req.Field("action") != null) return NewGateway(req);
 		if (path.EndsWith(".png") || path.EndsWith(".jpg") || path.EndsWith(".jpeg")) return new HttpResponse { Body = BlankPng, ContentType = "image/png" };
+		if (path.EndsWith(".unity3d")) return new HttpResponse { Body = BlankBundle, ContentType = "application/octet-stream" };
 		Console.WriteLine("[server] 404 " + req.Method + " " + req.Path);
 		return HttpResponse.Text("not found", "text/plain", 404);
 	}

@@ -103,8 +103,8 @@ namespace UnityEngine {
 		public int bytesDownloaded { get { return job.observed ? job.bytes.Length : 0; } }
 		public Dictionary<string, string> responseHeaders { get { return job.observed ? job.headers : new Dictionary<string, string>(); } }
 		public ThreadPriority threadPriority { get; set; }
-		// No asset bundle format is read here.
-		public AssetBundle assetBundle { get { return null; } }
+		// No asset bundle format is read here: a download with a bundle's signature gives a blank placeholder bundle.
+		public AssetBundle assetBundle { get { return bytes.Length >= 7 && Encoding.ASCII.GetString(bytes, 0, 7) == "UnityFS" ? new AssetBundle() : null; } }
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public void Dispose() { job.Abort(); }
 	}
@@ -121,10 +121,10 @@ namespace UnityEngine {
 		}
 	}
 
-	// None is ever made (WWW.assetBundle is null), as no bundle can be read here.
+	// A blank placeholder (no bundle can be read here): a GameObject asked for is a blank UI object of that name.
 	public sealed class AssetBundle : Object {
-		AssetBundle() { }
-		public T LoadAsset<T>(string name) where T : Object { return null; }
+		internal AssetBundle() { }
+		public T LoadAsset<T>(string name) where T : Object { return typeof(T) == typeof(GameObject) ? (T)(Object)new GameObject(name, true, true) : null; }
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 }
