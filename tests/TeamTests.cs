@@ -246,11 +246,11 @@ public class TeamTests : AppTest {
 	}
 
 	// J17: from a member bar's popup the leader promotes, demotes and expels; handing the lead over (confirmed)
-	// makes the player an officer, whose popup then offers nothing on the new leader.
+	// makes the player an officer, whose popup then offers nothing on the new leader and promotes a member to officer.
 	[Fact]
 	public void ManageMembers() {
-		PlayerRec me = Player("Me", 10), bob = Player("Bob", 20), cid = Player("Cid", 5);
-		Team("Owls", "opened", "W", me, bob, cid);
+		PlayerRec me = Player("Me", 10), bob = Player("Bob", 20), cid = Player("Cid", 5), dan = Player("Dan", 1);
+		Team("Owls", "opened", "W", me, bob, cid, dan);
 		lock (server.Store) server.Store.MemberOf(bob.Id).RoleId = Role("officer");
 		Open(me);
 		Go(SocialMenu.MY_TEAM);
@@ -274,7 +274,7 @@ public class TeamTests : AppTest {
 		bar("Cid").ShowPopupInteraction();
 		press(1);
 		Popup<PopupAlertInputText>().confirmButton.onClick.Invoke();
-		RunUntil(() => Members().Length == 2);
+		RunUntil(() => Members().Length == 3);
 		Assert.Null(RoleOf(cid));
 		Assert.Contains(server.Store.Messages, m => m.Kind == "MessageText" && m.TargetPlayerId == cid.Id);
 
@@ -287,6 +287,10 @@ public class TeamTests : AppTest {
 		bar("Bob").ShowPopupInteraction();
 		Assert.False(SocialPopup.instance.uiPanel.gameObject.activeSelf);
 		Assert.Empty(actions());
+		bar("Dan").ShowPopupInteraction();
+		press(0);
+		RunUntil(() => bar("Dan").memberRoleText.text == "officer");
+		Assert.Equal(("officer", "officer"), (RoleOf(dan), RoleOf(me)));
 		NoErrors();
 	}
 

@@ -261,7 +261,7 @@ public static partial class Commands {
 		return best;
 	}
 
-	// Promoting to the actor's own role is only for the strongest role: the actor steps one role down.
+	// A promote may reach the actor's own role; the strongest role then gives its own and steps one role down.
 	public static object TeamGateway_promoteMember(Call c) {
 		MemberRec me, target;
 		string bad = Check(c, out me, out target);
@@ -269,8 +269,8 @@ public static partial class Commands {
 		Hashtable role = NextRole(c.Store, target.RoleId, true);
 		if (role == null) return Error("_TEAM_ERROR_NO_ROLE");
 		int power = (int)role["power"];
-		if (power > c.Store.Power(me) || (power == c.Store.Power(me) && NextRole(c.Store, me.RoleId, true) != null)) return Error("_TEAM_ERROR_NO_RIGHT");
-		if (power == c.Store.Power(me)) me.RoleId = (int)NextRole(c.Store, me.RoleId, false)["id"];
+		if (power > c.Store.Power(me)) return Error("_TEAM_ERROR_NO_RIGHT");
+		if (power == c.Store.Power(me) && NextRole(c.Store, me.RoleId, true) == null) me.RoleId = (int)NextRole(c.Store, me.RoleId, false)["id"];
 		target.RoleId = (int)role["id"];
 		return Envelope(H("member", MemberProxyObject(c.Store, target)));
 	}
