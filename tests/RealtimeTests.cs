@@ -172,6 +172,7 @@ public class RealtimeTests : AppTest {
 		Assert.Equal(alice.Id, (int)Heard("OnChallengeRemove")[0]);
 		RunUntil(() => Bars<MessageTeamChallengeBar>().Length == 0 && PopupManager.current == null);
 		Assert.True(Chat.createChallengeButton.gameObject.activeSelf);
+		Assert.True(Chat.requestSpellsButton.interactable);
 		Assert.False(social.GetIsWaitingChallenge());
 
 		mate.SendCreateChellenge("Duel me");

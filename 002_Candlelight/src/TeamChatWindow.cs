@@ -32,6 +32,7 @@ public class TeamChatWindow : SocialWindow {
 	private int lastMessageID;
 	private int unreadsCount;
 	private bool wasConnected;
+	private bool wasWaiting;
 
 	private static TeamChatWindow _instance;
 
@@ -44,11 +45,13 @@ public class TeamChatWindow : SocialWindow {
 	}
 
 	void Update() {
-		// The controls follow the connection: SocialBehaviour disables them when it drops, the window enables
-		// them again once logged in.
+		// The controls follow the connection and the waiting challenge: SocialBehaviour disables them when it
+		// drops or a challenge waits, the window enables them again once logged in and no challenge waits.
 		bool connected = SocialBehaviour.instance != null && SocialBehaviour.instance.IsConnected();
-		if (connected != wasConnected) {
+		bool waiting = SocialBehaviour.instance != null && SocialBehaviour.instance.GetIsWaitingChallenge();
+		if (connected != wasConnected || waiting != wasWaiting) {
 			wasConnected = connected;
+			wasWaiting = waiting;
 			if (connected) RefreshTeamChatWindow();
 		}
 		if (unreadsCount > 0 && IsChatShown()) MarkMessagesSeen();
