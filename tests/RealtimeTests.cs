@@ -152,7 +152,7 @@ public class RealtimeTests : AppTest {
 
 	// J12: Alice's challenge waits in the chat (not acceptable by herself) until she cancels it; Bob's challenge, accepted
 	// from its bar, makes both ready and launches the companion game; a clan game starts only with a clan deck of exactly
-	// 5 allowed cards.
+	// 5 allowed cards; after Alice's challenge accepted by Bob her controls come back.
 	[Fact]
 	public void ClanChallengesAndClanGame() {
 		Start(() => alice.Deck = new ArrayList(new[] { 101, 102, 201, 202, 401 }.Select((id, i) => new Hashtable { { "slot", i + 1 }, { "id", id } }).ToArray()));
@@ -195,6 +195,13 @@ public class RealtimeTests : AppTest {
 		social.StartGameClan();
 		Heard("OnChallengeReady", 1);
 		RunUntil(() => EngineHost.OpenedUrls.Count == 2);
+
+		social.CreateChallenge("Again?");
+		RunUntil(() => social.GetIsWaitingChallenge());
+		Assert.False(social.teamButton.interactable);
+		mate.SendAcceptChallenge(alice.Id);
+		RunUntil(() => EngineHost.OpenedUrls.Count == 3);
+		Assert.True(social.teamButton.interactable);
 		NoErrors();
 	}
 

@@ -427,6 +427,7 @@ public class SocialBehaviour : MonoBehaviour
 		Debug.Log("SocialBehaviour : OnChallengeReady");
 		Handheld.Vibrate();
 		isWaitingChallenge = false;
+		teamButton.interactable = true;
 		// The button state is reset before the arena starts, so returning from the match shows the
 		// create button again.
 		AppLauncher.StartEredanArena();
