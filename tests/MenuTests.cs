@@ -86,7 +86,7 @@ public class MenuTests : AppTest {
 	}
 
 	// J8: the launcher's unread badge, the social and account panels with the main menu, the waiting-opponent notice
-	// and the forum opened with the player's token.
+	// while a clan challenge waits, and the forum opened with the player's token.
 	[Fact]
 	public void LauncherNavigation() {
 		PlayerRec me = Player("Aldo", 0, true), friend = Player("Bea", 0, false);
@@ -116,10 +116,12 @@ public class MenuTests : AppTest {
 		Assert.Equal(-1, launch.currentOpenPanel);
 
 		GameObject[] notices = new[] { launch.navigationBarAccount, launch.navigationBarSocial }.Select(b => b.transform.Find("NotifHolder").GetChild(0).gameObject).ToArray();
-		launch.SetWaitingOpponentUIVisible(true, 1);
-		Assert.True(notices.All(n => n.activeSelf));
-		launch.SetWaitingOpponentUIVisible(false);
+		RunUntil(() => SocialBehaviour.instance.IsConnected());
+		SocialBehaviour.instance.CreateChallenge("Who dares?");
+		RunUntil(() => notices.All(n => n.activeSelf));
+		SocialBehaviour.instance.CancelChallenge();
 		Assert.True(notices.All(n => !n.activeSelf));
+		RunUntil(() => PopupManager.current == null);
 
 		launch.OpenForum();
 		Assert.IsType<PopupBlockAlert>(PopupManager.current);

@@ -152,7 +152,7 @@ public class RealtimeTests : AppTest {
 
 	// J12: Alice's challenge waits in the chat (not acceptable by herself) until she cancels it; Bob's challenge, accepted
 	// from its bar, makes both ready and launches the companion game; a clan game starts only with a clan deck of exactly
-	// 5 allowed cards; after Alice's challenge accepted by Bob her controls come back.
+	// 5 allowed cards; when Bob accepts Alice's challenge, her controls come back and the launcher's waiting notice goes.
 	[Fact]
 	public void ClanChallengesAndClanGame() {
 		Start(() => alice.Deck = new ArrayList(new[] { 101, 102, 201, 202, 401 }.Select((id, i) => new Hashtable { { "slot", i + 1 }, { "id", id } }).ToArray()));
@@ -196,12 +196,14 @@ public class RealtimeTests : AppTest {
 		Heard("OnChallengeReady", 1);
 		RunUntil(() => EngineHost.OpenedUrls.Count == 2);
 
+		GameObject notice = LaunchMenu.get_Instance().navigationBarSocial.transform.Find("NotifHolder").GetChild(0).gameObject;
 		social.CreateChallenge("Again?");
-		RunUntil(() => social.GetIsWaitingChallenge());
+		RunUntil(() => notice.activeSelf);
 		Assert.False(social.teamButton.interactable);
 		mate.SendAcceptChallenge(alice.Id);
 		RunUntil(() => EngineHost.OpenedUrls.Count == 3);
 		Assert.True(social.teamButton.interactable);
+		Assert.False(notice.activeSelf);
 		NoErrors();
 	}
 

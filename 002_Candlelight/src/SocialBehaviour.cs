@@ -160,6 +160,7 @@ public class SocialBehaviour : MonoBehaviour
 		TeamChatWindow.instance.createChallengeButton.interactable = false;
 		TeamChatWindow.instance.requestSpellsButton.interactable = false;
 		isWaitingChallenge = false;
+		LaunchMenu.get_Instance().SetWaitingOpponentUIVisible(false);
 		TeamChatWindow.instance.ResetLastMessageCounter();
 		this.ResetLastMessageCounter();
 		TeamChatWindow.instance.Clear();
@@ -396,6 +397,7 @@ public class SocialBehaviour : MonoBehaviour
 		TeamChatWindow.instance.requestSpellsButton.interactable = false;
 		TeamChatWindow.instance.ScrollDown(true);
 		isWaitingChallenge = true;
+		LaunchMenu.get_Instance().SetWaitingOpponentUIVisible(true, 1);
 	}
 
 	private void OnCreateChallengeFailed()
@@ -405,6 +407,7 @@ public class SocialBehaviour : MonoBehaviour
 		TeamChatWindow.instance.cancelChallengeButton.gameObject.SetActive(false);
 		TeamChatWindow.instance.infoTeamButton.interactable = true;
 		isWaitingChallenge = false;
+		LaunchMenu.get_Instance().SetWaitingOpponentUIVisible(false);
 	}
 
 	public void OnPrepareChallenge()
@@ -427,6 +430,7 @@ public class SocialBehaviour : MonoBehaviour
 		Debug.Log("SocialBehaviour : OnChallengeReady");
 		Handheld.Vibrate();
 		isWaitingChallenge = false;
+		LaunchMenu.get_Instance().SetWaitingOpponentUIVisible(false);
 		teamButton.interactable = true;
 		// The button state is reset before the arena starts, so returning from the match shows the
 		// create button again.
@@ -451,6 +455,7 @@ public class SocialBehaviour : MonoBehaviour
 		popup = PopupBlockAlert.Show("Canceling", string.Empty);
 		social.SendCancelChallenge();
 		isWaitingChallenge = false;
+		LaunchMenu.get_Instance().SetWaitingOpponentUIVisible(false);
 	}
 
 	public bool GetIsWaitingChallenge()
