@@ -152,7 +152,8 @@ public class RealtimeTests : AppTest {
 
 	// J12: Alice's challenge waits in the chat (not acceptable by herself) until she cancels it; Bob's challenge, accepted
 	// from its bar, makes both ready and launches the companion game; a clan game starts only with a clan deck of exactly
-	// 5 allowed cards; when Bob accepts Alice's challenge, her controls come back and the launcher's waiting notice goes.
+	// 5 allowed cards; when Bob accepts Alice's challenge, her controls come back and the launcher's waiting notice goes;
+	// the game's reported result shows in the team's chat, live and after a relaunch.
 	[Fact]
 	public void ClanChallengesAndClanGame() {
 		Start(() => alice.Deck = new ArrayList(new[] { 101, 102, 201, 202, 401 }.Select((id, i) => new Hashtable { { "slot", i + 1 }, { "id", id } }).ToArray()));
@@ -204,6 +205,20 @@ public class RealtimeTests : AppTest {
 		RunUntil(() => EngineHost.OpenedUrls.Count == 3);
 		Assert.True(social.teamButton.interactable);
 		Assert.False(notice.activeSelf);
+
+		MessageRec result;
+		lock (server.Store) (result = server.Store.AddMessage("TeamChallengeResult", 0, 0, team.Id, "")).Fields =
+			new Hashtable { { "owner_id", alice.Id }, { "owner_score", 3 }, { "opponent_id", bob.Id }, { "opponent_score", 1 } };
+		server.Sfs.TeamMessageAdded(result);
+		MessageTeamChallengeResultBar bar = Until(() => Bars<MessageTeamChallengeResultBar>().SingleOrDefault());
+		Assert.Equal(new[] { "Alice Vs Bob", "Alice won 3 - 1 !" }, new[] { bar.sourcePlayerNameText.text, bar.messageText.text });
+		Assert.IsType<MessageTeamChallengeResultProxy>(((MessageProxy[])Heard("OnReceiveTeamMessages", 4)[0]).Single());
+		NoErrors();
+		EngineHost.Reset();
+		EngineHost.InstalledPackages.Add(AppLauncher.package);
+		AppScene.Build(server);
+		RunUntil(() => SocialBehaviour.instance.IsConnected(), 60);
+		Assert.Equal("Alice won 3 - 1 !", Until(() => Bars<MessageTeamChallengeResultBar>().SingleOrDefault()).messageText.text);
 		NoErrors();
 	}
 

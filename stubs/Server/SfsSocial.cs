@@ -10,8 +10,9 @@ namespace StandInServer;
 public partial class SfsServer {
 	readonly List<Session> clanPvpQueue = new List<Session>();
 
-	// Store kinds of the messages kept here (MessageTeamRequest comes from TeamGateway_sendRequestToTeam).
-	const string TEAM_TEXT = "TeamText", TEAM_CHALLENGE = "TeamChallenge", TEAM_REQUEST = "MessageTeamRequest", REQUEST_ENTITY = "RequestEntity";
+	// Store kinds of the messages kept here (MessageTeamRequest comes from TeamGateway_sendRequestToTeam,
+	// TeamChallengeResult from the game's report of a clan game).
+	const string TEAM_TEXT = "TeamText", TEAM_CHALLENGE = "TeamChallenge", TEAM_REQUEST = "MessageTeamRequest", REQUEST_ENTITY = "RequestEntity", TEAM_CHALLENGE_RESULT = "TeamChallengeResult";
 	const int HISTORY = 50;
 
 	void Social(Session s, string cmd, SfsObj p) {
@@ -47,13 +48,14 @@ public partial class SfsServer {
 		if (SessionsOf(s.Player).Count == 0) CancelChallenge(s.Player);
 	}
 
-	// A team message added elsewhere (a team request sent through the gateway) reaches the team's chat at once.
+	// A team message added elsewhere (a team request sent through the gateway, a clan game's result reported by the
+	// game) reaches the team's chat at once.
 	public void TeamMessageAdded(MessageRec m) {
 		lock (Store) PushMessage(m);
 	}
 
 	static bool InChat(MessageRec m) {
-		return m.Kind == TEAM_TEXT || m.Kind == TEAM_REQUEST && m.State != "canceled" || m.Kind == TEAM_CHALLENGE && m.State == "pending" || m.Kind == REQUEST_ENTITY && m.State != "closed";
+		return m.Kind == TEAM_TEXT || m.Kind == TEAM_REQUEST && m.State != "canceled" || m.Kind == TEAM_CHALLENGE && m.State == "pending" || m.Kind == REQUEST_ENTITY && m.State != "closed" || m.Kind == TEAM_CHALLENGE_RESULT;
 	}
 
 	void PushMessage(MessageRec m) {
@@ -274,6 +276,12 @@ public partial class SfsServer {
 			proxy = "MessageTeamChallengeProxy";
 			message = Message("Message", m, null);
 			own.Put("owner_player_id", m.OwnerId).Put("owner_player_name", Nickname(m.OwnerId)).Put("text", m.Text).Put("time", m.Time);
+			break;
+		case TEAM_CHALLENGE_RESULT:
+			proxy = "MessageTeamChallengeResultProxy";
+			message = Message("Message", m, null);
+			own.Put("owner_name", Nickname((int)m.Fields["owner_id"])).Put("owner_score", m.Fields["owner_score"])
+				.Put("opponent_name", Nickname((int)m.Fields["opponent_id"])).Put("opponent_score", m.Fields["opponent_score"]);
 			break;
 		case TEAM_REQUEST:
 			proxy = "MessageTeamRequestProxy";
