@@ -150,12 +150,10 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 
-	// The login reply gives the language of the texts and the optional maintenance flags.
+	// The login reply gives the language of the texts (its maintenance flags reach the response listeners).
 	void OnConnected(Hashtable result) {
 		if (result.ContainsKey("lang"))
 			TextManager.LoadText(true, retrieveLang(result), config.url_root, GetPlayerID());
-		SetMaintenance(result.ContainsKey("maintenance_game") && bool.Parse(result["maintenance_game"].ToString()),
-			result.ContainsKey("maintenance_social") && bool.Parse(result["maintenance_social"].ToString()));
 	}
 
 	void SetMaintenance(bool game, bool social) {
