@@ -54,14 +54,17 @@ public class InboxTests : AppTest {
 		return MessageWindow.instance.inboxPanel;
 	}
 
-	// Opens the mailbox window and waits for the inbox to load; returns its rows, top first.
+	// Opens the mailbox window and waits for the inbox to load (the placeholder or rows; the social pull also
+	// sets the badge); returns its rows, top first.
 	static List<MessageBarItem> Open(InboxPanel inbox) {
+		System.Func<List<MessageBarItem>> rows = () => inbox.inboxScrollList.listScroller.listItemContainer.GetComponentsInChildren<MessageBarItem>().ToList();
 		inbox.emptyInbox.SetActive(false);
-		inbox.notifMessage.SetActive(true);
-		MessageWindow.instance.Show();
-		RunUntil(() => !inbox.notifMessage.activeSelf);
+		inbox.inboxScrollList.LoadData(new System.Collections.ArrayList());
 		EngineHost.Frame();
-		return inbox.inboxScrollList.listScroller.listItemContainer.GetComponentsInChildren<MessageBarItem>().ToList();
+		MessageWindow.instance.Show();
+		RunUntil(() => inbox.emptyInbox.activeSelf || rows().Count > 0);
+		EngineHost.Frame();
+		return rows();
 	}
 
 	static T Bar<T>(MessageBarItem row) where T : Component {

@@ -178,12 +178,12 @@ public class MenuTests : AppTest {
 			Assert.Null(PopupManager.current);
 			back();
 			Assert.Equal("Quitting", Popup<PopupConfirm>().GetTitle());
-			PopupConfirm quit = Popup<PopupConfirm>();
 			back();
-			// The question is not closable by the client: it stays on the back key, and is not asked again.
-			Assert.Same(quit, PopupManager.current);
-			Assert.Single(Object.FindObjectsOfType<PopupConfirm>());
-			quit.positiveButton.onClick.Invoke();
+			// The key answers the question "No" and closes it; asked again, "Yes" quits.
+			Assert.Null(PopupManager.current);
+			Assert.Empty(Object.FindObjectsOfType<PopupConfirm>());
+			back();
+			Popup<PopupConfirm>().positiveButton.onClick.Invoke();
 			Assert.Equal(new[] { "Quit" }, EngineHost.ExternalCalls);
 
 			menu.ForceOpenPanel(SocialMenu.CHAT_TEAM);

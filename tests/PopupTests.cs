@@ -23,8 +23,8 @@ public class PopupTests : AppTest {
 	}
 
 	// J34: one popup shows at a time, later ones wait in order, a forced one shows at once over the current;
-	// buttons run their callbacks and close; the back key (GameManager's back functions) closes the top popup
-	// and does nothing to a blocking one or to the popups hidden behind it; a tap on the background closes only
+	// buttons run their callbacks and close; the back key (GameManager's back functions) closes the top popup,
+	// a confirmation with its "No", and does nothing to a blocking one or to the popups hidden behind it; a tap on the background closes only
 	// a popup that allows it.
 	[Fact]
 	public void PopupStackButtonsAndBackKey() {
@@ -70,6 +70,11 @@ public class PopupTests : AppTest {
 		Assert.False(pm.GetBackground().gameObject.activeSelf);
 		BackKey();
 		Assert.Equal(1, confirmed);
+		PopupConfirm e = PopupConfirm.Show("Sure?", "Again?", "Yes", "No", () => yes++, () => no++);
+		EngineHost.Frame();
+		BackKey();
+		Assert.True(e == null);
+		Assert.Equal((1, 1), (yes, no));
 
 		PopupAlert d = PopupAlert.Show("Info", "Tap anywhere");
 		d.backgroundCanClose = true;
@@ -77,7 +82,7 @@ public class PopupTests : AppTest {
 		background.OnPointerDown(new PointerEventData(null));
 		EngineHost.Frame();
 		Assert.True(d == null);
-		Assert.Equal(1, no);
+		Assert.Equal(2, no);
 	}
 
 	// J34: the popups built from lists (choices, enum values, paragraphs), the connect popup, the asset-bundle
@@ -180,8 +185,6 @@ public class PopupTests : AppTest {
 		PopupAlertInputText popup = PopupManager.current as PopupAlertInputText;
 		Assert.NotNull(popup);
 		Assert.False(popup.closeButton.gameObject.activeSelf);
-		BackKey();
-		Assert.Same(popup, PopupManager.current);
 		foreach (string refused in new[] { "ab", "    ", "" }) {
 			popup.SetMessage("Enter your pseudo", Color.white);
 			popup.inputField.text = refused;

@@ -254,12 +254,14 @@ public class TeamTests : AppTest {
 	}
 
 	// J17: from a member bar's popup the leader promotes, demotes and expels; handing the lead over (confirmed)
-	// makes the player an officer, whose popup then offers nothing on the new leader and promotes a member to officer.
+	// makes the player an officer, whose popup then offers nothing on the new leader and promotes a member to officer;
+	// the back key then goes back a panel.
 	[Fact]
 	public void ManageMembers() {
 		PlayerRec me = Player("Me", 10), bob = Player("Bob", 20), cid = Player("Cid", 5), dan = Player("Dan", 1);
 		Team("Owls", "opened", "W", me, bob, cid, dan);
 		lock (server.Store) server.Store.MemberOf(bob.Id).RoleId = Role("officer");
+		Input.touchSupported = true;   // the scene's back-key reader stays on
 		Open(me);
 		Go(SocialMenu.MY_TEAM);
 		Func<string, TeamMemberBar> bar = name => Shown<TeamMemberBar>(tw.infoPanel.fgScrollList).Single(b => b.memberNameText.text == name);
@@ -299,6 +301,10 @@ public class TeamTests : AppTest {
 		press(0);
 		RunUntil(() => bar("Dan").memberRoleText.text == "officer");
 		Assert.Equal(("officer", "officer"), (RoleOf(dan), RoleOf(me)));
+		Input.SetKey(KeyCode.Escape, true);   // the back key, no popup open
+		EngineHost.Frame();
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Equal(SocialMenu.HOME, menu.GetCurrentPanel());
 		NoErrors();
 	}
 

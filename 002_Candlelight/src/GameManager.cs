@@ -60,13 +60,15 @@ public class GameManager : MonoBehaviour {
 		Messenger.RemoveListener<string>(LOG_IN_CONSOLE_GAME_MANAGER, LogInConsole);
 	}
 
-	// The back key (the scene's SwipeDetector): the top popup's back function, unless its opener made it not
-	// closable by the client; true while a popup is open, as PopupManager.CloseByClient has it. The popup's close
-	// broadcasts its removal, which takes the function off the stack.
+	// The back key (the scene's SwipeDetector): the top popup's back function (each popup's CloseWithBackButton);
+	// true while a popup is open. The popup's close broadcasts its removal, which takes the function off the
+	// stack; with no popup open, functions left there are dropped and the key goes back a panel.
 	public bool Back() {
-		if (backFunctions.Count == 0)
+		if (PopupManager.current == null) {
+			backFunctions.Clear();
 			return false;
-		if (PopupManager.current == null || PopupManager.current.IsClosableByClient())
+		}
+		if (backFunctions.Count > 0)
 			backFunctions[backFunctions.Count - 1]();
 		return true;
 	}

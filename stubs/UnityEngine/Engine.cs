@@ -129,6 +129,7 @@ namespace UnityEngine {
 			ExternalCalls = new List<string>();
 			Errors = new List<string>();
 			Application.runInBackground = false;
+			Input.touchSupported = false;
 			Application.targetFrameRate = -1;
 			PlayerPrefs.Reload();
 		}
