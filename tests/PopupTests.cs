@@ -24,8 +24,8 @@ public class PopupTests : AppTest {
 
 	// J34: one popup shows at a time, later ones wait in order, a forced one shows at once over the current;
 	// buttons run their callbacks and close; the back key (GameManager's back functions) closes the top popup,
-	// a confirmation with its "No", and does nothing to a blocking one or to the popups hidden behind it; a tap on the background closes only
-	// a popup that allows it.
+	// a confirmation with its "No", and does nothing to a blocking one or to the popups hidden behind it; a tap
+	// on the background closes only a popup that allows it.
 	[Fact]
 	public void PopupStackButtonsAndBackKey() {
 		TestScene.GameManager();
