@@ -39,9 +39,7 @@ public static class AppScene {
 		SceneKit.Make<Datas_Aggregats>("Datas_Aggregats");
 		SoundManager sound = SceneKit.Make<SoundManager>("SoundManager");
 		sound.Sounds = new[] { Sound("click"), Sound("notif") };
-		SceneKit.Make<BasicPopupTemplateBehaviour>("PopupTemplates");
-		Label(SceneKit.Make<OtherPopupTemplateBehaviour>("OtherPopupTemplates").defaultTemplate.defaultMultiChoices.buttonToDuplicate.transform);
-		SceneKit.Make<ConnectionPopupTemplateBehaviour>("ConnectionPopupTemplates");
+		PopupTemplates();
 
 		Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
 		SceneKit.Make<PopupManager>("PopupManager", canvas);
@@ -106,6 +104,15 @@ public static class AppScene {
 		SceneKit.Make<PlayerProfile>("PlayerProfile", canvas);
 		new GameObject("EredanPlayer", typeof(RectTransform), typeof(Candlelight.UI.HyperText), typeof(EredanPlayer)).transform.SetParent(canvas, false);
 		new GameObject("TokenText", typeof(RectTransform), typeof(Text), typeof(TokenText)).transform.SetParent(canvas, false);
+	}
+
+	// The scene's popup templates (the popup tests build them alone).
+	public static void PopupTemplates() {
+		SceneKit.Make<BasicPopupTemplateBehaviour>("PopupTemplates");
+		OtherPopupTemplateBehaviour other = SceneKit.Make<OtherPopupTemplateBehaviour>("OtherPopupTemplates");
+		Label(other.defaultTemplate.defaultMultiChoices.buttonToDuplicate.transform);
+		other.defaultTemplate.defaultAssetBundle.scroller.gameObject.AddComponent<ScrollRect>();
+		SceneKit.Make<ConnectionPopupTemplateBehaviour>("ConnectionPopupTemplates");
 	}
 
 	static SoundManager.SoundInfo Sound(string name) {

@@ -11,14 +11,11 @@ public class AccountTests : AppTest {
 
 	static GameServicesLogButton gsButton;
 
-	// The scene's managers, popup templates (the multi-choice button template holds its label, as in the prefab) and
-	// the game-services button; registered as scene 0 and loaded as the player loads the first scene.
+	// The scene's managers, popup templates and the game-services button; registered as scene 0 and loaded as the
+	// player loads the first scene.
 	static void Objects() {
 		TestScene.GameManager();
 		TestScene.Popups();
-		GameObject label = EngineHost.Prefab("Text");
-		label.transform.SetParent(Object.FindObjectOfType<OtherPopupTemplateBehaviour>().defaultTemplate.defaultMultiChoices.buttonToDuplicate.transform, false);
-		label.AddComponent<Text>();
 		new GameObject("MessengerHelper").AddComponent<MessengerHelper>();
 		gsButton = SceneKit.Make<GameServicesLogButton>("GameServicesButton");
 		gsButton.gameObject.AddComponent<Button>().onClick.AddListener(gsButton.OnClick);

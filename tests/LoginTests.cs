@@ -27,9 +27,7 @@ static class TestScene {
 			Canvas canvas = SceneKit.Make<Canvas>("Canvas");
 			pm = SceneKit.Make<PopupManager>("PopupManager");
 			pm.popupParent = (RectTransform)canvas.transform;
-			SceneKit.Make<BasicPopupTemplateBehaviour>("BasicPopupTemplates");
-			SceneKit.Make<OtherPopupTemplateBehaviour>("OtherPopupTemplates");
-			SceneKit.Make<ConnectionPopupTemplateBehaviour>("ConnectionPopupTemplates");
+			AppScene.PopupTemplates();
 		});
 		return pm;
 	}

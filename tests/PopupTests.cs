@@ -91,8 +91,6 @@ public class PopupTests : AppTest {
 	public void ListPopupsAndSocialPopup() {
 		TestScene.GameManager();
 		PopupManager pm = TestScene.Popups();
-		Button choice = OtherPopupTemplateBehaviour.instance.defaultTemplate.defaultMultiChoices.buttonToDuplicate;
-		Part<Text>(choice, "Label");
 		PopupEnum en = BasicPopupTemplateBehaviour.instance.defaultTemplate.defaultEnum;
 		en.prefabEnumValue = Part<PopupEnumValue>(en, "Value");
 		en.prefabEnumValue.popupEnum = en;
@@ -137,7 +135,6 @@ public class PopupTests : AppTest {
 		connect.Close();
 		EngineHost.Frame();
 
-		OtherPopupTemplateBehaviour.instance.defaultTemplate.defaultAssetBundle.scroller.gameObject.AddComponent<ScrollRect>();
 		AssetsBundlesDatas.instance.LoadExternal(new System.Collections.ArrayList { new System.Collections.Hashtable { { "name", "rules" }, { "version", 2 } } });
 		PopupAssetsBundles bundle = PopupAssetsBundles.Show("rules");
 		Assert.Same(bundle, PopupManager.current);
