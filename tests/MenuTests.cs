@@ -175,6 +175,11 @@ public class MenuTests : AppTest {
 			menu.OpenPreviousPanel();
 			Assert.Equal(-1, menu.GetCurrentPanel());
 			Assert.False(menu.homeVisibleWindow.activeSelf);
+			// Back from a closed panel whose history is "none" empties the stack.
+			menu.OpenPanel(SocialMenu.HOME);
+			menu.CloseCurrentPanel();
+			menu.OpenPreviousPanel();
+			Assert.Equal(-1, menu.GetCurrentPanel());
 			Assert.Null(PopupManager.current);
 			back();
 			Assert.Equal("Quitting", Popup<PopupConfirm>().GetTitle());

@@ -159,10 +159,10 @@ public class SocialMenu : MonoBehaviour
         }
         else
         {
-            // OpenPanel pushes the panel being left, so the second Pop removes that entry and
-            // going back does not add history. If the popped id equals the current panel,
-            // OpenPanel returns without pushing and the extra Pop takes one more entry.
-            OpenPanel(previousPanels.Pop());
+            // ForceOpenPanel pushes the panel being left, even when the popped id equals the
+            // current panel, so the second Pop removes that entry and going back does not add
+            // history.
+            ForceOpenPanel(previousPanels.Pop());
             previousPanels.Pop();
         }
     }
