@@ -24,11 +24,14 @@ public class InteractionTests : AppTest {
 		public bool CanReceiveElement(DragAndDropManager m, DragAndDropElement e, DragAndDropReceiver r) { return !refuse; }
 	}
 
-	// Something under the drag panel that scrolls by drags of its own.
-	public class Pad : MonoBehaviour, IBeginDragHandler, IEndDragHandler {
+	// Something under the drag panel that scrolls by drags of its own, or is tapped.
+	public class Pad : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler {
 		public List<string> log;
 		public void OnBeginDrag(PointerEventData d) { log.Add("Pad begin"); }
 		public void OnEndDrag(PointerEventData d) { log.Add("Pad end"); }
+		public void OnPointerDown(PointerEventData d) { }
+		public void OnPointerUp(PointerEventData d) { }
+		public void OnPointerClick(PointerEventData d) { log.Add(name + " click"); }
 	}
 
 	static T Box<T>(string name, Transform parent, float x, float y, float w, float h) where T : Component {
@@ -48,14 +51,16 @@ public class InteractionTests : AppTest {
 	// J39: the EventSystem hands the panel's drags to DragAndDropManager. A card dragged over an accepting slot and a
 	// refusing lock stacked over it is dropped on the slot (the lock on top is only told); moved off the slot onto
 	// the lock alone and dropped there, the drag is cancelled; a card being dragged starts no second drag; a drag
-	// off any card goes to what lies beneath.
+	// off any card goes to what lies beneath, and so does a tap through a plain image on the panel.
 	[Fact]
 	public void DragOntoReceivers() {
 		List<string> log = new List<string>();
 		DragAndDropManager panel = null;
 		EngineHost.Build(() => {
 			SceneKit.Make<EventSystem>("EventSystem");
+			Box<Pad>("Key", null, 300, 400, 100, 100).log = log;
 			panel = Box<DragAndDropManager>("Panel", null, 0, 0, 1000, 1000);
+			Box<Image>("Glow", panel.transform, 300, 400, 100, 100);
 			Box<Pad>("Pad", panel.transform, -300, 300, 100, 100).log = log;
 			Box<DragAndDropReceiver>("Slot", panel.transform, 300, 100, 100, 100);
 			Box<DragAndDropReceiver>("Lock", panel.transform, 300, 20, 100, 100);
@@ -100,6 +105,10 @@ public class InteractionTests : AppTest {
 		panel.OnDrag(other);
 		panel.OnEndDrag(other);
 		Assert.Equal(new[] { "Pad begin", "Pad end" }, Heard());
+		PointerEventData tap = Pointer(4, 300, 400);
+		panel.OnPointerDown(tap);
+		panel.OnPointerUp(tap);
+		Assert.Equal(new[] { "Key click" }, Heard());
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -166,7 +175,7 @@ public class InteractionTests : AppTest {
 
 	// J40: FGScrollList stacks a row per item by the row's height and hears a row's click; with the outline
 	// optimisation a fast vertical scroll turns the rows' outlines off and a slow one on again, also for rows
-	// loaded while it is fast.
+	// loaded or shown again while it is fast.
 	[Fact]
 	public void ScrollListRowsAndOutlines() {
 		FGScrollList list = null;
@@ -207,6 +216,12 @@ public class InteractionTests : AppTest {
 		EngineHost.RunFor(0.1f);
 		Assert.Equal(new[] { "Moles", "Crows" }, Rows().Select(r => r.teamNameText.text));
 		Assert.Equal(new[] { false, false }, Outlines());
+		GameObject moles = Rows()[0].gameObject;
+		moles.SetActive(false);
+		moles.SetActive(true);
+		rect.velocity = new Vector2(0, 5);
+		EngineHost.Frame();
+		Assert.Equal(new[] { true, true }, Outlines());
 		Assert.Empty(EngineHost.Errors);
 	}
 

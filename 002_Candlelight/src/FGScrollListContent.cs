@@ -72,6 +72,7 @@ public class FGScrollListContent : MonoBehaviour
 			// waiting for the next change.
 			foreach (Outline outline in childRegistration.outlines)
 				outline.enabled = parentContent.outlineEnabled;
+			childRegistration.previousOutlinesState = parentContent.outlineEnabled;
 		}
 	}
 

@@ -98,7 +98,7 @@ namespace UnityEngine {
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
 	}
-	public struct RaycastHit { public Collider collider { get; set; } }
+	public struct RaycastHit { public Collider collider { get; set; } public float distance { get; set; } }
 	// No 3D world here: nothing is ever hit.
 	public static class Physics {
 		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }

@@ -56,8 +56,7 @@ namespace inferno {
 		{
 			if (redirectPointerDowns.ContainsKey (eventData.pointerId)) {
 				redirectPointerDowns [eventData.pointerId].SendMessage ("OnPointerUp", eventData, SendMessageOptions.DontRequireReceiver);
-				// Unlike ReDispatchEvent, this drops the topmost hit itself rather than only
-				// skipping this object, and it sends nothing.
+				// Like ReDispatchEvent, this skips this object, but it sends nothing.
 				GameObject targetUp = GetFuturDispatchTarget<IPointerUpHandler> ("OnPointerUp", eventData);
 				if (targetUp == redirectPointerDowns [eventData.pointerId]) {
 					redirectPointerDowns [eventData.pointerId].SendMessage ("OnPointerClick", eventData, SendMessageOptions.DontRequireReceiver);
@@ -111,8 +110,10 @@ namespace inferno {
 
 			//	send event to next
 			if (results.Count > 1) {
-				results.RemoveAt(0);
 				foreach (RaycastResult result in results) {
+					if (result.gameObject == this.gameObject) { //	skip self
+						continue;
+					}
 					T handler = result.gameObject.GetComponent<T> ();
 					if (handler != null) {
 						return result.gameObject;
@@ -236,6 +237,7 @@ namespace inferno {
 			}
 
 			RaycastHit[] hits= Physics.RaycastAll(ray);
+			Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 			if (hits.Length > 0) {
 				foreach (RaycastHit hit in hits) {
 					DragAndDropReceiver receiver = hit.collider.gameObject.GetComponent<DragAndDropReceiver> ();
@@ -297,6 +299,7 @@ namespace inferno {
 			}
 
 			RaycastHit[] hits= Physics.RaycastAll(ray);
+			Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 			if (hits.Length > 0) {
 				foreach (RaycastHit hit in hits) {
 					DragAndDropElement element = hit.collider.gameObject.GetComponent<DragAndDropElement> ();
