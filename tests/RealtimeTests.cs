@@ -126,7 +126,7 @@ public class RealtimeTests : AppTest {
 	}
 
 	// J11: Bob's line appears in Alice's chat, counted unread while she looks at another panel; opening the chat sends
-	// the last message seen; Alice's line reaches Bob.
+	// the last message seen; Alice's line reaches Bob, and shows in her chat on a half-transparent background.
 	[Fact]
 	public void TeamChatTravelsBothWaysAndMarksTheLastSeen() {
 		Start();
@@ -153,6 +153,7 @@ public class RealtimeTests : AppTest {
 		Assert.Equal("Hi Bob", ((MessageTextProxy)got.Single()).GetMessageText().GetText());
 		Assert.Equal("", Chat.inputField.text);
 		Until(() => Bars<MessageTextBar>().Length == 2 ? "" : null);
+		Assert.Equal(new[] { 1f, 128 / 255f }, Bars<MessageTextBar>().Select(b => b.backgroundImage.color.a).OrderBy(a => -a));
 		NoErrors();
 	}
 

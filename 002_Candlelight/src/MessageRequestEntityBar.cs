@@ -46,7 +46,7 @@ public class MessageRequestEntityBar : MessageBar {
 		if (EredanPlayer.nickname == ((MessageSignaturePlayer)messageRequestEntityProxy.GetSignature()).GetPlayerName())
 		{
 			if(backgroundImage != null){
-				backgroundImage.color = new Color(backgroundImage.color.r, backgroundImage.color.g, backgroundImage.color.b, 128);
+				backgroundImage.color = new Color(backgroundImage.color.r, backgroundImage.color.g, backgroundImage.color.b, 128 / 255f);
 				donateButton.gameObject.SetActive(false);
 			}
 		}

@@ -25,7 +25,7 @@ public class MessageTextBar : MessageBar
 		if (EredanPlayer.nickname == ((MessageSignaturePlayer)messageTextProxy.GetSignature()).GetPlayerName())
 		{
 			if(backgroundImage != null){
-				backgroundImage.color = new Color(backgroundImage.color.r, backgroundImage.color.g, backgroundImage.color.b, 128);
+				backgroundImage.color = new Color(backgroundImage.color.r, backgroundImage.color.g, backgroundImage.color.b, 128 / 255f);
 			}
 		}
 	}
