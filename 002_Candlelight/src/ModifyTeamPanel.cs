@@ -145,8 +145,10 @@ public class ModifyTeamPanel : SocialWindowPanel
     public void Confirm()
     {
         PopupBlockAlert popup = PopupBlockAlert.Show(TextManager.Tr("_POPUP_TEAM_UPDATE_CONTENT", "Updating the team ..."), string.Empty);
-        // The shown team object is changed before the server answers, so a failed update leaves
-        // these values on it.
+        // The shown team object is changed before the server answers; a failed update puts the
+        // old values back.
+        string description = team.GetDescription(), location = team.GetLocation(), type = team.GetTeamType();
+        int minimumScore = team.GetMinimumScoreRequirment();
         team.SetDescription(descriptionValueText.text);
         team.SetLocation(localizationDropdown.getSelectedCode());
         team.SetMinimumScoreRequirment(int.Parse(currencyRequirmentValueText.text));
@@ -159,7 +161,16 @@ public class ModifyTeamPanel : SocialWindowPanel
                 // The member list shown is kept, since the update returns only the team.
                 TeamWindow.instance.infoPanel.SetTeam(teamModified, TeamWindow.instance.infoPanel.GetCurrentMembers());
             }
+            else
+            {
+                team.SetDescription(description);
+                team.SetLocation(location);
+                team.SetMinimumScoreRequirment(minimumScore);
+                team.SetTeamType(type);
+            }
             popup.Close();
+            if (!success)
+                PopupAlert.Show(TextManager.Tr("_POPUP_TEAM_UPDATE_FAILED_TITLE", "Error"), TextManager.Tr(errors[0], TextManager.Tr("_POPUP_TEAM_UPDATE_FAILED_CONTENT", "Error updating the team")));
         });
     }
 }

@@ -26,6 +26,7 @@ public class Team {
 	public void SetLocation(string location) { this.location = location; }
 	public void SetTeamType(string type) { this.type = type; }
 	public void SetMinimumScoreRequirment(int minimumScore) { this.minimumScore = minimumScore; }
+	public void SetMembersCount(int membersCount) { this.membersCount = membersCount; }
 
 	public void Unserialize(Hashtable serialized) {
 		Hashtable inner = serialized["Team"] as Hashtable;

@@ -413,6 +413,9 @@ public class TeamInfoPanel : SocialWindowPanel {
 			}
 
 			popup.Close ();
+			if (!success) {
+				PopupAlert.Show (TextManager.Tr ("_POPUP_LEAVING_TEAM_FAILED_TITLE", "Error"), TextManager.Tr (error, TextManager.Tr ("_POPUP_LEAVING_TEAM_FAILED_DEFAULT_CONTENT", "Error leaving team")));
+			}
 		});
 	}
 	

@@ -148,11 +148,11 @@ public class TeamMemberBar : FGListItem {
 								}
 							}
 							if(success) {
-								int teamMembersCount = TeamWindow.instance.infoPanel.GetCurrentTeam().GetMembersCount();
-								// Decrements the displayed count locally from the cached team
-								// instead of refetching; the cached team count itself is not
-								// changed.
-								TeamWindow.instance.infoPanel.memberCountText.text = (teamMembersCount - 1).ToString();
+								Team team = TeamWindow.instance.infoPanel.GetCurrentTeam();
+								// Decrements the cached team's count locally instead of
+								// refetching, so a next expulsion counts from it.
+								team.SetMembersCount(team.GetMembersCount() - 1);
+								TeamWindow.instance.infoPanel.memberCountText.text = team.GetMembersCount().ToString();
 								// Removes this row; the popup closes right after, so no more
 								// callbacks use the destroyed object.
 								Destroy(this.gameObject);

@@ -112,6 +112,7 @@ public class TopTeamsPanel : SocialWindowPanel {
 			}
 			else {
 				Clear ();
+				cached = false;
 			}
 
 			SocialBehaviour.instance.loadingPopup.SetActive (false);
