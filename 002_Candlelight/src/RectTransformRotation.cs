@@ -19,8 +19,8 @@ public class RectTransformRotation : MonoBehaviour{
 	
 	void OnEnable()
 	{
-		// Each enable starts from zero rotation; ResetOnEnable is not read here, so this happens
-		// regardless.
-		this.myRectTransform.rotation = Quaternion.identity;
+		// With ResetOnEnable, each enable starts from zero rotation.
+		if (ResetOnEnable)
+			this.myRectTransform.rotation = Quaternion.identity;
 	}
 }

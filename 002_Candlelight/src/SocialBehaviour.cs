@@ -73,7 +73,7 @@ public class SocialBehaviour : MonoBehaviour
 			this.ResetLastMessageCounter();
 			TeamChatWindow.instance.Clear();
 		}
-		else if (SocialPlayer.instance.GetPlayerMember() != null)
+		else if (SocialPlayer.instance != null && SocialPlayer.instance.GetPlayerMember() != null)
 		{
 			string oldToken = TokenLoader.token;
 			tokenLoader.LoadToken();

@@ -173,7 +173,8 @@ public class WelcomeNews : MonoBehaviour
 		else
 			txtCategory.text = string.Empty;
 		
-		txtCategory.color = ColorUtils.HexToColor(table["category_color"].ToString());
+		if( table["category_color"] != null )
+			txtCategory.color = ColorUtils.HexToColor(table["category_color"].ToString());
 		
 		if( table["name"] != null )
 			txtName.text		= table["name"].ToString();
