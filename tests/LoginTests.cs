@@ -69,4 +69,17 @@ public class LoginTests : AppTest {
 		Assert.False(gm.IsConnected());
 		Assert.Equal(-1, gm.GetPlayerID());
 	}
+
+	// The JSON gateway (GatewayHTTP): a stored session cookie whose value holds '=' is kept whole; a reply is a success.
+	[Fact]
+	public void GatewayKeepsCookieAndReadsSuccess() {
+		Global.urlroot = "127.0.0.1:" + server.HttpPort + "/";
+		PlayerPrefs.SetString("HTTP_COOKIES", "PHPSESSID=YWJj==");
+		GatewayHTTP http = null;
+		EngineHost.Build(() => http = new GameObject("Gateway").AddComponent<GatewayHTTP>());
+		Assert.Equal("PHPSESSID=YWJj==", http.GetCookies());
+		GatewayRequest request = http.Request("Load", "log_page");
+		RunUntil(() => !request.keepWaiting);
+		Assert.False(request.GetResponse().HaveErrors());
+	}
 }

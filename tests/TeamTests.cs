@@ -356,4 +356,13 @@ public class TeamTests : AppTest {
 		Assert.True(tw.IsVisible());
 		NoErrors();
 	}
+
+	// A social reply with data and no errors list is no error; one with an error and no data (no server) has no data.
+	[Fact]
+	public void RepliesWithoutErrorsOrData() {
+		GatewayMessage ok = GatewayMessage.UnserializeNewInstance(new Hashtable { { "className", "GatewayMessage" }, { "GatewayMessage", new Hashtable { { "data", new Hashtable { { "added", true } } } } } });
+		Assert.False(ok.HaveErrors());
+		Assert.Equal("", ok.GetErrorsInString());
+		Assert.False(GatewayMessage.GenerateNoServerResponse().HaveData());
+	}
 }

@@ -90,8 +90,8 @@ public class FGGateway : MonoBehaviour {
 	    }
 	    else if(rawObject.GetType().Equals(typeof(Int64)))
 	    {
-            // A long is cast down to int, so values beyond the int range wrap.
-            return new JSONData((int)(long)rawObject);
+            // A long goes as a double, exact up to 2^53, so large ids and millisecond times keep their value.
+            return new JSONData((double)(long)rawObject);
 		}
 		else if(rawObject.GetType().Equals(typeof(string)))
 		{

@@ -90,7 +90,7 @@ public class GatewayHTTP : MonoBehaviour
 			{	
 				foreach(KeyValuePair<string, string> e in newCookies)
 				{
-					// Path is an attribute, not a cookie, so it is skipped.
+					// Path, expires, domain and max-age are attributes, not cookies, so they are skipped.
 					if (IsReservedCookieName(e.Key))
 						continue;
 					// Add or replace existing key
@@ -112,15 +112,15 @@ public class GatewayHTTP : MonoBehaviour
 		{
 			Dictionary<string, string> collectedCookies = new Dictionary<string, string>();
 			string responseCookiesString = serverResponseHeaders["Set-Cookie"];
-			// The header is split only on ';' and then on '=', so values that contain '=' are cut
-			// at the first one. Keys keep any leading spaces.
+			// The header is split on ';' and each pair at its first '=', so a value keeps any '=' it
+			// holds. Keys are trimmed of the space after ';'.
 			string[] pairs = responseCookiesString.Split(new char[]{';'});
 			foreach(string pair in pairs)
 			{	
-				string[] kvs = pair.Split(new char[]{'='});
+				string[] kvs = pair.Split(new char[]{'='}, 2);
 				if (kvs.Length < 2)
 					continue;
-				collectedCookies[kvs[0]] = kvs[1];
+				collectedCookies[kvs[0].Trim()] = kvs[1];
 			}
 			return collectedCookies;
 		}	
@@ -129,9 +129,9 @@ public class GatewayHTTP : MonoBehaviour
 	
 	bool IsReservedCookieName(string cookieName)
 	{
-		switch(cookieName)
+		switch(cookieName.ToLowerInvariant())
 		{
-			case "Path": return true;
+			case "path": case "expires": case "domain": case "max-age": return true;
 		}
 		return false;
 	}
@@ -162,7 +162,7 @@ public class GatewayHTTP : MonoBehaviour
 			cookies = new Dictionary<string, string>();
 			foreach(string pair in pairs)
 			{	
-				string[] kvs = pair.Split(new char[]{'='});
+				string[] kvs = pair.Split(new char[]{'='}, 2);
 				cookies[kvs[0]] = kvs[1];
 			}
 			// Rebuilding keeps the in-memory string matching the parsed dictionary.

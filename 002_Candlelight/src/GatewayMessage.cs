@@ -17,14 +17,14 @@ public class GatewayMessage : FGISerializable {
     }
 
 	/// <summary>
-	/// errors must already have been set by Unserialize or GenerateNoServerResponse.
+	/// A message without an errors list has no errors.
 	/// </summary>
 	public bool HaveErrors(){
-		return errors.Length!=0;
+		return errors!=null && errors.Length!=0;
 	}
 	
 	public bool HaveData(){
-		return data.Count!=0;
+		return data!=null && data.Count!=0;
 	}
 	
 	public Hashtable GetAllData(){
@@ -44,7 +44,7 @@ public class GatewayMessage : FGISerializable {
     {
         string retour = string.Empty;
         // Errors are joined with no separator, e.g. {"a","b"} gives "ab".
-        foreach (string error in GetErrors()) retour += error;
+        if (errors != null) foreach (string error in GetErrors()) retour += error;
         return retour;
     }
 	

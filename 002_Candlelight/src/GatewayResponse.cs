@@ -31,7 +31,7 @@ public class GatewayResponse
 
     public bool HaveErrors()
     {
-        // A null error list counts as having errors, so success needs a non-null empty list.
-        return (Errors == null || this.Errors.Count > 0);
+        // A null error list, as a successful reply gives, counts as no errors.
+        return (Errors != null && this.Errors.Count > 0);
     }
 }
