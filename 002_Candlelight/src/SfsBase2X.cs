@@ -457,9 +457,9 @@ public class SfsBase2X
 		logged = true;
 
 
-		// Reply time, the login-success callback and auto-ping only happen when the reported zone
-		// differs from zoneNameBase.
-		if (!zoneNameBase.Equals(zone))
+		// Reply time, the login-success callback and auto-ping happen when the login is in
+		// zoneNameBase, or names no zone.
+		if (zone == null || zoneNameBase.Equals(zone))
 		{
 			// Seeds the reply time at login so the first ping waits a full interval instead of
 			// firing at once.
@@ -621,12 +621,11 @@ public class SfsBase2X
 		{
 			smartFox.Disconnect();
 		}
+		UnregisterSFSSceneCallbacks();
 		smartFox = null;
 
 		logged = false;
 		currentRoom = null;
-		
-		UnregisterSFSSceneCallbacks();
 	}
 	
 	
