@@ -326,6 +326,7 @@ public class TeamGateway : GatewayAccessor
 		ExecuteCommand (GATEWAY_NAME, "findMembersByPlayerID", param, delegate(GatewayMessage response) {
 			// The try block covers a missing "members" list, whose null Count would otherwise
 			// throw; the exception text becomes the error string.
+			bool answered = false;
 			try
 			{
 				if(response.HaveErrors() == false)
@@ -336,17 +337,19 @@ public class TeamGateway : GatewayAccessor
 					{
 						teamMembersProxy[i] = TeamMemberProxy.UnserializeGeneric (members[i] as Hashtable);
 					}
+					answered = true;
 					callback(true, null, teamMembersProxy);
 				}
 				else
 				{
+					answered = true;
 					callback(false, response.GetErrorsInString(), null);
 				}
 			}
 			catch(Exception e)
 			{
-				// An exception thrown by the callback itself is also caught here, so the callback
-				// can be invoked a second time with success false.
+				// An exception thrown by the callback itself goes on up: the callback has had its answer.
+				if (answered) throw;
 				callback(false, e.ToString(), null);
 			}
 		});
