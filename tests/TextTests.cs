@@ -40,6 +40,32 @@ public class TextTests : AppTest {
 		Assert.False(server.Store.UiTexts("fr").ContainsKey("_TXT_NO_DEFAULT"));
 	}
 
+	// J35: a failed UI text load (the server's error page, not XML) still loads the game texts.
+	[Fact]
+	public void FailedUiTextsStillLoadGameTexts() {
+		lock (server.Store) server.Store.Texts.Clear();
+		EredanGameManager gm = TestScene.GameManager();
+		FGateway.SetDeviceID("device-j35");
+		gm.StartCoroutineConnect(new Hashtable());
+		RunUntil(() => !TextManager.IsRetrieving() && TextManager.dictionaryDB.Count > 0);
+		Assert.Equal("Sun Knight", TextManager.Tr(1001, "?"));
+	}
+
+	// J35: a game text row is read by its keys whatever their order; an empty UI text is an empty text.
+	[Fact]
+	public void TextRowsByKeyAndEmptyUiText() {
+		TextManager.ConnectDB(new ArrayList { new Hashtable(new TextFirst()) { { "text_id", 7 }, { "text", "Seven" } } });
+		Assert.Equal("Seven", TextManager.Tr(7, "?"));
+		TextManager.XmlToDico("<resources><string key=\"_A\"></string></resources>");
+		Assert.Equal("", TextManager.Tr("_A", "a"));
+	}
+
+	// Row keys that enumerate the text first.
+	class TextFirst : IEqualityComparer {
+		public new bool Equals(object a, object b) { return object.Equals(a, b); }
+		public int GetHashCode(object o) { return "text".Equals(o) ? 1 : 0; }
+	}
+
 	// J35: the language code of the system language (Chinese variants share "cn", Portuguese is "br", others fall
 	// back); a logged-in player keeps the server's language, an anonymous one gets the system's.
 	[Fact]

@@ -90,9 +90,9 @@ public class TextManager : MonoBehaviour {
 
         if (node.Name.Equals("string"))
         {
-            // Reads each <string key="..."> element as the trimmed text of its first child. A
-            // later duplicate key overrides an earlier one.
-            dico[((XmlNode)node.Attributes["key"]).Value] = node.FirstChild.InnerText.Trim();
+            // Reads each <string key="..."> element as the trimmed text of its first child (an empty
+            // element gives an empty text). A later duplicate key overrides an earlier one.
+            dico[((XmlNode)node.Attributes["key"]).Value] = (node.FirstChild ?? node).InnerText.Trim();
         }
         foreach (XmlNode child in node.ChildNodes)
             RecursiveNodeToDico(dico, child);
@@ -105,16 +105,10 @@ public class TextManager : MonoBehaviour {
             ArrayList dataList = (ArrayList)data;
             foreach (Hashtable line in dataList)
             {
-                // Each row's entries are read two at a time: the first value is the int key and
-                // the next is its text.
-                System.Collections.IDictionaryEnumerator it = line.GetEnumerator();
-                while (it.MoveNext())
-                {
-                    int key = Convert.ToInt32(it.Value);
-                    it.MoveNext();
-                    string textString = Convert.ToString(it.Value);
-                    dictionaryDB[key] = textString;
-                }
+                // Each row holds the int key under "text_id" and its text under "text".
+                int key = Convert.ToInt32(line["text_id"]);
+                string textString = Convert.ToString(line["text"]);
+                dictionaryDB[key] = textString;
             }
         }
         // Cleared even when data is not an ArrayList, so IsRetrieving cannot stay true.
@@ -134,7 +128,15 @@ public class TextManager : MonoBehaviour {
         {
           yield return null;
       		  }
-        XmlToDico(www.text);
+        try
+        {
+            XmlToDico(www.text);
+        }
+        catch (XmlException e)
+        {
+            // A failed request or a reply that is not XML keeps the UI texts; the DB texts still load.
+            Debug.LogError("TextManager: " + e.Message);
+        }
         if (textManagerDB)
         {
             

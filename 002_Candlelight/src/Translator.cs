@@ -16,7 +16,7 @@ public class Translator : MonoBehaviour
         get
         {
             if (_instance == null)
-                _instance = new Translator();
+                _instance = new GameObject("Translator").AddComponent<Translator>();
             return _instance;
         }
     }
@@ -73,9 +73,9 @@ public class Translator : MonoBehaviour
 
         if (node.Name.Equals("string"))
         {
-            // Each <string key="..."> element maps its key to the trimmed text of its first child;
-            // a later duplicate key replaces the earlier one.
-            dico[node.Attributes["key"].Value] = node.FirstChild.InnerText.Trim();
+            // Each <string key="..."> element maps its key to the trimmed text of its first child
+            // (an empty element to an empty text); a later duplicate key replaces the earlier one.
+            dico[node.Attributes["key"].Value] = (node.FirstChild ?? node).InnerText.Trim();
         }
 
         foreach (XmlNode child in node.ChildNodes)
