@@ -344,8 +344,8 @@ public class ConnectManager : MonoBehaviour {
 	
 	private void StateOfThePseudoChanging(object data)
 	{
-		// data is dereferenced with no null check, so a null reply throws here.
-		if(data.GetType().Equals(typeof(Hashtable)))
+		// A null reply is no table: the popup stays for another try.
+		if(data != null && data.GetType().Equals(typeof(Hashtable)))
 		{
 			Hashtable values = (Hashtable)data;
 			
