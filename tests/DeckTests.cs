@@ -15,7 +15,7 @@ public class DeckTests : AppTest {
 	}
 
 	// A player with eight cards (seven allowed in a clan deck), logged in by its token; DataLoader fills Datas_Card.
-	void LoadData() {
+	void LoadData(System.Action<PlayerRec> change = null) {
 		lock (server.Store) {
 			player = server.Store.CreatePlayer("deck-device");
 			foreach (int id in new[] { 103, 202, 302 }) {
@@ -25,6 +25,7 @@ public class DeckTests : AppTest {
 				card["type_cadre"] = 0;
 				player.Cards.Add(card);
 			}
+			if (change != null) change(player);
 		}
 		EngineHost.Build(() => {
 			CardScene.Managers();
@@ -155,6 +156,35 @@ public class DeckTests : AppTest {
 		Assert.Equal("101@1 301@3 102@4 302@5", ServerDeck());
 	}
 
+	// J23: with an empty slot first in the team and a team card the player no longer holds, an add shows in the team
+	// rows and a team row's button takes out its own card; a collection row given another card acts once, for it.
+	[Fact]
+	public void DeckWithAnEmptySlotAndARecycledRow() {
+		LoadData(p => {
+			p.Deck.Insert(0, new Hashtable { { "slot", 3 }, { "id", 0 } });
+			p.Cards.Remove(p.Cards.Cast<Hashtable>().First(c => (int)c["id_carte"] == 201));
+		});
+		GenerateDeckCardCycle builder = DeckScene();
+		Transform items = builder.deck.GetChild(0).GetChild(0);
+		Press(items.Find("301/Button"));
+		RunUntil(() => ServerDeck() == "101@1 201@2 0@3 301@4");
+		EngineHost.RunFor(0.5f);
+		Assert.Equal(new[] { "101", "201", "301" }, builder.team.Cast<Transform>().Skip(1).Select(t => t.name));
+		Press(builder.team.Find("201/Button"));
+		RunUntil(() => ServerDeck() == "101@1 0@3 301@4");
+		EngineHost.RunFor(0.5f);
+		Assert.Equal(new[] { "101", "301" }, builder.team.Cast<Transform>().Skip(1).Select(t => t.name));
+
+		Transform row = items.Find("302");
+		row.GetComponent<CollectionCardScript>().SetData(new Hashtable { { "datas", Datas_Card.player_card["202"] } });
+		StringWriter log = new StringWriter();
+		TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		Press(row.Find("ImageMask/Image"));
+		System.Console.SetOut(console);
+		Assert.Single(log.ToString().Split('\n'), line => line.Contains("\"id_nom\":1002"));
+	}
+
 	// J24: one filter button per guild, class, race and level; a card passes when it matches any selected value,
 	// a card outside the allowed list never does, a team card shows no add button; the label counts shown/owned.
 	[Fact]
@@ -185,8 +215,9 @@ public class DeckTests : AppTest {
 		Assert.Equal("5/8 cartes", filter.numOfCard.text);
 	}
 
-	// J29: the preview shows a card and its evolutions from the card JSON, with VALUE and dice tags converted; the
-	// images are cached in files with their versions in PlayerPrefs and read from there while the server is away.
+	// J29: the preview shows a card and its evolutions from the card JSON, with VALUE and dice tags converted (also in
+	// a skill text that starts with a space); the images are cached in files with their versions in PlayerPrefs and
+	// read from there while the server is away.
 	[Fact]
 	public void CardPreviewFromJson() {
 		LoadData();
@@ -214,6 +245,9 @@ public class DeckTests : AppTest {
 		Assert.Equal("", skills.GetChild(1).Find("Text").GetComponent<TextUtils>().Text);
 		Assert.True(File.Exists(Path.Combine(dataPath, "cards", "201.png")));
 		Assert.Equal("1", PlayerPrefs.GetString("cards/201"));
+		Datas_Text.textes["5003"] = " Heals [VALUE*2] life";
+		builder.onCharacterClick(203);
+		Assert.Equal(" Heals 16 life", builder.cardPreview.GetComponent<CardScript>().skillsList.GetChild(3).Find("Text").GetComponent<TextUtils>().Text);
 
 		EngineHost.WebServer = "http://127.0.0.1:9";
 		Image shown = builder.cardPreview.GetChild(0).GetChild(0).GetComponent<Image>();

@@ -113,7 +113,7 @@ public class CardScript : MonoBehaviour {
 
             var startTag = node.IndexOf("[VALUE");
             var endTag = node.IndexOf(']', startTag) + 1;
-            var subStr = node.Trim().Substring(startTag, endTag - startTag);
+            var subStr = node.Substring(startTag, endTag - startTag);
 
             var lastIndex = subStr.IndexOf("]");
 
@@ -121,12 +121,12 @@ public class CardScript : MonoBehaviour {
             switch (subStr.Length > 6 ? subStr[6] : 'e')
             {
                 case '/':
-                    node = node.Replace(node.Substring(startTag, endTag - startTag), string.Empty);
+                    node = node.Remove(startTag, endTag - startTag);
                     // E.g. val 10 with "[VALUE/4]" gives "2.5".
                     node = node.Insert(startTag, (val / float.Parse(subStr.Substring(7, lastIndex - 7))).ToString());
                     break;
                 case '*':
-                    node = node.Replace(node.Substring(startTag, endTag - startTag), string.Empty);
+                    node = node.Remove(startTag, endTag - startTag);
                     Debug.Log(float.Parse(subStr.Substring(7, lastIndex - 7)));
                     node = node.Insert(startTag, (val * float.Parse(subStr.Substring(7, lastIndex - 7).ToString())).ToString());
                     break;

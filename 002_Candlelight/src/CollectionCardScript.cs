@@ -52,14 +52,15 @@ public class CollectionCardScript : ListItemBase
             }
         }
 
-        // AddListener adds another handler on each SetData, so a recycled view can stack
-        // listeners.
+        // A recycled view drops the handlers of its previous card before adding this one's.
+        transform.FindChild("Button").GetComponent<Button>().onClick.RemoveAllListeners();
         transform.FindChild("Button").GetComponent<Button>().onClick.AddListener(() => {
 
             GenerateDeckCardCycle.instance.onCharacterAddClick(slotID,int.Parse(transform.name), transform.GetSiblingIndex());
         });
 
         //LOAD PREVIEW CARD
+        transform.FindChild("ImageMask").GetComponentInChildren<Button>().onClick.RemoveAllListeners();
         transform.FindChild("ImageMask").GetComponentInChildren<Button>().onClick.AddListener(() =>
         {
             GenerateDeckCardCycle.instance.onCharacterClick(int.Parse(transform.name));

@@ -123,7 +123,7 @@ public class GenerateDeckCardCycle : MonoBehaviour
         foreach (JSONNode c in Datas_Card.clan_card[0]["cards"].AsArray)
         {
             owned_cards.Add(c["id"].AsInt);
-            Debug.Log(c["id"].ToString() + "      t=" + deck.GetChild(0).GetChild(0).FindChild((string)c["id"]).name);
+            Debug.Log(c["id"].ToString() + "      t=" + deck.GetChild(0).GetChild(0).FindChild((string)c["id"]));
             if (deck.GetChild(0).GetChild(0).FindChild(c["id"].ToString()))
                 deck.GetChild(0).GetChild(0).FindChild(c["id"].ToString()).Find("Button").gameObject.SetActive(false);
         }
@@ -165,12 +165,13 @@ public class GenerateDeckCardCycle : MonoBehaviour
                 t.FindChild("Image").GetComponent<UnityEngine.UI.Image>().sprite = angle[Datas_Card.player_card[id_card]["type_cadre"].AsInt];
 
                 int slotID = int.Parse((string)Datas_Card.clan_card[0]["cards"][i - 1]["slot"]);
+                int entry = i;
 
                 t.FindChild("Button").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate
                 {
-                    // The row's sibling index is captured at click time; onCharacterAddClick
-                    // subtracts 1 for the template to get the array position.
-                    onCharacterAddClick(slotID, 0, t.GetSiblingIndex());
+                    // The entry's array position + 1 is passed, as skipped entries have no row;
+                    // onCharacterAddClick subtracts 1 to get the array position.
+                    onCharacterAddClick(slotID, 0, entry);
                 });
                 t.FindChild("ImageMask").GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddListener(delegate
                 {
