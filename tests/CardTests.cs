@@ -130,7 +130,9 @@ public class CardTests : AppTest {
 	}
 
 	// J25: count and list over HTTP, the list cached with the count as its version; the next start with the same
-	// version reads the cache, an older cached version downloads again. Owned cards come from the game's shared folder.
+	// version reads the cache, an older cached version downloads again, a count that is no number (a server error)
+	// reads the cache too. Owned cards come from the game's shared folder: an unknown id is passed over, and of two
+	// cards of one group the later is kept.
 	[Fact]
 	public void CollectionLoadsAndCachesTheCardList() {
 		OwnCards("102,301");
@@ -152,6 +154,13 @@ public class CardTests : AppTest {
 		dex = Restart(dex);
 		Assert.Equal("Sun Knight", dex.GetText(1001));
 		Assert.Equal("12", File.ReadAllText(version).Trim());
+
+		OwnCards("101,999,102,301");
+		lock (server.Store) server.Store.Cards = null;
+		dex = Restart(dex);
+		Assert.Equal(12, dex.GetCards().Count);
+		Assert.Equal(new[] { 102, 301 }, dex.GetCardsOwned().Values.Select(c => c.GetID()).OrderBy(i => i));
+		Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("Exception"));
 	}
 
 	// J26: each level's icon and background are written to files with their versions while the download panel shows

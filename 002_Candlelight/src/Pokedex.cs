@@ -303,9 +303,9 @@ public class Pokedex : MonoBehaviour {
 		} 
 		else 
 		{
-			// int.Parse throws on a non-numeric reply, which ends this coroutine and the outer one
-			// waiting on it.
-			netCardListVersion = int.Parse (requestCardCount.text);
+			// A non-numeric reply (a server error page) counts as a failed request.
+			if (!int.TryParse (requestCardCount.text, out netCardListVersion))
+				netCardListVersion = -1;
 		}
 	}
 	
@@ -411,10 +411,10 @@ public class Pokedex : MonoBehaviour {
 		}
 		
 		foreach (int id in cardIDs) {
-			// An unknown ID throws KeyNotFoundException, and two owned cards of one group throw on
-			// Add.
-			CardData card = getCardData (id);
-			this.ownedCards.Add (card.GetGroup(), card);
+			// An unknown ID is passed over; of two owned cards of one group, the later one is kept.
+			CardData card;
+			if (cards.TryGetValue (id, out card))
+				this.ownedCards [card.GetGroup()] = card;
 		}
 		
 	}
