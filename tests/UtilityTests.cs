@@ -87,7 +87,8 @@ public class UtilityTests : AppTest {
 	}
 
 	// J41: tab buttons of a CustomToggleGroup: a press shows its tab only and plays the pressed pose on it, the
-	// released pose on the others; a button marked on starts pressed. UTwinManager shows a twin at its second.
+	// released pose on the others, also once the group is shown again; a button marked on starts pressed. UTwinManager
+	// shows a twin at its second.
 	[Fact]
 	public void TabsToggleGroupAndTwins() {
 		CustomButton first = null, second = null;
@@ -115,6 +116,11 @@ public class UtilityTests : AppTest {
 		Assert.False(tabs.tabs[0].gameObject.activeSelf);
 		Assert.True(tabs.tabs[1].gameObject.activeSelf);
 		Assert.Equal("Released", first.GetComponent<Animator>().playedState);
+		Assert.Equal("Pressed", second.GetComponent<Animator>().playedState);
+		GameObject group = first.transform.parent.gameObject;
+		group.SetActive(false);
+		group.SetActive(true);
+		second.OnPointerDown(new PointerEventData(null));
 		Assert.Equal("Pressed", second.GetComponent<Animator>().playedState);
 
 		EngineHost.RunFor(2.5f);

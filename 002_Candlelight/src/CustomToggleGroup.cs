@@ -8,16 +8,18 @@ public class CustomToggleGroup : MonoBehaviour {
   List<CustomButton> togs = new List<CustomButton>();
 
   /// <summary>
-  /// Indexes child buttons in hierarchy order and subscribes to each; every re-enable adds them and
-  /// the handler again.
+  /// Indexes child buttons in hierarchy order and subscribes to each; a re-enable lists them and
+  /// subscribes afresh.
   /// </summary>
   void OnEnable() {
+    togs.Clear();
     var buttons = GetComponentsInChildren<CustomButton>();
     for (int i = 0; i < buttons.Length; i++) {
       var tog = buttons[i];
       togs.Add(tog);
       tog.groupId = i;
-      tog.OnClick += (int index) => OnClick(index);
+      tog.OnClick -= OnClick;
+      tog.OnClick += OnClick;
     }
   }
 

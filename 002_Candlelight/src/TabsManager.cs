@@ -8,14 +8,14 @@ public class TabsManager : MonoBehaviour
     private UnityEngine.UI.Toggle last;
 
     /// <summary>
-    /// The handlers are added on every enable and never removed, so repeated enables stack
-    /// duplicate handlers.
+    /// The handler is added on every enable, once per button: an earlier one is taken off first.
     /// </summary>
     void OnEnable()
     {
         foreach (CustomButton b in buttons)
         {
-            b.OnClick += delegate (int index) { OnClick(index); };
+            b.OnClick -= OnClick;
+            b.OnClick += OnClick;
         }
     }
 
