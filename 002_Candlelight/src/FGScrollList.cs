@@ -140,7 +140,9 @@ public class FGScrollList : MonoBehaviour
 	
 	public void JumpToIndex(InputField jumpToInput)
 	{
-		float index = (float) Convert.ToDouble(jumpToInput.text);
+		float index;
+		if (!float.TryParse(jumpToInput.text, out index))
+			return;
 		listScroller.JumpToIndex(index);
 	}
 

@@ -23,6 +23,7 @@ public class GlobalCardFilter : ICardFilter {
 
     bool wantBlinking = false;
     bool isBlinking = false;
+    Coroutine blinking;
     private string textToFlash = "Not Found";
     private string blankText = "";
     private string staticText = "";
@@ -95,10 +96,11 @@ public class GlobalCardFilter : ICardFilter {
             Pokedex.GetInstance().textNotFound.gameObject.SetActive(true);
             // isBlinking keeps a second blink loop from starting.
             if (!isBlinking)
-                Pokedex.GetInstance().StartCoroutine(BlinkText());
+                blinking = Pokedex.GetInstance().StartCoroutine(BlinkText());
         } else {
-            Pokedex.GetInstance().StopCoroutine(BlinkText());
-            // Clearing wantBlinking is what ends the running loop after its current step.
+            if (blinking != null)
+                Pokedex.GetInstance().StopCoroutine(blinking);
+            // The running loop is stopped here, so the next zero count starts a new one.
             wantBlinking = false;
             isBlinking = false;
             Pokedex.GetInstance().textNotFound.gameObject.SetActive(false);

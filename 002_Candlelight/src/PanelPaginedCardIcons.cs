@@ -63,7 +63,7 @@ public class PanelPaginedCardIcons : MonoBehaviour, PanelCardGuildFilterListener
 			float size = this.activeCardIconsContainer.gameObject.GetComponentInChildren<RectTransform>().rect.width;
 			UnityEngine.Debug.Log("size : "+size);
 			// Centres the grid horizontally with left padding set to half the leftover width.
-			size -= layoutColumnNumber * activeCardIconsContainer.cellSize.y + (layoutColumnNumber -1)* activeCardIconsContainer.spacing.y;
+			size -= layoutColumnNumber * activeCardIconsContainer.cellSize.x + (layoutColumnNumber -1)* activeCardIconsContainer.spacing.x;
 			this.activeCardIconsContainer.padding.left = (int)(size / 2);
 		}
 		if (Pokedex.GetInstance() != null){
