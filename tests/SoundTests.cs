@@ -68,6 +68,14 @@ public class SoundTests : AppTest {
 		EngineHost.RunFor(0.6f);
 		fg.PlayOneShot("hit");
 		Assert.Equal(3, hit.oneShots.Count);
+		// A Reset while it plays frees every slot, and sounds missing from the scene take none.
+		fg.Reset();
+		EngineHost.RunFor(0.6f);
+		Assert.Empty(EngineHost.Errors);
+		for (int i = 0; i < 10; i++) fg.Play("none" + i);
+		fg.PlayOneShot("none");
+		fg.PlayOneShot("hit");
+		Assert.Equal(4, hit.oneShots.Count);
 
 		fg.PlayMusic("theme");
 		Assert.True(theme.isPlaying);
@@ -79,5 +87,13 @@ public class SoundTests : AppTest {
 		RunUntil(() => faded, 2f);
 		Assert.False(theme.isPlaying);
 		Assert.Equal(0.8f, battle.volume);
+		// The current music asked again plays on; the first one comes back at its own volume.
+		fg.PlayMusic("battle");
+		Assert.True(battle.isPlaying);
+		faded = false;
+		fg.PlayMusic("theme", 1f, () => faded = true);
+		RunUntil(() => faded, 2f);
+		Assert.True(theme.isPlaying);
+		Assert.Equal(1f, theme.volume);
 	}
 }

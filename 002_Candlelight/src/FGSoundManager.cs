@@ -43,14 +43,16 @@ public partial class FGSoundManager : MonoBehaviour
 	#region Management
 	private Dictionary<string, int> audioCounters = new Dictionary<string, int>();
 	private int globalCounter = 0;
+	private int resetCount = 0;
 
 	/// <summary>
-	/// Leaves globalCounter unchanged, and the pending CoroutineWaitEndPlay calls will later index
-	/// keys that were cleared.
+	/// Frees every slot; the CoroutineWaitEndPlay calls still pending then give nothing back.
 	/// </summary>
 	public void Reset()
 	{
 		audioCounters.Clear();
+		globalCounter = 0;
+		resetCount++;
 	}
 	#endregion
 
@@ -67,12 +69,6 @@ public partial class FGSoundManager : MonoBehaviour
 		{
 			return;
 		}
-		// Counters go up before the lookup, so a missing sound still uses up a slot that is never
-		// given back.
-		currentCounter++;
-		globalCounter++;
-
-		audioCounters[audioSourceName] = currentCounter;
 
 		Transform soundTransform = GameObject.Find("Sounds").transform.Find(audioSourceName);
 		if (soundTransform == null)
@@ -80,6 +76,10 @@ public partial class FGSoundManager : MonoBehaviour
 			Debug.LogError("FGSoundManager Play - sound not exist in scene  : " + audioSourceName);
 			return;
 		}
+		currentCounter++;
+		globalCounter++;
+
+		audioCounters[audioSourceName] = currentCounter;
 		AudioSource audioSource = soundTransform.GetComponent<AudioSource>();
 		audioSource.Play();
 
@@ -106,8 +106,9 @@ public partial class FGSoundManager : MonoBehaviour
 	public void PlayMusic(AudioSource audioSource, float fadeTime, CoroutineFadeEnd callback = null)
 	{
 		
-		// With no current music there is no fade, so fadeTime and callback are ignored.
-		if (currentAudioSourceMusic == null)
+		// With no current music, or this one already current, there is no fade, so fadeTime and
+		// callback are ignored.
+		if (currentAudioSourceMusic == null || currentAudioSourceMusic == audioSource)
 		{
 			audioSource.Play();
 		}
@@ -182,9 +183,9 @@ public partial class FGSoundManager : MonoBehaviour
 		}
 		if (currentAudioSource != null)
 		{
-			currentAudioSource.volume = 0.0f;
 			currentAudioSource.Stop();
 			currentAudioSource.timeSamples = 0;
+			currentAudioSource.volume = currentAudioStartVolume;
 		}
 
 		if (nextAudioSource != null)
@@ -225,11 +226,16 @@ public partial class FGSoundManager : MonoBehaviour
 		{
 			return;
 		}
+
+		Transform soundTransform = GameObject.Find("Sounds").transform.Find(audioSourceName);
+		if (soundTransform == null)
+		{
+			Debug.LogError("FGSoundManager Play - sound not exist in scene  : " + audioSourceName);
+			return;
+		}
 		currentCounter++;
 		globalCounter++;
 		audioCounters[audioSourceName] = currentCounter;
-
-		Transform soundTransform = GameObject.Find("Sounds").transform.Find(audioSourceName);
 		AudioSource audioSource = soundTransform.GetComponent<AudioSource>();
 		audioSource.PlayOneShot(audioSource.clip);
 
@@ -256,11 +262,14 @@ public partial class FGSoundManager : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// Gives the slot back once the clip length has passed; WaitForSeconds uses scaled time.
+	/// Gives the slot back once the clip length has passed in real time, as the sound plays even
+	/// while the time scale is 0; a Reset meanwhile has already freed it.
 	/// </summary>
 	private IEnumerator CoroutineWaitEndPlay(string audioSourceName, AudioClip clip)
 	{
-		yield return new WaitForSeconds(clip.length);
+		int reset = resetCount;
+		yield return new WaitForUnscaledSeconds(clip.length);
+		if (reset != resetCount) yield break;
 		audioCounters[audioSourceName] = audioCounters[audioSourceName] - 1;
 		globalCounter--;
 	}
