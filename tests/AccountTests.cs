@@ -161,6 +161,14 @@ public class AccountTests : AppTest {
 
 		cm.Associate();
 		Choose("This is the new device");
+		// Before the keyboard gave a code, an edit leaves the field empty; a digit key types its digit.
+		EngineHost.Frame();
+		PopupEnterCode entry = Assert.IsType<PopupEnterCode>(PopupManager.current);
+		entry.inputField.text = "A";
+		entry.ShowKeyboard();
+		Event.current = new Event { type = EventType.KeyDown, keyCode = KeyCode.Alpha2 };
+		entry.SendMessage("OnGUI");
+		Assert.Equal("2", entry.inputField.text);
 		EnterCode("ABCDEFGHJKLM");
 		RunUntil(() => PopupManager.current is PopupAlertMultiText);
 		PopupAlertMultiText wrong = (PopupAlertMultiText)PopupManager.current;
@@ -253,18 +261,18 @@ public class AccountTests : AppTest {
 		Click(button);
 		EngineHost.Frame();
 		Assert.Equal("Disconnected", log.connectedText.text);
-		Assert.Same(login.fbLogoutImage, login.facebookDisplayImage.sprite);
+		Assert.Same(login.fbLoginImage, login.facebookDisplayImage.sprite);
 
 		SignInStandIn.AllowFacebook("fb-1");
 		Click(button);
 		EngineHost.Frame();
 		Assert.True(GameManager.instance.connectManager.facebookManager.IsLoggedIn());
 		Assert.Equal("Connected", log.connectedText.text);
-		Assert.Same(login.fbLoginImage, login.facebookDisplayImage.sprite);
+		Assert.Same(login.fbLogoutImage, login.facebookDisplayImage.sprite);
 		Click(button);
 		EngineHost.Frame();
 		Assert.Equal("Disconnected", log.connectedText.text);
-		Assert.Same(login.fbLogoutImage, login.facebookDisplayImage.sprite);
+		Assert.Same(login.fbLoginImage, login.facebookDisplayImage.sprite);
 		Click(button);
 		GameManager.instance.connectManager.InitFacebook();
 		Assert.False(GameManager.instance.connectManager.facebookManager.IsLoggedIn());

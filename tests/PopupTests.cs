@@ -33,6 +33,7 @@ public class PopupTests : AppTest {
 		EngineHost.Frame();
 		int confirmed = 0, yes = 0, no = 0;
 		PopupAlert a = PopupAlert.Show("Alert", "Hello", () => confirmed++);
+		EngineHost.Frame();
 		PopupConfirm b = PopupConfirm.Show("Sure?", "Really?", "Yes", "No", () => yes++, () => no++);
 		EngineHost.Frame();
 		Assert.Same(a, PopupManager.current);
@@ -55,6 +56,8 @@ public class PopupTests : AppTest {
 		Assert.True(c == null);
 		Assert.Same(a, PopupManager.current);
 		Assert.True(a.gameObject.activeSelf);
+		// Shown again, it is drawn above the other popups.
+		Assert.Same(a.transform, pm.popupParent.GetChild(pm.popupParent.childCount - 1));
 		BackKey();
 		Assert.Equal(1, confirmed);
 		Assert.Same(b, PopupManager.current);
@@ -108,6 +111,18 @@ public class PopupTests : AppTest {
 		Click(multi.panelButton.GetChild(1).GetComponent<Button>());
 		EngineHost.Frame();
 		Assert.True(multi == null);
+		// Buttons changed on a choices popup made without any.
+		PopupMultiChoices none = PopupMultiChoices.Show("Link", null, null, null);
+		none.ChangeButtons(null);
+		Assert.Equal(1, none.panelButton.childCount);
+		none.Close();
+		// A code of groups of 4 with its separators (size 14) fills the input and turns its button on.
+		PopupAlertInputText code = PopupAlertInputText.Show("Code", "Enter it");
+		code.ButtonChangeColorOnInputSize(4, 14);
+		code.inputField.text = "ABCD EFGH JKLM";
+		Assert.True(code.confirmButton.enabled);
+		code.Close();
+		EngineHost.Frame();
 
 		PopupEnum popupEnum = PopupEnum.Show("Pick", new object[] { 4, 7 }, null, v => log.Add("enum " + v), () => log.Add("enum closed"));
 		EngineHost.Frame();

@@ -39,8 +39,8 @@ public class FacebookLoginButton : MonoBehaviour
     void UpdateStateDisplay()
     {
 
-        // Runs every frame. A not-logged-in state is broadcast as true.
-        if (!GameManager.instance.connectManager.facebookManager.IsLoggedIn())
+        // Runs every frame. The logged-in state is broadcast as true.
+        if (GameManager.instance.connectManager.facebookManager.IsLoggedIn())
         {
             Messenger.Broadcast<bool>(ConnectManager.FACEBOOK_LOG, true);
         }

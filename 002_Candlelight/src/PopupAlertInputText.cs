@@ -66,13 +66,12 @@ public class PopupAlertInputText : Popup
     }
 
     /// <summary>
-    /// The limit drops the group separators: groups of 4 over size 16 give 16/4-1 = 3 separators, a
-    /// limit of 13. A group size of 0 throws; each call adds another listener.
+    /// The limit is the full size, group separators included, so that a whole code can reach it;
+    /// each call adds another listener.
     /// </summary>
     public void ButtonChangeColorOnInputSize(int nbLettersGroup, int size)
     {
-        int nbspace = size / nbLettersGroup - 1;
-        inputField.characterLimit = size - nbspace;
+        inputField.characterLimit = size;
         // Run once now so the button state fits the preset text before any edit.
         ChangeStateButton(size);
         inputField.onValueChanged.AddListener(delegate { ChangeStateButton(size); });
@@ -115,8 +114,7 @@ public class PopupAlertInputText : Popup
 
     public void ChangeStateButton(int size)
     {
-        // Compares against the full size, not the limit; with separators stripped by
-        // characterLimit the length may never reach it.
+        // Compares against the full size, group separators included.
         if (inputField.text.Length == size)
         {
             confirmButton.enabled = true;

@@ -7,7 +7,7 @@ public class PopupEnterCode : PopupAlertInputText
 	[SerializeField] public Text messageInfo;
     
     private string textKeyboard = "";
-    private string codeDisplay;
+    private string codeDisplay = "";
   
     private bool keyboardOpen = false;
     private TouchScreenKeyboard keyBoard = null;
@@ -104,13 +104,13 @@ public class PopupEnterCode : PopupAlertInputText
         {
 			if (WithoutSpace(inputField.text).Length < inputField.characterLimit)
             {
-                codeDisplay = codeDisplay + letter.keyCode;
+                codeDisplay = codeDisplay + letter.keyCode.ToString().Replace("Alpha", "");
                 inputField.text = codeDisplay;
             }
         }
         else if (letter.keyCode == KeyCode.Backspace)
         {
-            if (inputField.text.Length > 0)
+            if (codeDisplay.Length > 0)
             {
                 codeDisplay = codeDisplay.Substring(0, codeDisplay.Length - 1);
                 inputField.text = codeDisplay;

@@ -123,7 +123,7 @@ public class PopupManager : MonoBehaviour
 
 				_current.gameObject.SetActive(true);
 				_current.PopupHaveBeenActivated();
-				popup.transform.SetAsLastSibling();
+				_current.transform.SetAsLastSibling();
 			}
 			else
 			{
@@ -220,8 +220,8 @@ public class PopupManager : MonoBehaviour
 		{
 			// generate canvas
 			GameObject generatedCanvas = new GameObject("Generated Canvas");
-			Canvas tmpCanvas = generatedCanvas.AddComponent<Canvas>();
 			canvasRectTransform = generatedCanvas.AddComponent<RectTransform>();
+			Canvas tmpCanvas = generatedCanvas.AddComponent<Canvas>();
 			generatedCanvas.AddComponent<CanvasScaler>();
 			generatedCanvas.AddComponent<GraphicRaycaster>();
 		}

@@ -112,7 +112,7 @@ public class PopupMultiChoices : Popup
 		Button b = Instantiate (buttonToDuplicate) as Button;
 		b.gameObject.SetActive (true);
 		b.onClick.AddListener (Close);
-		if (this.buttons [nbButtons] != null) {
+		if (this.buttons.Count > nbButtons) {
 			this.buttons[nbButtons] = b;
 		} else {
 			this.buttons.Insert(nbButtons,b);
