@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -24,13 +27,15 @@ public class UtilityTests : AppTest {
 	public void GDDefinesTypedValues() {
 		GDDefines.instance.LoadExternal(new Hashtable {
 			{ "TEAM_MAX_MEMBERS", Define("number", 30) }, { "RATIO", Define("float", 1.5) }, { "OPEN", Define("bool", "true") },
-			{ "HOST", Define("string", "127.0.0.1") }, { "STEPS", Define("array", new ArrayList { 5, 10, 20 }) } });
+			{ "HOST", Define("string", "127.0.0.1") }, { "STEPS", Define("array", new ArrayList { 5, 10, 20 }) },
+			{ "LIMITS", Define("object", new Hashtable { { "max", 3 } }) } });
 		Assert.Equal(30, GDDefines.GetInt("TEAM_MAX_MEMBERS"));
 		Assert.Equal(30f, GDDefines.GetFloat("TEAM_MAX_MEMBERS"));
 		Assert.Equal(1.5f, GDDefines.GetFloat("RATIO"));
 		Assert.True(GDDefines.GetBool("OPEN"));
 		Assert.Equal("127.0.0.1", GDDefines.GetString("HOST"));
 		Assert.Equal(3, GDDefines.GetArray("STEPS").Count);
+		Assert.Equal(3, GDDefines.GetJSON("LIMITS")["max"].AsInt);
 		Assert.Contains("Unsupported conversion", Assert.Throws<Exception>(() => GDDefines.GetInt("RATIO")).Message);
 		Assert.Throws<Exception>(() => GDDefines.GetString("TEAM_MAX_MEMBERS"));
 		Assert.Throws<Exception>(() => GDDefines.GetInt("MISSING"));
@@ -84,6 +89,49 @@ public class UtilityTests : AppTest {
 		Assert.Equal(uid, again);
 		EngineHost.PersistentDataPath = dataPath + "/Android/data/a.b.c/files";
 		Assert.Equal(dataPath + "/Android/data/a.b.d", FileUtils.GetExternalProductPath("d"));
+	}
+
+	class FrameTask : FGAsyncTask {
+		public bool release;
+		public int runs;
+		public FrameTask(MonoBehaviour executor) : base(executor) { }
+		protected override void AsyncThread() { }
+		protected override IEnumerator OnMainThread() { runs++; while (!release) yield return null; }
+		protected override void OnAbort() { }
+	}
+
+	[DllImport("libc")] static extern int mkfifo(string path, uint mode);
+
+	// A task whose worker ends first runs until its main-thread part ends too, and a start meanwhile is ignored.
+	// A file read or written in the background is busy, then done, on each use; a folder read gives no data.
+	[Fact]
+	public void AsyncTaskAndFile() {
+		FrameTask task = null;
+		EngineHost.Build(() => task = new FrameTask(SceneKit.Make<GrayScaleIgnore>("Executor")));
+		task.start();
+		Assert.True(SpinWait.SpinUntil(() => task.GetAsyncThread() == null, 5000));
+		Thread.Sleep(20);
+		task.start();
+		Assert.Equal(FGAsyncTask.AsyncTaskState.RUNNING, task.GetState());
+		Assert.Equal(1, task.runs);
+		task.release = true;
+		RunUntil(() => task.GetState() == FGAsyncTask.AsyncTaskState.READY);
+
+		string path = Path.Combine(dataPath, "saves", "deck.bin"), pipe = Path.Combine(dataPath, "pipe");
+		FGAsyncFile file = new FGAsyncFile();
+		file.WriteBytes(path, new byte[] { 1, 2 });
+		Assert.True(SpinWait.SpinUntil(file.IsDone, 5000));
+		Assert.Equal(new byte[] { 1, 2 }, File.ReadAllBytes(path));
+		Assert.Equal(0, mkfifo(pipe, 438));
+		file.ReadBytes(pipe);
+		Assert.True(file.IsBusy());
+		Assert.False(file.IsDone());
+		File.WriteAllBytes(pipe, new byte[] { 3 });
+		Assert.True(SpinWait.SpinUntil(file.IsDone, 5000));
+		Assert.Equal(new byte[] { 3 }, file.GetData());
+		file.ReadBytes(dataPath);
+		Assert.True(SpinWait.SpinUntil(file.IsDone, 5000));
+		Assert.False(file.ContainData());
 	}
 
 	// J41: tab buttons of a CustomToggleGroup: a press shows its tab only and plays the pressed pose on it, the

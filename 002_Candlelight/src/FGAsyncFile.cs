@@ -37,6 +37,7 @@ public class FGAsyncFile
 	{
 		data = null;
 		busy = true;
+		done = false;
 		this.path = path;
 		// The array itself is written, so the caller should leave it unchanged until the write
 		// finishes.
@@ -66,6 +67,8 @@ public class FGAsyncFile
 	public void ReadBytes ( string path )
 	{
 		data = null;
+		busy = true;
+		done = false;
 		this.path = path;
 
 		ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadReadyBytes));
@@ -77,11 +80,11 @@ public class FGAsyncFile
 		
 		try
 		{
-			// On an IOException data stays null, so ContainData reports false.
+			// On any failure data stays null, so ContainData reports false.
 			byte[] dataRead = File.ReadAllBytes( path );
 			data = dataRead;
 		}
-		catch( IOException )
+		catch( Exception )
 		{
 			
 		}

@@ -44,6 +44,8 @@ public abstract class FGAsyncTask {
 			return;
 
 		currentTaskState = AsyncTaskState.RUNNING;
+		// Set before the worker starts, so a worker that ends first leaves READY to RoutineMainThread.
+		RoutineTask = OnMainThread( );
 		
 		thread = new Thread( new ThreadStart( ProcessAsyncThread ) );
 		thread.Priority = priority;
@@ -104,11 +106,9 @@ public abstract class FGAsyncTask {
 	
 	private IEnumerator RoutineMainThread()
 	{
-		IEnumerator routineTask = OnMainThread( );
-			
-		yield return routineTask;
+		yield return RoutineTask;
 		
-		routineTask = null;
+		RoutineTask = null;
 		
 		// READY is set here only if the worker thread has already finished.
 		if( thread == null)

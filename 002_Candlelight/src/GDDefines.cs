@@ -251,9 +251,8 @@ public class GDDefines : DatasFromServer
 		GDDefine define;
 		if (instance.GetDefine(defineKey, out define) && DEFINE_TYPE_JSON_OBJECT.Equals(define.type))
 		{
-			// The stored value is stringified and reparsed, so this depends on its ToString
-			// producing JSON.
-			return JSON.Parse(define.value.ToString());
+			// The stored value (the parsed Hashtable) is written back as JSON and reparsed.
+			return JSON.Parse(LitJson.JsonMapper.ToJson(define.value));
 		}
 		throw new Exception("GDDefine : GetJSON() : Unsupported conversion, key=" + defineKey + " , define_type=" + define.type + " , define_value=" + (define.value == null ? "null" : define.value.ToString()));
 	}
