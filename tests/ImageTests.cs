@@ -23,17 +23,21 @@ public class ImageTests : AppTest {
 
 	// J30: the first request downloads the picture from the server, keeps it on disk and records its version in
 	// versions.bin; on the next launch it comes from the disk with the server gone, unless the server now has a
-	// newer version (then the download fails here and nothing is shown).
+	// newer version (then the download fails here and nothing is shown). A picture asked for in place of another
+	// still loading takes its place: the other's callback never fires.
 	[Fact]
 	public void ImageDownloadedOnceThenServedFromCache() {
 		TestScene.GameManager();
 		AsyncImage image = Launch(), other = null;
 		EngineHost.Build(() => other = SceneKit.Make<AsyncImage>("Other"));
-		int width = 0;
+		int width = 0, stale = 0;
+		image.SetImage("shibi", "102", 1, "png", (w, h) => stale++);
 		image.SetImage("shibi", "101", 1, "png", (w, h) => width = w);
 		other.SetImage("shibi", "103.png");
 		RunUntil(() => Shown(image) != null && Shown(other) != null);
+		EngineHost.Frame();
 		Assert.Equal(1, width);
+		Assert.Equal(0, stale);
 		Assert.True(File.Exists(Path.Combine(dataPath, "pictures", "shibi", "101.png")));
 		ImageVersionManager versions = new ImageVersionManager();
 		RunUntil(() => { versions.ReadVersions(); return versions.GetImageVersion("shibi", "101.png") == 1 && versions.GetImageVersion("shibi", "103.png") == 1; });
@@ -52,5 +56,21 @@ public class ImageTests : AppTest {
 		EngineHost.RunFor(1f);
 		Assert.Null(Shown(other));
 		Assert.False(other.enabled);
+	}
+
+	// SetGrey greys the object's own graphic too, and Reset gives it back its material.
+	[Fact]
+	public void GreyThenResetRestoresMaterial() {
+		Image own = null;
+		GreyScalerObject grey = null;
+		EngineHost.Build(() => {
+			grey = SceneKit.Make<GreyScalerObject>("Card");
+			own = grey.gameObject.AddComponent<Image>();
+		});
+		Material original = own.material;
+		grey.SetGrey();
+		Assert.NotSame(original, own.material);
+		grey.Reset();
+		Assert.Same(original, own.material);
 	}
 }

@@ -66,7 +66,7 @@ public class LoaderTests : AppTest {
 	}
 
 	// J32: the menu's shop button opens the shop, one row per booster with its image downloaded and cached; reopened
-	// with fewer boosters, the old rows go.
+	// with fewer boosters, the old rows go, and a cached image whose file is gone is downloaded again.
 	[Fact]
 	public void ShopListsBoostersWithImages() {
 		Button shopButton = Boot().transform.Find("ShopButton").GetComponent<Button>();
@@ -81,10 +81,14 @@ public class LoaderTests : AppTest {
 			Assert.Equal("1", PlayerPrefs.GetString("boosters/" + (i + 1)));
 		}
 
+		Assert.True(ImageLoader.instance.loadingImage != null && ImageLoader.instance.loadingImage.texture != null);
+
 		Menu.transform.Find("Shop").gameObject.SetActive(false);
 		lock (server.Store) ((System.Collections.ArrayList)server.Store.Data["boosters"]).RemoveAt(1);
+		string first = Path.Combine(dataPath, "boosters", "1.png");
+		File.Delete(first);
 		shopButton.onClick.Invoke();
-		RunUntil(() => rows.childCount == 1);
+		RunUntil(() => rows.childCount == 1 && File.Exists(first) && rows.GetChild(0).GetChild(0).GetComponent<Image>().sprite.texture.width == 1);
 		Assert.Empty(EngineHost.Errors);
 	}
 

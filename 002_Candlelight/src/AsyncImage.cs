@@ -94,7 +94,7 @@ public class AsyncImage : MonoBehaviour
         // The old load is stopped before Free, so it cannot apply a stale image.
         if (routineLoadImage != null)
         {
-            StopCoroutine(routineLoadImage);
+            GameManager.instance.StopCoroutine(routineLoadImage);
             routineLoadImage = null;
         }
         Free();
@@ -145,7 +145,7 @@ public class AsyncImage : MonoBehaviour
         }
         if (routineLoadImage != null)
         {
-            StopCoroutine(routineLoadImage);
+            GameManager.instance.StopCoroutine(routineLoadImage);
             routineLoadImage = null;
         }
         Free();

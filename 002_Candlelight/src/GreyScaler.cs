@@ -34,8 +34,8 @@ public class GreyScaler : MonoBehaviour
         {   
                 TargetSnapshot snapshot;
                 snapshot.target = targets[i];
-                // materialForRendering is saved, and Reset assigns it back as the material.
-                snapshot.material = targets[i].materialForRendering;
+                // The material itself is saved, and Reset assigns it back.
+                snapshot.material = targets[i].material;
                 // Each target gets its own copy, which Reset destroys.
                 snapshot.GrayMaterial = new Material(greyScaleMaterial);
                 targets[i].material = snapshot.GrayMaterial;

@@ -39,12 +39,12 @@ public class GreyScalerObject : MonoBehaviour
             TakeSnapShot(graphics[i]);
         }
 
-        // true includes inactive children.
+        // true includes inactive children; this object's own graphics were taken above.
         UnityEngine.UI.Graphic[] chidlrenGraphics = GetComponentsInChildren<UnityEngine.UI.Graphic>(true);
 
         for (int i = 0; i < chidlrenGraphics.Length; i++)
         {
-            if (chidlrenGraphics[i] is UnityEngine.UI.Text || chidlrenGraphics[i].GetComponent<GrayScaleIgnore>() != null)
+            if (chidlrenGraphics[i] is UnityEngine.UI.Text || chidlrenGraphics[i].GetComponent<GrayScaleIgnore>() != null || chidlrenGraphics[i].gameObject == gameObject)
             {
                 continue;
             }

@@ -92,6 +92,7 @@ public class ImageLoader : MonoBehaviour
             Directory.CreateDirectory(string.Format("{0}/{1}/", Application.persistentDataPath, category));
         }
         File.WriteAllBytes(string.Format("{0}/{1}/{2}.{3}", Application.persistentDataPath, category, id, "png"), tex.EncodeToPNG());
+        Destroy(tex);
 
         //save version
         PlayerPrefs.SetString(category + "/" + id, version);
@@ -108,15 +109,21 @@ public class ImageLoader : MonoBehaviour
         bool loaded = false;
 
         // The file is read on a worker thread so the main thread does not block; the coroutine
-        // polls the flag each frame.
+        // polls the flag each frame. A file that cannot be read is downloaded again.
         new Thread(() =>
         {
-            reader = File.ReadAllBytes(path);
+            try { reader = File.ReadAllBytes(path); } catch (Exception) { }
             loaded = true;
         }).Start();
 
         while (!loaded)
             yield return null;
+
+        if (reader == null)
+        {
+            StartCoroutine(DownloadAndApply(category, id, version, img));
+            yield break;
+        }
 
         Texture2D texture = new Texture2D(0, 0);
 
@@ -124,12 +131,15 @@ public class ImageLoader : MonoBehaviour
 
         reader = null;
 
-        // Frees the previous sprite and its texture; the shared loading sprite can end up
-        // destroyed this way too, and errors are ignored.
+        // Frees the previous sprite and its texture, but never the shared loading sprite; errors
+        // are ignored.
         try
         {
-            DestroyObject(img.sprite.texture);
-            DestroyObject(img.sprite);
+            if (img.sprite != loadingImage)
+            {
+                DestroyObject(img.sprite.texture);
+                DestroyObject(img.sprite);
+            }
         }
         catch (Exception)
         {

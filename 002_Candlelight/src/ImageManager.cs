@@ -437,6 +437,7 @@ public class ImageManager : MonoBehaviour
 			/// </summary>
 			public void InternalDestroy()
 			{
+				destroying = true;
 				if (loader != null)
 				{
 					loader.Abort();

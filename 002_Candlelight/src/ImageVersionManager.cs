@@ -51,13 +51,13 @@ public class ImageVersionManager {
 		if (!versions.TryGetValue(categoryName, out categoryImages))
 		{
 			categoryImages = new Dictionary<string, ImageVersion>();
-			versions[categoryName] = categoryImages;
+			lock (fileVersionLock) versions[categoryName] = categoryImages;
 		}
 		ImageVersion struc;
 		struc.ID = fileName;
 		struc.format = format;
 		struc.version = newVersion;
-		categoryImages[fileName] = struc;
+		lock (fileVersionLock) categoryImages[fileName] = struc;
 
 	}
 
@@ -93,8 +93,8 @@ public class ImageVersionManager {
 		//Ce thread ne contiens pas de coroutine et pas de boucle, il ne s'exécute donc qu'une seconde, Ca ne surchargera donc pas plus que ça le multithreading
 		//Par contre on doit bien locker la ressource avant de l'utiliser
 		string filePath = Application.persistentDataPath + "/versions.bin";
-		// Writes on a background thread; the lock stops two writes from overlapping, but versions
-		// is read there while the main thread may still be changing it.
+		// Writes on a background thread; the lock stops two writes from overlapping, and
+		// SetImageVersion takes it too, so versions does not change while it is written.
 		Thread thread = new Thread(delegate ()
 		{
 			lock (fileVersionLock)

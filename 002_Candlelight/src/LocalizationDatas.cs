@@ -70,7 +70,7 @@ public class LocalizationDatas : DatasFromServer
 		// The cache is case-sensitive, and failed loads are cached as null, so a missing sprite is
 		// looked up only once.
 		if (iconDictionary.ContainsKey(_code) == false)
-			iconDictionary [_code] = Resources.Load<Sprite> ("CountryFlags\\" + _code);
+			iconDictionary [_code] = Resources.Load<Sprite> ("CountryFlags/" + _code);
 		
 		return iconDictionary [_code];
 	}
