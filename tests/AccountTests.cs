@@ -116,7 +116,11 @@ public class AccountTests : AppTest {
 		Assert.Same(sure, PopupManager.current);
 		sure.inputField.text = "CONFIRM";
 		GameManager old = GameManager.instance;
+		// Still signed in, the change sends no second connect check that could answer "conflict" after it.
+		int signIns = 0;
+		Messenger.AddListener<Hashtable>(MobileGameServices.ON_GAMESERVICES_CONNECT, a => signIns++);
 		Click(sure.confirmButton);
+		Assert.Equal(0, signIns);
 		RunUntil(() => GameManager.instance != old);
 
 		EngineHost.Frame();

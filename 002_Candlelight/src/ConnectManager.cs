@@ -606,7 +606,10 @@ public class ConnectManager : MonoBehaviour {
 	{
 		Hashtable args = new Hashtable();
 		
-		MobileGameServices.SignIn(true);
+		// As in InitGameServices, only a disconnected service signs in again: a sign-in while connected would
+		// send a second connect check beside the change, whose conflict reply could undo it.
+		if(currentStateGameServices == MobileGameServices.GameServiceConnection.Disconnected)
+			MobileGameServices.SignIn(true);
 		
 		args.Add(ARGS_PORTAL_ID, portalID);
 		args.Add(ARGS_PORTAL, portal);
