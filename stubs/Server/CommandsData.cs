@@ -54,7 +54,7 @@ public static partial class Commands {
 		return H("success", true, "products", c.Store.Data["bank_products"]);
 	}
 
-	// The numbered texts (card names, skills...), one {text_id, text} row each (keys that enumerate number first).
+	// The numbered texts (card names, skills...), one {text_id, text} row each.
 	public static object TextManager_loadText(Call c) {
 		ArrayList rows = new ArrayList();
 		Hashtable textes = (Hashtable)c.Store.Data["textes"];
