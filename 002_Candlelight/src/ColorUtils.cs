@@ -8,8 +8,7 @@ public static class ColorUtils
 	/// </summary>
 	public static string ColorToHex(Color32 color)
 	{
-		string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2")+color.a.ToString("X2");
-		return hex;
+		return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2")+color.a.ToString("X2");
 	}
 	
 	/// <summary>
