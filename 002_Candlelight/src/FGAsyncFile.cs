@@ -71,10 +71,10 @@ public class FGAsyncFile
 		done = false;
 		this.path = path;
 
-		ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadReadyBytes));
+		ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadReadBytes));
 	}
 	
-	private void ThreadReadyBytes( object stateInfo )
+	private void ThreadReadBytes( object stateInfo )
 	{
 		Thread.CurrentThread.Priority = priority;
 		
