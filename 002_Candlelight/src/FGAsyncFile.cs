@@ -81,8 +81,7 @@ public class FGAsyncFile
 		try
 		{
 			// On any failure data stays null, so ContainData reports false.
-			byte[] dataRead = File.ReadAllBytes( path );
-			data = dataRead;
+			data = File.ReadAllBytes( path );
 		}
 		catch( Exception )
 		{
