@@ -75,11 +75,11 @@ public class Capacity : MonoBehaviour
 	
 	public void addDice( int diceColor )
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate( this.dicePrefab );
-		gameObject.transform.SetParent( this.dicesContainer.transform );
-		gameObject.transform.localScale	= Vector3.one;
-		gameObject.transform.localPosition = Vector3.zero;
-		RawImage image = gameObject.GetComponent<RawImage>();
+		GameObject dice = UnityEngine.Object.Instantiate( this.dicePrefab );
+		dice.transform.SetParent( this.dicesContainer.transform );
+		dice.transform.localScale	= Vector3.one;
+		dice.transform.localPosition = Vector3.zero;
+		RawImage image = dice.GetComponent<RawImage>();
 		// diceColor indexes dicesImage directly, so it must be within the array bounds.
 		image.texture			= this.dicesImage[diceColor];
 		image.enabled			= true;
