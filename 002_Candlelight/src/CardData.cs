@@ -24,8 +24,8 @@ public class CardData {
         Parse(jsonNode);
     }
 
-    public void Parse(string jsonNode){
-        Parse (JSON.Parse (jsonNode));
+    public void Parse(string jsonString){
+        Parse (JSON.Parse (jsonString));
     }
 
     public void Parse(JSONNode jsonNode) {
