@@ -26,10 +26,7 @@ public class CardScript : MonoBehaviour {
             {
                 // The card index is the largest of the three id fields, so whichever is set wins
                 // when others are 0 or missing.
-                var getMaximum = new int[] { value["id_listing"].AsInt, value["id_carte"].AsInt, value["id"].AsInt }.Max();
-
-
-                cardIndex = getMaximum;
+                cardIndex = new int[] { value["id_listing"].AsInt, value["id_carte"].AsInt, value["id"].AsInt }.Max();
 
                 // Runs before the field is stored, so cardDatas still holds the old value during
                 // the refresh.
