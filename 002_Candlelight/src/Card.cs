@@ -60,7 +60,7 @@ public class Card : MonoBehaviour {
 	public void setCardData (CardData cardData) {
 		// The hero image is reloaded only when the card changes or its version goes up; the same
 		// card at an equal or lower version keeps the current image.
-		bool newWiki = this.cardData == null || (cardData != null && (this.cardData.GetID() != cardData.GetID() || this.cardData.GetVersion() < cardData.GetVersion()));
+		bool cardChanged = this.cardData == null || (cardData != null && (this.cardData.GetID() != cardData.GetID() || this.cardData.GetVersion() < cardData.GetVersion()));
 		this.cardData = cardData;
 
 		// Bars are rebuilt even for null data so a cleared card shows no stale abilities.
@@ -81,7 +81,7 @@ public class Card : MonoBehaviour {
 
 		strengthField.text = cardData.GetStrength ().ToString ();
 
-		if (newWiki) {
+		if (cardChanged) {
 			imageHero.GetComponent<AsyncImage>().SetImage ("cards_bg", cardData.GetID() + ".png", cardData.GetVersion(), "png");
 		}
 	}
