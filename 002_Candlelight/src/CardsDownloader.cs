@@ -167,12 +167,12 @@ public class CardsDownloader {
 			downloads.Add(cardGroupsOrder[i], task);
 		}
 
-		executor.StartCoroutine (CourtineExecuteTasks(executor));
+		executor.StartCoroutine (CoroutineExecuteTasks(executor));
 	}
 
 	private List<CardDownloadTask> activeTasks = new List<CardDownloadTask>();
 
-	private IEnumerator CourtineExecuteTasks(MonoBehaviour executor) {
+	private IEnumerator CoroutineExecuteTasks(MonoBehaviour executor) {
 		List<CardDownloadTask> taskToStart = new List<CardDownloadTask> ();
 		taskToStart.AddRange (downloads.Values);
 
