@@ -26,7 +26,7 @@ public class CardsDownloader {
 		/// Shared by all tasks: true means free. Saves take turns so only one file write and
 		/// version update runs at a time.
 		/// </summary>
-		private static bool storageLock = true;
+		private static bool storageFree = true;
 
 		/// <summary>
 		/// Assumes every group has exactly three cards.
@@ -94,10 +94,10 @@ public class CardsDownloader {
 		private IEnumerator CoroutineSaveTexture(string categoryName, int imageID, int version, byte[] textureBytes, bool png) {
 			FGAsyncFile file = new FGAsyncFile();
 			file.SetPriority (System.Threading.ThreadPriority.Lowest);
-			while (!storageLock) {
+			while (!storageFree) {
 				yield return 0;
 			}
-			storageLock = false;
+			storageFree = false;
 			yield return 0;
 
 			if (png) {
@@ -121,7 +121,7 @@ public class CardsDownloader {
 			ImageManager.instance.WriteVersions ();
 			file.Dispose ();
 			yield return 0;
-			storageLock = true;
+			storageFree = true;
 		}
 
 		public bool IsDone() {
