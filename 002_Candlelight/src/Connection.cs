@@ -84,13 +84,13 @@ public class Connection : MonoBehaviour {
 			onResultLogin(o);
 		}; 
 		
-		ArrayList tempArray = new ArrayList(){callBackArg};
+		ArrayList gatewayArgs = new ArrayList(){callBackArg};
 		
 		foreach(string a in args){
-			tempArray.Add(a);
+			gatewayArgs.Add(a);
 		}
 
-		FGGateway.NewExecuteWithCallback("LoginGateway_"+method, tempArray);
+		FGGateway.NewExecuteWithCallback("LoginGateway_"+method, gatewayArgs);
 	}
 
     void onResultLogin(JSONClass data)
@@ -124,19 +124,19 @@ public class Connection : MonoBehaviour {
                 onDatasReceived(o);
             };
 
-            ArrayList tempArray = new ArrayList() { callBackArgInternal };
+            ArrayList getDatasArgs = new ArrayList() { callBackArgInternal };
             
 
             
-            GatewayRequest request = FGGateway.NewExecuteWithCallback("Load_get_datas", tempArray);
+            GatewayRequest request = FGGateway.NewExecuteWithCallback("Load_get_datas", getDatasArgs);
             request.progressCallback += onDataLoading;
 
         };
 
-        ArrayList tempArray2 = new ArrayList() { callBackArg };
+        ArrayList logPageArgs = new ArrayList() { callBackArg };
 
         // Data is loaded only after Load_log_page has answered.
-        FGGateway.NewExecuteWithCallback("Load_log_page", tempArray2);
+        FGGateway.NewExecuteWithCallback("Load_log_page", logPageArgs);
     }
 
 
@@ -180,9 +180,9 @@ public class Connection : MonoBehaviour {
                 onLoadWelcome(_data);       
             };
 
-            ArrayList tempArray = new ArrayList(){callBackArg};
+            ArrayList welcomeArgs = new ArrayList(){callBackArg};
             
-            GatewayRequest request = FGGateway.NewExecuteWithCallback("Load_on_load_welcome", tempArray);
+            GatewayRequest request = FGGateway.NewExecuteWithCallback("Load_on_load_welcome", welcomeArgs);
         }
         else
         {
@@ -201,9 +201,9 @@ public class Connection : MonoBehaviour {
                 onAggregatsReceived(_data);
             };
 
-            ArrayList tempArrayAggregats = new ArrayList() { callBackAggregats };
+            ArrayList aggregatsArgs = new ArrayList() { callBackAggregats };
 
-            GatewayRequest requestAggregats = FGGateway.NewExecuteWithCallback("Collection_getAllCartes", tempArrayAggregats);
+            GatewayRequest requestAggregats = FGGateway.NewExecuteWithCallback("Collection_getAllCartes", aggregatsArgs);
             requestAggregats.progressCallback += onDataLoading;
         }
 
