@@ -63,9 +63,9 @@ public class ConnectManager : MonoBehaviour {
 		Disconnected,	// connection failed and not an attempt to reconnect
 	}
 	
-	private PopupMultiChoices newOrOldDevice;
+	private PopupMultiChoices popupNewOrOldDevice;
 	private PopupAlertMultiText popupMultiParagraph;
-	private PopupCodeGenerated giveCode;
+	private PopupCodeGenerated popupCodeGenerated;
 	private PopupEnterCode popupEnterCode;
 	private PopupConfirmDeleteAccount popupConfirmDeleteAccount;
 	private int newPID;
@@ -660,7 +660,7 @@ public class ConnectManager : MonoBehaviour {
 			buttons.Add(TextManager.Tr("_TXT_OLD_DEVICE", "This is the old device"), LinkOldDevice);
 			buttons.Add(TextManager.Tr("_TXT_NEW_DEVICE", "This is the new device"), LinkNewDevice);
 			
-			newOrOldDevice = PopupMultiChoices.Show(
+			popupNewOrOldDevice = PopupMultiChoices.Show(
 				TextManager.Tr("_TXT_LINK_DEVICE", "Link a device"),
 				TextManager.Tr("_TXT_LINK_HERE", "If you want play on two devices or would like to transfer your account to a new device, you can do it here"),
 				TextManager.Tr("_TXT_START_LINK", "To start, tap one :"),
@@ -674,7 +674,7 @@ public class ConnectManager : MonoBehaviour {
 		Dictionary<string, UnityEngine.Events.UnityAction> buttons = new Dictionary<string, UnityEngine.Events.UnityAction> ();
 		buttons.Add(TextManager.Tr("_TXT_ANOTHER_DEVICE", "Another device"), LinkToAnotherDevice);
 		
-		newOrOldDevice = PopupMultiChoices.Show(
+		popupNewOrOldDevice = PopupMultiChoices.Show(
 			TextManager.Tr("_TXT_LINK_DEVICE", "Link a device"),
 			null,
 			TextManager.Tr("_TXT_CHOOSE_TYPE_DEVICE", "Choose the type of device you want to link to :"),
@@ -877,7 +877,7 @@ public class ConnectManager : MonoBehaviour {
 	void DisplayPopupCode(string key, int time)
 	{
 		//Display
-		giveCode = PopupCodeGenerated.Show(
+		popupCodeGenerated = PopupCodeGenerated.Show(
 			TextManager.Tr("_TXT_LINK_DEVICE", "Link a device"),
 			TextManager.Tr("_TXT_CODE_LEAVE_SCREEN", "Now, leave this screen open. On the other device, go to the linking screen and tap the \"This is the NEW device\" button."),
 			TextManager.Tr("_TXT_CODE", "Enter this code in your new device : "),
@@ -890,12 +890,12 @@ public class ConnectManager : MonoBehaviour {
 		
 		// The coroutine runs on the popup itself, so closing the popup stops the countdown as
 		// well.
-		giveCode.StartCoroutine(giveCode.SetTime(time, CodeExpired));
+		popupCodeGenerated.StartCoroutine(popupCodeGenerated.SetTime(time, CodeExpired));
 	}
 	
 	void CodeExpired()
 	{
-		giveCode.Close();
+		popupCodeGenerated.Close();
 
 		List<string> paragraphs = new List<string> ();
 		
