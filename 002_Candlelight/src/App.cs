@@ -165,8 +165,7 @@ public class App : MonoBehaviour {
 		EredanPlayer.id = int.Parse(response["id"].ToString ());
 
 		Debug.Log (EredanPlayer.nickname + " => " + EredanPlayer.id);
-		Hashtable connectData = new Hashtable ();
-		GameManager.instance.StartCoroutineConnect (connectData);
+		GameManager.instance.StartCoroutineConnect (new Hashtable ());
 
 		FGateway.SetDeviceID (token);
 
