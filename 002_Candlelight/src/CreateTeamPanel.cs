@@ -131,13 +131,13 @@ public class CreateTeamPanel : SocialWindowPanel
     {
         // A blocking popup stays until the gateway callback closes it.
         PopupBlockAlert popup = PopupBlockAlert.Show(TextManager.Tr("_POPUP_TEAM_CREATE_CONTENT", "Creating the team ..."), string.Empty);
-        Team createTeam = new Team();
-        createTeam.SetName(teamNameInput.text);
-        createTeam.SetDescription(descriptionValueText.text);
-        createTeam.SetLocation(localizationDropdown.getSelectedCode());
-        createTeam.SetTeamType(types[currentTypeIndex].value);
-        createTeam.SetMinimumScoreRequirment(int.Parse(currencyRequirmentValueText.text));
-        TeamGateway.CreateTeam(createTeam, (result, errors, team, leader) =>
+        Team newTeam = new Team();
+        newTeam.SetName(teamNameInput.text);
+        newTeam.SetDescription(descriptionValueText.text);
+        newTeam.SetLocation(localizationDropdown.getSelectedCode());
+        newTeam.SetTeamType(types[currentTypeIndex].value);
+        newTeam.SetMinimumScoreRequirment(int.Parse(currencyRequirmentValueText.text));
+        TeamGateway.CreateTeam(newTeam, (result, errors, team, leader) =>
         {
             if (result)
             {
