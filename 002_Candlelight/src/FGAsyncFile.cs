@@ -71,18 +71,17 @@ public class FGAsyncFile
 		done = false;
 		this.path = path;
 
-		ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadReadyBytes));
+		ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadReadBytes));
 	}
 	
-	private void ThreadReadyBytes( object stateInfo )
+	private void ThreadReadBytes( object stateInfo )
 	{
 		Thread.CurrentThread.Priority = priority;
 		
 		try
 		{
 			// On any failure data stays null, so ContainData reports false.
-			byte[] dataRead = File.ReadAllBytes( path );
-			data = dataRead;
+			data = File.ReadAllBytes( path );
 		}
 		catch( Exception )
 		{
