@@ -134,7 +134,7 @@ public class FGGateway : MonoBehaviour {
 
         foreach (KeyValuePair<string, JSONNode> entry in jsonObject)
 	    {
-	    	dict[((object)entry.Key).ToString()] = UnserializeJsonData(entry.Value);
+	    	dict[entry.Key.ToString()] = UnserializeJsonData(entry.Value);
 	    }
 
 	    return dict;
