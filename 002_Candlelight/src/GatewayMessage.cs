@@ -82,11 +82,11 @@ public class GatewayMessage : FGISerializable {
                 data = innerGatewayObject["data"] as Hashtable;
             }
     		if(innerGatewayObject.ContainsKey("errors")){
-                ArrayList errorrz = innerGatewayObject["errors"] as ArrayList;
-    			errors=new string[errorrz.Count];
-    			for(int i=0; i<errorrz.Count; i++){
+                ArrayList rawErrors = innerGatewayObject["errors"] as ArrayList;
+    			errors=new string[rawErrors.Count];
+    			for(int i=0; i<rawErrors.Count; i++){
                     // Each entry is stored through ToString.
-                    errors[i] = errorrz[i].ToString();
+                    errors[i] = rawErrors[i].ToString();
     			}
     		}
         }
