@@ -38,23 +38,23 @@ public class GDDefines : DatasFromServer
 		// Both "type" and "value" must be present, or this throws; unknown types are stored as
 		// strings.
 		string type	= jsonHashtable["type"].ToString();
-		object obj	= jsonHashtable["value"];
+		object defineValue	= jsonHashtable["value"];
 		
 		switch (type)
 		{
 			case DEFINE_TYPE_BOOL:
 			{
-				obj = bool.Parse(obj.ToString());
+				defineValue = bool.Parse(defineValue.ToString());
 				break;
 			}
 			case DEFINE_TYPE_FLOAT:
 			{
-				obj = float.Parse(obj.ToString());
+				defineValue = float.Parse(defineValue.ToString());
 				break;
 			}
 			case DEFINE_TYPE_INTEGER:
 			{
-				obj = int.Parse(obj.ToString());
+				defineValue = int.Parse(defineValue.ToString());
 				break;
 			}
 			// Object and array values are kept as parsed, unconverted.
@@ -68,12 +68,12 @@ public class GDDefines : DatasFromServer
 			}
 			default:
 			{
-				obj = obj.ToString();
+				defineValue = defineValue.ToString();
 				break;
 			}
 		}
 		
-		this.datas[key] = new GDDefine(type, obj);
+		this.datas[key] = new GDDefine(type, defineValue);
 	}
 	
 	/*
@@ -269,15 +269,15 @@ public class GDDefines : DatasFromServer
 	
 	public bool GetDefine(string defineKey, out GDDefine defineResult)
 	{
-		object obj;
-		if (!this.datas.TryGetValue(defineKey, out obj))
+		object storedDefine;
+		if (!this.datas.TryGetValue(defineKey, out storedDefine))
 		{
 			// On a miss the result has a null type and value, which the callers' error messages
 			// print.
 			defineResult = new GDDefine();
 			return false;
 		}
-		defineResult = (GDDefine)obj;
+		defineResult = (GDDefine)storedDefine;
 		return true;
 	}
 	
