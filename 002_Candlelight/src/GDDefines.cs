@@ -187,8 +187,7 @@ public class GDDefines : DatasFromServer
 			}
 			else if (define.type.Equals(DEFINE_TYPE_INTEGER))
 			{
-				int val = (int)define.value;
-				return Convert.ToSingle(val);
+				return Convert.ToSingle((int)define.value);
 			}
 			else if (define.type.Equals(DEFINE_TYPE_BOOL))
 			{
