@@ -188,10 +188,10 @@ public class FGateway  {
         {
             return;
         }
-		// action must look like "Class_method". Without an underscore tab[1] throws, and anything
+		// action must look like "Class_method". Without an underscore parts[1] throws, and anything
 		// after a second underscore is dropped, e.g. "A_b_c" calls "A","b".
-		string[] tab = action.Split('_');
-        _www.Call(tab[0], tab[1], args, delegate(System.Object data)
+		string[] parts = action.Split('_');
+        _www.Call(parts[0], parts[1], args, delegate(System.Object data)
         {
             stopImmediatlyAfterCallback = false;
 			if(data is Hashtable){
