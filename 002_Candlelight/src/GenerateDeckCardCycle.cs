@@ -78,15 +78,15 @@ public class GenerateDeckCardCycle : MonoBehaviour
     /// </summary>
     public bool CardIsAllowed(int id)
     {
-        bool test = false;
+        bool allowed = false;
         foreach (JSONNode c in Datas_Card.allowed_card.AsArray)
         {
             if (c.AsInt.Equals(id))
             {
-                test = true;
+                allowed = true;
             }
         }
-        return test;
+        return allowed;
     }
 
     private bool DeckContains(int id)
