@@ -39,14 +39,14 @@ public class GenerateFilterCycle : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        int tCard = 0;
+        int shownCards = 0;
         foreach (Transform child in GenerateDeckCardCycle.instance.deck.GetChild(0).GetChild(0))
         {
             if (child.FindChild("Button") != null && child.FindChild("Button").gameObject.activeInHierarchy)
-                tCard++;
+                shownCards++;
         }
         if (Datas_Card.clan_card != null)
-            numOfCard.text = ((tCard + Datas_Card.clan_card[0]["cards"].Count).ToString()) + "/" + Datas_Card.player_card.Count + " " + Translator.tr("_TITRE_CARTES", "cartes");
+            numOfCard.text = ((shownCards + Datas_Card.clan_card[0]["cards"].Count).ToString()) + "/" + Datas_Card.player_card.Count + " " + Translator.tr("_TITRE_CARTES", "cartes");
     }
 
     public void Toggle()
@@ -159,20 +159,20 @@ public class GenerateFilterCycle : MonoBehaviour
         {
             if (child.GetComponent<CollectionCardScript>() != null && child.GetComponent<CollectionCardScript>().cardDatas != null)
             {
-                bool test = IsFiltered(child);
-                bool teamIsok = false;
+                bool passes = IsFiltered(child);
+                bool inTeam = false;
                 foreach (JSONNode c in Datas_Card.clan_card[0]["cards"].AsArray)
                 {
                     if (c["id"].AsInt == child.GetComponent<CollectionCardScript>().cardDatas["id"].AsInt)
                     {
-                        teamIsok = true;
+                        inTeam = true;
                     }
                 }
-                child.Find("ImageMask/Image").GetComponent<UnityEngine.UI.Button>().interactable = test;
+                child.Find("ImageMask/Image").GetComponent<UnityEngine.UI.Button>().interactable = passes;
                 // Team members never show an add button, even when they pass the filter.
-                child.FindChild("Button").gameObject.SetActive(teamIsok ? false : test);
-                child.FindChild("Image").gameObject.SetActive(test);
-                child.FindChild("Rect").GetComponent<UnityEngine.UI.Image>().color = test ? Color.white : Color.black;
+                child.FindChild("Button").gameObject.SetActive(inTeam ? false : passes);
+                child.FindChild("Image").gameObject.SetActive(passes);
+                child.FindChild("Rect").GetComponent<UnityEngine.UI.Image>().color = passes ? Color.white : Color.black;
             }
         }
     }
@@ -184,14 +184,14 @@ public class GenerateFilterCycle : MonoBehaviour
     public bool IsFiltered(Transform child)
     {
         // sealFilter is filled by the panel but not checked here.
-        bool test = guildFilter.Contains(child.GetComponent<CollectionCardScript>().cardDatas["sponsors"]["id"].AsInt) ||
+        bool passes = guildFilter.Contains(child.GetComponent<CollectionCardScript>().cardDatas["sponsors"]["id"].AsInt) ||
         classFilter.Contains(child.GetComponent<CollectionCardScript>().cardDatas["classe"]["id"].AsInt) ||
         raceFilter.Contains(child.GetComponent<CollectionCardScript>().cardDatas["race"]["id"].AsInt) ||
         levelFilter.Contains(child.GetComponent<CollectionCardScript>().cardDatas["niveau"].AsInt);
         if (guildFilter.Count == 0 && classFilter.Count == 0 && raceFilter.Count == 0 && levelFilter.Count == 0)
-            test = true;
+            passes = true;
         if (!GenerateDeckCardCycle.instance.CardIsAllowed(child.GetComponent<CollectionCardScript>().cardDatas["id"].AsInt))
-            test = false;
-        return test;
+            passes = false;
+        return passes;
     }
 }
