@@ -77,15 +77,15 @@ public class GlobalCardFilter : ICardFilter {
     /// </summary>
     public void countCards() {
         int nbExist = 0;
-        List<CardData> cardsL = Pokedex.GetInstance().GetCards().Values.ToList<CardData>();
-        foreach (CardData c in cardsL) {
-            Dictionary<int, CardData> d = Pokedex.GetInstance().GetCardsOwned();
-            CardData val = null;
-            d.TryGetValue(c.GetGroup(), out val);
+        List<CardData> allCards = Pokedex.GetInstance().GetCards().Values.ToList<CardData>();
+        foreach (CardData c in allCards) {
+            Dictionary<int, CardData> cardsOwned = Pokedex.GetInstance().GetCardsOwned();
+            CardData ownedCard = null;
+            cardsOwned.TryGetValue(c.GetGroup(), out ownedCard);
             if (IsValid(c)) {
-                if (val == null && c.GetLevel() == 1)
+                if (ownedCard == null && c.GetLevel() == 1)
                     nbExist++;
-                else if (val == c)
+                else if (ownedCard == c)
                     nbExist++;
             }
         }
