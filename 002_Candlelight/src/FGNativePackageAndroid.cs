@@ -31,9 +31,9 @@ public class FGNativePackageAndroid
 			packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 				
 			// Get Package
-			AndroidJavaObject app = packageManager.Call<AndroidJavaObject>("getPackageInfo", package, 1);
+			AndroidJavaObject packageInfo = packageManager.Call<AndroidJavaObject>("getPackageInfo", package, 1);
 			// The package info is only probed, so it is released right away.
-			app.Dispose();
+			packageInfo.Dispose();
 	        return true;
 	        
 	    } catch (System.Exception) {
