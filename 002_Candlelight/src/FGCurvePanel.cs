@@ -47,7 +47,7 @@ public class FGCurvePanel : MonoBehaviour
 			FGCurveInstanceKey key = this.curveKeys [i];
 
 			float distance = this.looper.GetNormalizedPosition (key.percentPosition);
-			float distance2 = distance - 1f;
+			float wrappedDistance = distance - 1f;
 
 			if (distance < position) 
 			{
@@ -57,12 +57,12 @@ public class FGCurvePanel : MonoBehaviour
 					bestDistance = distance;
 				}
 			}
-			else if (distance2 < position) 
+			else if (wrappedDistance < position) 
 			{
-				if (bestIndex == -1  || distance2 > bestDistance)
+				if (bestIndex == -1  || wrappedDistance > bestDistance)
 				{
 					bestIndex = i;
-					bestDistance = distance2;
+					bestDistance = wrappedDistance;
 				}
 			}
 		}
@@ -85,7 +85,7 @@ public class FGCurvePanel : MonoBehaviour
 			FGCurveInstanceKey key = this.curveKeys [i];
 
 			float distance = this.looper.GetNormalizedPosition (key.percentPosition);
-			float distance2 = distance + 1f;
+			float wrappedDistance = distance + 1f;
 
 			if (distance > position) 
 			{
@@ -95,12 +95,12 @@ public class FGCurvePanel : MonoBehaviour
 					bestDistance = distance;
 				}
 			}
-			else if (distance2 > position) 
+			else if (wrappedDistance > position) 
 			{
-				if (bestIndex == -1  || distance2 < bestDistance)
+				if (bestIndex == -1  || wrappedDistance < bestDistance)
 				{
 					bestIndex = i;
-					bestDistance = distance2;
+					bestDistance = wrappedDistance;
 				}
 			}
 		}
@@ -150,7 +150,7 @@ public class FGCurvePanel : MonoBehaviour
 		for(int i = 0; i < this.curveKeys.Length; ++i)
 		{
 			float distance = (float)i / (float)this.curveKeys.Length;
-			float distance2 = distance - 2f;
+			float wrappedDistance = distance - 2f;
 
 			if (distance < positionPercent) 
 			{
@@ -160,12 +160,12 @@ public class FGCurvePanel : MonoBehaviour
 					bestDistance = distance;
 				}
 			}
-			else if (distance2 < positionPercent) 
+			else if (wrappedDistance < positionPercent) 
 			{
-				if (bestIndex == -1  || distance2 > bestDistance)
+				if (bestIndex == -1  || wrappedDistance > bestDistance)
 				{
 					bestIndex = i;
-					bestDistance = distance2;
+					bestDistance = wrappedDistance;
 				}
 			}
 		}
@@ -181,7 +181,7 @@ public class FGCurvePanel : MonoBehaviour
 		for(int i = 0; i < this.curveKeys.Length; ++i)
 		{
 			float distance = (float)i / (float)this.curveKeys.Length;
-			float distance2 = distance + 2f;
+			float wrappedDistance = distance + 2f;
 
 			if (distance > position) 
 			{
@@ -191,12 +191,12 @@ public class FGCurvePanel : MonoBehaviour
 					bestDistance = distance;
 				}
 			}
-			else if (distance2 > position) 
+			else if (wrappedDistance > position) 
 			{
-				if (bestIndex == -1  || distance2 < bestDistance)
+				if (bestIndex == -1  || wrappedDistance < bestDistance)
 				{
 					bestIndex = i;
-					bestDistance = distance2;
+					bestDistance = wrappedDistance;
 				}
 			}
 		}
