@@ -142,7 +142,7 @@ public class PanelCardClassFilter : MonoBehaviour {
         int num = 0;
         float height = this.mainPanel.rect.height;
         float heightLeft = height - this.fixePanel.rect.height - this.classGridLayout.padding.top;
-        heightLeft = heightLeft - this.parentBis.padding.top - (float)this.parentBis.spacing;
+        heightLeft = heightLeft - this.parentBis.padding.top - this.parentBis.spacing;
         heightLeft -= this.classGridLayout.cellSize.y;
         // If not even one cell fits, num stays 0.
         if (heightLeft >= 0f)

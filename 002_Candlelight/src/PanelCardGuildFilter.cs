@@ -139,7 +139,7 @@ public class PanelCardGuildFilter : MonoBehaviour {
         int num = 0;
         float height = this.mainPanel.rect.height;
         float heightLeft = height - this.fixePanel.rect.height - this.guildGridLayout.padding.top;
-        heightLeft = heightLeft - this.parentBis.padding.top - (float)this.parentBis.spacing;
+        heightLeft = heightLeft - this.parentBis.padding.top - this.parentBis.spacing;
         heightLeft -= this.guildGridLayout.cellSize.y;
         // When even one cell does not fit, the count stays 0.
         if (heightLeft >= 0f)
