@@ -27,19 +27,19 @@ public class MessageBarItem : FGListItem
         // Matching is on the exact type. Subclasses and any other proxy type produce no bar.
         if (message.GetType().Equals(typeof(MessageTextProxy)))
         {
-            MessageTextBar messagetextbar = Instantiate(messageTextBarPrefab) as MessageTextBar;
+            MessageTextBar messagetextbar = Instantiate(messageTextBarPrefab);
             messagetextbar.SetMessageText(message as MessageTextProxy);
             messagetextbar.transform.SetParent(transform, false);
         }
         else if (message.GetType().Equals(typeof(MessageTeamInvitationProxy)))
         {
-            MessageTeamInvitationBar teamInvitationBar = Instantiate(messageTeamInvitationBarPrefab) as MessageTeamInvitationBar;
+            MessageTeamInvitationBar teamInvitationBar = Instantiate(messageTeamInvitationBarPrefab);
             teamInvitationBar.transform.SetParent(transform, false);
             teamInvitationBar.SetMessage((message as MessageTeamInvitationProxy));
         }
 		else if (message.GetType().Equals(typeof(MessageRequestEntityProxy)))
 		{
-			MessageRequestEntitySummaryBar requestEntityBar = Instantiate(messageRequestEntitySummaryBarPrefab) as MessageRequestEntitySummaryBar;
+			MessageRequestEntitySummaryBar requestEntityBar = Instantiate(messageRequestEntitySummaryBarPrefab);
 			requestEntityBar.transform.SetParent(transform, false);
 			requestEntityBar.SetMessageRequestEntity(message as MessageRequestEntityProxy);
 		}

@@ -32,7 +32,7 @@ public class MessageRequestEntitySummaryBar : MonoBehaviour {
 		// A null giver list yields no giver rows.
 		if (messageRequestEntityProxy.GetGivers() != null) {
 			foreach (RequestEntityGiver giver in messageRequestEntityProxy.GetGivers()) {
-				MessageRequestEntityGiverBar giverSummary = Instantiate(giverBarPrefab) as MessageRequestEntityGiverBar;
+				MessageRequestEntityGiverBar giverSummary = Instantiate(giverBarPrefab);
 				giverSummary.transform.SetParent(giversContainer, false);
 				giverSummary.SetRequestEntityGiver(giver);
 			}

@@ -164,7 +164,7 @@ public class PanelCardFilter : MonoBehaviour {
 
     GameObject DuplicateObject(GameObject prefabToDuplicate)
     {
-        GameObject duplicate = (GameObject)GameObject.Instantiate(prefabToDuplicate);
+        GameObject duplicate = GameObject.Instantiate(prefabToDuplicate);
         duplicate.SetActive(true);
         // SetParent keeps world position by default, so the template's local position and scale
         // are copied back afterwards.

@@ -83,7 +83,7 @@ public class PanelCardRaceFilter : MonoBehaviour{
 	}
 
 	private GameObject DuplicateObject(GameObject prefabToDuplicate){
-		GameObject gObject = (GameObject)Instantiate(prefabToDuplicate);
+		GameObject gObject = Instantiate(prefabToDuplicate);
 		gObject.SetActive(true);
 		gObject.transform.SetParent(prefabToDuplicate.transform.parent);
 		gObject.transform.localPosition = prefabToDuplicate.transform.localPosition;

@@ -94,7 +94,7 @@ public class PanelCards : MonoBehaviour{
 	private void InitCachedCards(){
 		this.cachedCards = new Card[3];
 		for (int i = 0; i < this.cachedCards.Length; i++){
-			GameObject card = (GameObject)Instantiate(this.cardPrefab);
+			GameObject card = Instantiate(this.cardPrefab);
 			this.cachedCards[i] = card.GetComponent<Card>();
 			this.cachedCards[i].transform.SetParent(this.transform);
 			this.cachedCards[i].transform.localPosition = Vector3.zero;

@@ -24,7 +24,7 @@ public class PanelDownloading : MonoBehaviour{
 
 		if (Pokedex.GetInstance().IsLoaded()){
 			for (int i = 0; i < Pokedex.GetInstance().GetCardGroupsOrder().Count; i ++){
-				CardIconDownload cardIcon = (CardIconDownload)Instantiate(prefabCardIconDownload);
+				CardIconDownload cardIcon = Instantiate(prefabCardIconDownload);
 				cardIcon.transform.SetParent(downloadedContainerPanel);
 				cardIcon.transform.localPosition = Vector3.zero;
 				cardIcon.transform.localScale = Vector3.one;
