@@ -29,7 +29,7 @@ public abstract class MessageBar : MonoBehaviour
 		sourcePlayerNameText.text = string.Empty;
 		if (message.GetSignature() is MessageSignaturePlayer)
 		{
-			MessageSignaturePlayer signature = message.GetSignature() as MessageSignaturePlayer;
+			MessageSignaturePlayer signature = message.GetSignature();
 			sourcePlayerNameText.text = signature.GetPlayerName();
 
 			if (sourcePlayerTeamNameText != null)
@@ -54,7 +54,7 @@ public abstract class MessageBar : MonoBehaviour
 
 	public void ShowPopupInteraction()
 	{
-		MessageSignaturePlayer signaturePlayer = message.GetSignature() as MessageSignaturePlayer;
+		MessageSignaturePlayer signaturePlayer = message.GetSignature();
 		if (signaturePlayer != null)
 		{
 			SocialPopup.instance.SetTitle(signaturePlayer.GetPlayerName());
