@@ -64,17 +64,17 @@ public class PanelCardClassFilter : MonoBehaviour {
         if (lockUpdate)
             return;
         bool isEmpty = true;
-        foreach( var nn in classFilterToggles )
+        foreach( var item in classFilterToggles )
         {
-            Pokedex.GetInstance().GetCardFilter().SetClassInclusion(nn.Key.GetID(), nn.Value.isOn);
-            if (nn.Value.isOn)
+            Pokedex.GetInstance().GetCardFilter().SetClassInclusion(item.Key.GetID(), item.Value.isOn);
+            if (item.Value.isOn)
             {
                 isEmpty = false;
                 Pokedex.GetInstance().panelCardOtherFilter.resetFilterButton.interactable = true;
-                RawImage b = nn.Value.GetComponentInChildren<Toggle>().GetComponentInChildren<RawImage>();
-                Pokedex.GetInstance().panelSelectFilterButton.classSelectedContainer.gameObject.GetComponent<RawImage>().texture = b.texture;
-                Color bla = new Vector4(255, 255, 255, 255);
-                Pokedex.GetInstance().panelSelectFilterButton.classSelectedContainer.gameObject.GetComponent<RawImage>().color = bla;
+                RawImage rawImage = item.Value.GetComponentInChildren<Toggle>().GetComponentInChildren<RawImage>();
+                Pokedex.GetInstance().panelSelectFilterButton.classSelectedContainer.gameObject.GetComponent<RawImage>().texture = rawImage.texture;
+                Color newColor = new Vector4(255, 255, 255, 255);
+                Pokedex.GetInstance().panelSelectFilterButton.classSelectedContainer.gameObject.GetComponent<RawImage>().color = newColor;
             }
         }
         // When nothing is selected, the class filter is reset instead of left as all-excluded, so
@@ -139,27 +139,27 @@ public class PanelCardClassFilter : MonoBehaviour {
     /// </summary>
     public void UpdateSize()
     {
-        int num = 0;
+        int rowCount = 0;
         float height = this.mainPanel.rect.height;
         float heightLeft = height - this.fixePanel.rect.height - this.classGridLayout.padding.top;
         heightLeft = heightLeft - this.parentBis.padding.top - this.parentBis.spacing;
         heightLeft -= this.classGridLayout.cellSize.y;
-        // If not even one cell fits, num stays 0.
+        // If not even one cell fits, rowCount stays 0.
         if (heightLeft >= 0f)
         {
-            num = 1;
+            rowCount = 1;
             while (this.classGridLayout.cellSize.y + this.classGridLayout.spacing.y < heightLeft)
             {
-                num += 1;
+                rowCount += 1;
                 heightLeft -= this.classGridLayout.cellSize.y + this.classGridLayout.spacing.y;
             }
         }
         int countClass = Pokedex.GetInstance().GetCountClass();
-        if (countClass < num)
+        if (countClass < rowCount)
         {
-            num = countClass;
+            rowCount = countClass;
         }
-        this.classGridLayout.constraintCount = num;
+        this.classGridLayout.constraintCount = rowCount;
     }
 
     /// <summary>

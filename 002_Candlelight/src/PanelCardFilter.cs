@@ -98,28 +98,28 @@ public class PanelCardFilter : MonoBehaviour {
         bool raceEmpty = true;
         bool classEmpty = true;
 
-        foreach (var nn in guildFilterToggles)
+        foreach (var item in guildFilterToggles)
         {
-            filter.SetGuildInclusion(nn.Key.GetID(), nn.Value.isOn);
-            if (nn.Value.isOn)
+            filter.SetGuildInclusion(item.Key.GetID(), item.Value.isOn);
+            if (item.Value.isOn)
             {
                 guildEmpty = false;
                 resetFilterButton.interactable = true;
             }
         }
-        foreach (var nn in raceFilterToggles)
+        foreach (var item in raceFilterToggles)
         {
-            filter.SetRaceInclusion(nn.Key.GetID(), nn.Value.isOn);
-            if (nn.Value.isOn)
+            filter.SetRaceInclusion(item.Key.GetID(), item.Value.isOn);
+            if (item.Value.isOn)
             {
                 raceEmpty = false;
                 resetFilterButton.interactable = true;
             }
         }
-        foreach (var nn in classFilterToggles)
+        foreach (var item in classFilterToggles)
         {
-            filter.SetClassInclusion(nn.Key.GetID(), nn.Value.isOn);
-            if (nn.Value.isOn)
+            filter.SetClassInclusion(item.Key.GetID(), item.Value.isOn);
+            if (item.Value.isOn)
             {
                 classEmpty = false;
                 resetFilterButton.interactable = true;

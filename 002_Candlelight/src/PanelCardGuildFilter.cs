@@ -64,17 +64,17 @@ public class PanelCardGuildFilter : MonoBehaviour {
         if (lockUpdate)
             return;
         bool isEmpty = true;
-        foreach (var nn in guildFilterToggles)
+        foreach (var item in guildFilterToggles)
         {
-            Pokedex.GetInstance().GetCardFilter().SetGuildInclusion(nn.Key.GetID(), nn.Value.isOn);
-            if (nn.Value.isOn)
+            Pokedex.GetInstance().GetCardFilter().SetGuildInclusion(item.Key.GetID(), item.Value.isOn);
+            if (item.Value.isOn)
             {
                 isEmpty = false;
                 Pokedex.GetInstance().panelCardOtherFilter.resetFilterButton.interactable = true;
-                RawImage b = nn.Value.GetComponentInChildren<Toggle>().GetComponentInChildren<RawImage>();
-                Pokedex.GetInstance().panelSelectFilterButton.guildSelectedContainer.gameObject.GetComponent<RawImage>().texture = b.texture;
-                Color bla = new Vector4(255, 255, 255, 255);
-                Pokedex.GetInstance().panelSelectFilterButton.guildSelectedContainer.gameObject.GetComponent<RawImage>().color = bla;
+                RawImage rawImage = item.Value.GetComponentInChildren<Toggle>().GetComponentInChildren<RawImage>();
+                Pokedex.GetInstance().panelSelectFilterButton.guildSelectedContainer.gameObject.GetComponent<RawImage>().texture = rawImage.texture;
+                Color newColor = new Vector4(255, 255, 255, 255);
+                Pokedex.GetInstance().panelSelectFilterButton.guildSelectedContainer.gameObject.GetComponent<RawImage>().color = newColor;
             }
         }
         // When no guild is on, the guild filter is reset so that every guild is shown, and the
@@ -136,7 +136,7 @@ public class PanelCardGuildFilter : MonoBehaviour {
     /// </summary>
     public void UpdateSize()
     {
-        int num = 0;
+        int rowCount = 0;
         float height = this.mainPanel.rect.height;
         float heightLeft = height - this.fixePanel.rect.height - this.guildGridLayout.padding.top;
         heightLeft = heightLeft - this.parentBis.padding.top - this.parentBis.spacing;
@@ -144,19 +144,19 @@ public class PanelCardGuildFilter : MonoBehaviour {
         // When even one cell does not fit, the count stays 0.
         if (heightLeft >= 0f)
         {
-            num = 1;
+            rowCount = 1;
             while (this.guildGridLayout.cellSize.y + this.guildGridLayout.spacing.y < heightLeft)
             {
-                num += 1;
+                rowCount += 1;
                 heightLeft -= this.guildGridLayout.cellSize.y + this.guildGridLayout.spacing.y;
             }
         }
         int countGuild = Pokedex.GetInstance().GetCountGuild();
-        if (countGuild < num)
+        if (countGuild < rowCount)
         {
-            num = countGuild;
+            rowCount = countGuild;
         }
-        this.guildGridLayout.constraintCount = num;
+        this.guildGridLayout.constraintCount = rowCount;
     }
 
     /// <summary>
