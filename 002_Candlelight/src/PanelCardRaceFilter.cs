@@ -108,17 +108,17 @@ public class PanelCardRaceFilter : MonoBehaviour{
 	public void UpdateSize(){
 		int rowCount = 0;
 		float parentHeight = mainPanel.rect.height;
-		float fixeHeight = parentHeight - fixePanel.rect.height;
-		fixeHeight -= raceGridLayout.padding.top;
-		fixeHeight -= parentBis.padding.top+parentBis.spacing;
-		fixeHeight -= raceGridLayout.cellSize.y;
-		if (fixeHeight>=0){
+		float heightLeft = parentHeight - fixePanel.rect.height;
+		heightLeft -= raceGridLayout.padding.top;
+		heightLeft -= parentBis.padding.top+parentBis.spacing;
+		heightLeft -= raceGridLayout.cellSize.y;
+		if (heightLeft>=0){
 			rowCount = 1;
 			// Each extra row needs a cell plus spacing; strictly less than, so an exact fit does
 			// not add a row.
-			while(raceGridLayout.cellSize.y + raceGridLayout.spacing.y < fixeHeight){
+			while(raceGridLayout.cellSize.y + raceGridLayout.spacing.y < heightLeft){
 				rowCount++;
-				fixeHeight -= raceGridLayout.cellSize.y + raceGridLayout.spacing.y;
+				heightLeft -= raceGridLayout.cellSize.y + raceGridLayout.spacing.y;
 			}
 		}
 		int countRace = Pokedex.GetInstance().GetCountRace();
