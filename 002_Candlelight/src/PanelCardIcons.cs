@@ -48,9 +48,9 @@ public class PanelCardIcons : MonoBehaviour, PanelCardFilterListener, PanelCardO
             // group is shown only if the card it would display passes the filter.
             owned.TryGetValue(orderList[i], out cardOwned);
             var group = Pokedex.GetInstance().getCardGroup(orderList[i]);
-            var cardRandom = group[0];
+            var firstCard = group[0];
 
-            if ((cardOwned == null && filteredCardDataList.Contains(cardRandom)) || (cardOwned != null && filteredCardDataList.Contains(cardOwned)))
+            if ((cardOwned == null && filteredCardDataList.Contains(firstCard)) || (cardOwned != null && filteredCardDataList.Contains(cardOwned)))
             {
                 CardIcon keyCardIcon;
                 if (cardIconsPool.Count == 0)
@@ -68,7 +68,7 @@ public class PanelCardIcons : MonoBehaviour, PanelCardFilterListener, PanelCardO
                     cardIconsPool.RemoveAt(0);
                 }
                 keyCardIcon.gameObject.SetActive(true);
-                keyCardIcon.SetCard(cardOwned != null ? cardOwned : cardRandom);
+                keyCardIcon.SetCard(cardOwned != null ? cardOwned : firstCard);
             }
         }
         foreach(CardIcon cardIcon in cardIconsPool)
