@@ -102,7 +102,7 @@ public class ImageLoader : MonoBehaviour
 
     IEnumerator LoadAndApply(string category, string id, string version, Image img)
     {
-        byte[] reader = null;
+        byte[] imageBytes = null;
 
         string path = string.Format("{0}/{1}/{2}.{3}", Application.persistentDataPath, category, id, "png");
 
@@ -112,14 +112,14 @@ public class ImageLoader : MonoBehaviour
         // polls the flag each frame. A file that cannot be read is downloaded again.
         new Thread(() =>
         {
-            try { reader = File.ReadAllBytes(path); } catch (Exception) { }
+            try { imageBytes = File.ReadAllBytes(path); } catch (Exception) { }
             loaded = true;
         }).Start();
 
         while (!loaded)
             yield return null;
 
-        if (reader == null)
+        if (imageBytes == null)
         {
             StartCoroutine(DownloadAndApply(category, id, version, img));
             yield break;
@@ -127,9 +127,9 @@ public class ImageLoader : MonoBehaviour
 
         Texture2D texture = new Texture2D(0, 0);
 
-        yield return texture.LoadImage(reader);
+        yield return texture.LoadImage(imageBytes);
 
-        reader = null;
+        imageBytes = null;
 
         // Frees the previous sprite and its texture, but never the shared loading sprite; errors
         // are ignored.
