@@ -53,11 +53,11 @@ public class ImageVersionManager {
 			categoryImages = new Dictionary<string, ImageVersion>();
 			lock (fileVersionLock) versions[categoryName] = categoryImages;
 		}
-		ImageVersion struc;
-		struc.ID = fileName;
-		struc.format = format;
-		struc.version = newVersion;
-		lock (fileVersionLock) categoryImages[fileName] = struc;
+		ImageVersion imageVersion;
+		imageVersion.ID = fileName;
+		imageVersion.format = format;
+		imageVersion.version = newVersion;
+		lock (fileVersionLock) categoryImages[fileName] = imageVersion;
 
 	}
 
@@ -141,11 +141,11 @@ public class ImageVersionManager {
 			for (int j = 0; j < imageCount; j++)
 			{
 				string fileName = reader.ReadString();
-				ImageVersion struc;
-				struc.ID = reader.ReadString();
-				struc.version = reader.ReadInt32();
-				struc.format = reader.ReadString();
-				categoryImages[fileName] = struc;
+				ImageVersion imageVersion;
+				imageVersion.ID = reader.ReadString();
+				imageVersion.version = reader.ReadInt32();
+				imageVersion.format = reader.ReadString();
+				categoryImages[fileName] = imageVersion;
 			}
 			result[categoryName] = categoryImages;
 		}
