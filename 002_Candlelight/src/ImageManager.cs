@@ -473,9 +473,9 @@ public class ImageManager : MonoBehaviour
 
 				ImageLoaderThreadSate currentLoadingState;
 
-				public CachedImageThreadLoader(MonoBehaviour executor, CachedImage imageLoader) : base(executor)
+				public CachedImageThreadLoader(MonoBehaviour executor, CachedImage imageToLoad) : base(executor)
 				{
-					cachedImage = imageLoader;
+					cachedImage = imageToLoad;
 				}
 
 				protected override void OnAbort()
