@@ -31,30 +31,30 @@ public class MessageRequestEntity : Message
 		return serialized;
 	}
 	
-	public override void Unserialize (Hashtable messageTextObject)
+	public override void Unserialize (Hashtable serialized)
 	{
 		
 		// The key is checked before base fields are read, so a wrong message type throws without
 		// partially filling this object.
-		if (!messageTextObject.ContainsKey("MessageRequestEntity")) {
+		if (!serialized.ContainsKey("MessageRequestEntity")) {
 			throw new ArgumentException("given object is not a MessageRequestEntity object");
 		}
 		
-		base.Unserialize (messageTextObject);
+		base.Unserialize (serialized);
 		
-		Hashtable inner = messageTextObject["MessageRequestEntity"] as Hashtable;
+		Hashtable inner = serialized["MessageRequestEntity"] as Hashtable;
 		requestEntityID = long.Parse (inner["request_entity_id"].ToString());
 	}
 	
-	public override void UnserializeFromSFS (ISFSObject messageTextObject)
+	public override void UnserializeFromSFS (ISFSObject serialized)
 	{
-		if (!messageTextObject.ContainsKey("MessageRequestEntity")) {
+		if (!serialized.ContainsKey("MessageRequestEntity")) {
 			throw new ArgumentException("given object is not a MessageRequestEntity object");
 		}
 		
-		base.UnserializeFromSFS (messageTextObject);
+		base.UnserializeFromSFS (serialized);
 		
-		ISFSObject inner = messageTextObject.GetSFSObject("MessageRequestEntity");
+		ISFSObject inner = serialized.GetSFSObject("MessageRequestEntity");
 		// The SFS path requires the value to be stored as a long, unlike the Hashtable path.
 		requestEntityID = inner.GetLong("request_entity_id");
 	}
