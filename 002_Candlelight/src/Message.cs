@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: the base of the inbox and chat messages. Each class level keeps its
+// The base of the inbox and chat messages. Each class level keeps its
 // fields under its own name: {className:X, Message:{id, date}, X:{...}} (date in Unix seconds).
 using System;
 using System.Collections;

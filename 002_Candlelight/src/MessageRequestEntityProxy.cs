@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: a fragment request with its givers (MessageRequestEntityBar, ...SummaryBar).
+// A fragment request with its givers (MessageRequestEntityBar, ...SummaryBar).
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: who sent a message.
+// Who sent a message.
 // Reads {className:"MessageSignaturePlayer"|"MessageSignaturePlayerWithTeam", MessageSignaturePlayer:{player_name}}.
 using System.Collections;
 

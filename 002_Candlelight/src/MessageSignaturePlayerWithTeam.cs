@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: a sender with their team. Reads MessageSignaturePlayerWithTeam:{team_id, team_name}.
+// A sender with their team. Reads MessageSignaturePlayerWithTeam:{team_id, team_name}.
 using System.Collections;
 
 public class MessageSignaturePlayerWithTeam : MessageSignaturePlayer {

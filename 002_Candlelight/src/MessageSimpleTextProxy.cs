@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: a chat line with no stored message (MessageSimpleTextBar).
+// A chat line with no stored message (MessageSimpleTextBar).
 using System.Collections;
 
 public class MessageSimpleTextProxy : MessageProxy {

@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: an open clan challenge in the team chat (MessageTeamChallengeBar).
+// An open clan challenge in the team chat (MessageTeamChallengeBar).
 using System.Collections;
 
 public class MessageTeamChallengeProxy : MessageProxy {

@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: the result of a clan challenge (MessageTeamChallengeResultBar).
+// The result of a clan challenge (MessageTeamChallengeResultBar).
 using System.Collections;
 
 public class MessageTeamChallengeResultProxy : MessageProxy {

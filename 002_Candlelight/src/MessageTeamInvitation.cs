@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers (MessageTeamInvitationProxy.GetMessageTeamInvitation): an invitation mail.
+// An invitation mail (MessageTeamInvitationProxy.GetMessageTeamInvitation).
 // Reads MessageTeamInvitation:{team_invitation_id, state} (state: pending, accepted or rejected).
 using System;
 using System.Collections;

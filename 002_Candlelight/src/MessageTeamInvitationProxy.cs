@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: an invitation to join a team (MessageTeamInvitationBar).
+// An invitation to join a team (MessageTeamInvitationBar).
 using System.Collections;
 
 public class MessageTeamInvitationProxy : MessageProxy {

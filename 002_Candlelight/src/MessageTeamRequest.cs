@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers (MessageTeamRequestProxy.GetMessageTeamRequest): a request to join the team.
+// A request to join the team (MessageTeamRequestProxy.GetMessageTeamRequest).
 // Reads MessageTeamRequest:{state, actor_member_name, text} (state: pending, accepted or rejected).
 using System;
 using System.Collections;

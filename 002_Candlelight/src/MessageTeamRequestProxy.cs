@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: a request to join the player's team (MessageTeamRequestBar).
+// A request to join the player's team (MessageTeamRequestBar).
 using System.Collections;
 
 public class MessageTeamRequestProxy : MessageProxy {

@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers (MessageTextProxy.GetMessageText): a mail to the team. Reads MessageText:{text}.
+// A mail to the team (MessageTextProxy.GetMessageText). Reads MessageText:{text}.
 using System;
 using System.Collections;
 

@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: a team mail in the inbox (MessageTextBar).
+// A team mail in the inbox (MessageTextBar).
 public class MessageTextProxy : MessageProxy {
 
 	public MessageText GetMessageText() { return message as MessageText; }

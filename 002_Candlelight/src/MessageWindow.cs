@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: the mailbox window; showing it hides the team and top windows and
+// The mailbox window; showing it hides the team and top windows and
 // reloads the inbox.
 using UnityEngine;
 

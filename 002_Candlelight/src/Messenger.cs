@@ -1,4 +1,4 @@
-// Missing project class, written from its callers: named events with no or one argument. Listeners are the
+// Named events with no or one argument. Listeners are the
 // Callback delegates of FTweener.cs; MessengerHelper.cs calls Cleanup when a level loads.
 using System;
 using System.Collections.Generic;

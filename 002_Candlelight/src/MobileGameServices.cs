@@ -1,4 +1,4 @@
-// Missing project class, written from its callers: the app's side of the platform game services (Google Play
+// The app's side of the platform game services (Google Play
 // Games / Game Center). It hands on to the sign-in stand-in (stubs/Libraries/SignIn.cs) and tells ConnectManager
 // the outcome through Messenger.
 using UnityEngine;
