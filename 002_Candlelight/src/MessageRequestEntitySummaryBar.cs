@@ -32,14 +32,14 @@ public class MessageRequestEntitySummaryBar : MonoBehaviour {
 		// A null giver list yields no giver rows.
 		if (messageRequestEntityProxy.GetGivers() != null) {
 			foreach (RequestEntityGiver giver in messageRequestEntityProxy.GetGivers()) {
-				MessageRequestEntityGiverBar giverSummary = Instantiate(giverBarPrefab) as MessageRequestEntityGiverBar;
+				MessageRequestEntityGiverBar giverSummary = Instantiate(giverBarPrefab);
 				giverSummary.transform.SetParent(giversContainer, false);
 				giverSummary.SetRequestEntityGiver(giver);
 			}
 		}
 		FragmentDatas.SetImage(entityIconAsyncImage, messageRequestEntityProxy.GetRequestEntity().GetEntityID());
 
-		MessageSignaturePlayer signature = messageRequestEntityProxy.GetSignature() as MessageSignaturePlayer;
+		MessageSignaturePlayer signature = messageRequestEntityProxy.GetSignature();
 		if (signature != null) {
 			sourcePlayerNameText.text = signature.GetPlayerName();
 
