@@ -170,7 +170,7 @@ public class PanelPaginedCardIcons : MonoBehaviour, PanelCardGuildFilterListener
 
 		this.cardIconsPool.Clear();
 		for (int i = 0; i < this.layoutRowNumber * this.layoutColumnNumber; i++) {
-			CardIcon cardIcon = (CardIcon)Instantiate(this.cardIconPrefab);
+			CardIcon cardIcon = Instantiate(this.cardIconPrefab);
 
 			cardIcon.transform.SetParent(this.cardIconsPoolContainer);
 			cardIcon.transform.localScale = Vector3.one;

@@ -66,7 +66,7 @@ public class PopupAlert : Popup
 
 	public static PopupAlert Create()
 	{
-		PopupAlert popup = Instantiate(BasicPopupTemplateBehaviour.instance.defaultTemplate.defaultAlert) as PopupAlert;
+		PopupAlert popup = Instantiate(BasicPopupTemplateBehaviour.instance.defaultTemplate.defaultAlert);
 		popup.name = "Popup Confirm";
 		return popup;
 	}
@@ -83,7 +83,7 @@ public class PopupAlert : Popup
 
 	public static PopupAlert Show(string title, string message, UnityAction confirmCallback, PopupAlert prefabTemplate, bool force = false)
 	{
-		PopupAlert popup = Instantiate(prefabTemplate) as PopupAlert;
+		PopupAlert popup = Instantiate(prefabTemplate);
 		Show(popup, title, message, confirmCallback, force);
 		return popup;
 	}

@@ -139,7 +139,7 @@ public class PopupAlertInputText : Popup
 
     public static PopupAlertInputText Create()
     {
-        PopupAlertInputText popup = Instantiate(BasicPopupTemplateBehaviour.instance.defaultTemplate.defaultAlertInputText) as PopupAlertInputText;
+        PopupAlertInputText popup = Instantiate(BasicPopupTemplateBehaviour.instance.defaultTemplate.defaultAlertInputText);
         popup.name = "Popup Confirm";
         return popup;
     }
@@ -153,7 +153,7 @@ public class PopupAlertInputText : Popup
 
     public static PopupAlertInputText Show(string title, string message, UnityAction confirmCallback, UnityAction closeCallback, PopupAlertInputText prefabTemplate, bool force = false, string defaulTxt="")
     {
-        PopupAlertInputText popup = Instantiate(prefabTemplate) as PopupAlertInputText;
+        PopupAlertInputText popup = Instantiate(prefabTemplate);
         Show(popup, title, message, confirmCallback, closeCallback, force, defaulTxt);
         return popup;
     }

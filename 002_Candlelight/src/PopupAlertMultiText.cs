@@ -30,7 +30,7 @@ public class PopupAlertMultiText : PopupAlert
     /// </summary>
     public void AddParagraph(int numberParagraph, string textParagraph)
     {
-        Text paragraph = (Text)Instantiate(textToDuplicate);
+        Text paragraph = Instantiate(textToDuplicate);
         paragraph.gameObject.SetActive(true);
         paragraph.text = textParagraph;
         if (paragraphs.Count <= numberParagraph)
@@ -58,7 +58,7 @@ public class PopupAlertMultiText : PopupAlert
 
     public static PopupAlertMultiText Create()
     {
-        PopupAlertMultiText popup = Instantiate(BasicPopupTemplateBehaviour.instance.defaultTemplate.defaultAlertMultiText) as PopupAlertMultiText;
+        PopupAlertMultiText popup = Instantiate(BasicPopupTemplateBehaviour.instance.defaultTemplate.defaultAlertMultiText);
         popup.name = "Popup PopupAlertMultiText";
         return popup;
     }
@@ -73,7 +73,7 @@ public class PopupAlertMultiText : PopupAlert
     public static PopupAlertMultiText Show(string title, string messageTitle, List<string> messageParagraph, UnityAction confirmCallback, UnityAction previewCallBack,
         UnityAction closeCallback, PopupAlertMultiText prefabTemplate, bool force = false)
     {
-        PopupAlertMultiText popup = Instantiate(prefabTemplate) as PopupAlertMultiText;
+        PopupAlertMultiText popup = Instantiate(prefabTemplate);
         Show(popup, title, messageTitle, messageParagraph, confirmCallback, previewCallBack, closeCallback, force);
         return popup;
     }

@@ -51,7 +51,7 @@ public class PopupAssetsBundles : Popup {
 		}
 		GameObject prefab = myLoadedAssetBundle.LoadAsset<GameObject>(name);
 
-		Transform bundleTransform = (Transform)Instantiate(prefab.transform);
+		Transform bundleTransform = Instantiate(prefab.transform);
 		bundleTransform.SetParent (content , false);
 		bundleTransform.localPosition = Vector3.zero;
 

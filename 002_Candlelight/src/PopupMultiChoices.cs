@@ -93,7 +93,7 @@ public class PopupMultiChoices : Popup
 	/// entry, while the callback list always grows by one.
 	/// </summary>
 	public void AddButton(int nbButtons){
-		Button b = Instantiate (buttonToDuplicate) as Button;
+		Button b = Instantiate (buttonToDuplicate);
 		b.gameObject.SetActive (true);
 		b.onClick.AddListener (Close);
 		if (this.buttons.Count <= nbButtons) {
@@ -109,7 +109,7 @@ public class PopupMultiChoices : Popup
 	}
 
 	public void ChangeButtons(Dictionary<string, UnityAction> buttonCallBack){		
-		Button b = Instantiate (buttonToDuplicate) as Button;
+		Button b = Instantiate (buttonToDuplicate);
 		b.gameObject.SetActive (true);
 		b.onClick.AddListener (Close);
 		if (this.buttons.Count > nbButtons) {
@@ -140,7 +140,7 @@ public class PopupMultiChoices : Popup
 
 	public static PopupMultiChoices Create()
 	{
-		PopupMultiChoices newPopup = Instantiate(OtherPopupTemplateBehaviour.instance.defaultTemplate.defaultMultiChoices) as PopupMultiChoices;
+		PopupMultiChoices newPopup = Instantiate(OtherPopupTemplateBehaviour.instance.defaultTemplate.defaultMultiChoices);
 		newPopup.name = "Popup Multi Choices";
 		return newPopup;
 	}
@@ -158,7 +158,7 @@ public class PopupMultiChoices : Popup
 
 	public static PopupMultiChoices Show(string title, string message, string messageChoices, Dictionary<string, UnityAction> buttonCallBack, UnityAction previewButton, UnityAction closeCallback, PopupMultiChoices prefabTemplate, bool force = false)
 	{
-		PopupMultiChoices newPopup = Instantiate(prefabTemplate) as PopupMultiChoices;
+		PopupMultiChoices newPopup = Instantiate(prefabTemplate);
 		Show(newPopup, title, message, messageChoices, buttonCallBack, previewButton, closeCallback, force);
 		return newPopup;
 	}
