@@ -121,7 +121,7 @@ public class PanelPaginedCardIcons : MonoBehaviour, PanelCardGuildFilterListener
 		// Owned cards come first in group order, then one representative per unowned group, each
 		// kept only if it passes the filter.
 		List<CardData> cardsToFilter = Pokedex.GetInstance().GetCards().Values.ToList();
-		List<CardData> filteredOwnedCards = Pokedex.GetInstance().GetCardFilter().Filter(cardsToFilter);
+		List<CardData> filteredCards = Pokedex.GetInstance().GetCardFilter().Filter(cardsToFilter);
 		cardsToShow.Clear();
 		List<int> theIdList = new List<int>();
 		theIdList.AddRange(Pokedex.GetInstance().GetCardGroupsOrder());
@@ -130,7 +130,7 @@ public class PanelPaginedCardIcons : MonoBehaviour, PanelCardGuildFilterListener
 			CardData result;
 			Pokedex.GetInstance().GetCardsOwned().TryGetValue(Pokedex.GetInstance().GetCardGroupsOrder()[i], out result);
 			if (result != null) {
-				if (filteredOwnedCards.Contains(result)) {
+				if (filteredCards.Contains(result)) {
 					this.cardsToShow.Add(result);
 				}
 			}
@@ -139,11 +139,11 @@ public class PanelPaginedCardIcons : MonoBehaviour, PanelCardGuildFilterListener
 			CardData result;
 			Pokedex.GetInstance().GetCardsOwned().TryGetValue(Pokedex.GetInstance().GetCardGroupsOrder()[i], out result);
 			if (result == null) {
-				CardData[] ownedCards = Pokedex.GetInstance().getCardGroup(Pokedex.GetInstance().GetCardGroupsOrder()[i]);
+				CardData[] cardGroup = Pokedex.GetInstance().getCardGroup(Pokedex.GetInstance().GetCardGroupsOrder()[i]);
 				// Unowned groups show their first card.
-				CardData OwnedCard = ownedCards[0];
-				if (filteredOwnedCards.Contains(OwnedCard)) {
-					this.cardsToShow.Add(OwnedCard);
+				CardData firstCard = cardGroup[0];
+				if (filteredCards.Contains(firstCard)) {
+					this.cardsToShow.Add(firstCard);
 				}
 				
 			}
