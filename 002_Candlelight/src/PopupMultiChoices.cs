@@ -92,20 +92,20 @@ public class PopupMultiChoices : Popup
 	/// The index must not exceed the current button count. A smaller index replaces that list
 	/// entry, while the callback list always grows by one.
 	/// </summary>
-	public void AddButton(int nbButtons){
+	public void AddButton(int numButton){
 		Button b = Instantiate (buttonToDuplicate);
 		b.gameObject.SetActive (true);
 		b.onClick.AddListener (Close);
-		if (this.buttons.Count <= nbButtons) {
-			this.buttons.Insert (nbButtons, b);
+		if (this.buttons.Count <= numButton) {
+			this.buttons.Insert (numButton, b);
 		} else {
-			this.buttons[nbButtons] = b;
+			this.buttons[numButton] = b;
 		}
-		this.buttons [nbButtons].transform.SetParent (panelButton);
+		this.buttons [numButton].transform.SetParent (panelButton);
 		// SetParent keeps world scale by default, so local scale is reset for the clone to match
 		// the template.
-		this.buttons [nbButtons].transform.localScale = new Vector3 (1, 1, 1);
-		this.buttonsCallback.Insert (nbButtons, null);
+		this.buttons [numButton].transform.localScale = new Vector3 (1, 1, 1);
+		this.buttonsCallback.Insert (numButton, null);
 	}
 
 	public void ChangeButtons(Dictionary<string, UnityAction> buttonCallBack){		
@@ -173,13 +173,13 @@ public class PopupMultiChoices : Popup
 		popup.SetMessageChoices(messageChoices);
 		popup.SetMessageChoices (messageChoices);
 		popup.SetCloseCallback(closeCallback);
-		int start = 0;
+		int numButton = 0;
 		if (buttonCallBack != null) {
 			foreach (var key in buttonCallBack.Keys) {
-				popup.AddButton (start);
-				popup.SetConfirmText (start, key);
-				popup.SetButtonCallback (start, buttonCallBack [key]);
-				start++;
+				popup.AddButton (numButton);
+				popup.SetConfirmText (numButton, key);
+				popup.SetButtonCallback (numButton, buttonCallBack [key]);
+				numButton++;
 			}
 		}
 		popup.SetForced(force);
