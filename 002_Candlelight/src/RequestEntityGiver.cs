@@ -74,15 +74,15 @@ public class RequestEntityGiver
 
     public static RequestEntityGiver UnserializeFromSFS(ISFSObject serialized)
     {
-        RequestEntityGiver requestEntity = new RequestEntityGiver();
-        requestEntity.Unserialize(serialized);
-        return requestEntity;
+        RequestEntityGiver requestEntityGiver = new RequestEntityGiver();
+        requestEntityGiver.Unserialize(serialized);
+        return requestEntityGiver;
     }
 
     public static RequestEntityGiver UnserializeFromPHP(Hashtable serialized)
     {
-        RequestEntityGiver requestEntity = new RequestEntityGiver();
-        requestEntity.Unserialize(serialized);
-        return requestEntity;
+        RequestEntityGiver requestEntityGiver = new RequestEntityGiver();
+        requestEntityGiver.Unserialize(serialized);
+        return requestEntityGiver;
     }
 }
