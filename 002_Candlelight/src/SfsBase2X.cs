@@ -369,16 +369,16 @@ public class SfsBase2X
 			return;
 		}
 
-		Room currentRoom = null;
+		Room targetRoom = null;
 		// A roomId of -1 targets the last joined room; an unknown id yields a null room, and the
 		// request is still sent.
 		if (roomId != -1)
 		{
-			currentRoom = smartFox.GetRoomById(roomId);
+			targetRoom = smartFox.GetRoomById(roomId);
 		}
 		else
 		{
-			currentRoom = smartFox.LastJoinedRoom;
+			targetRoom = smartFox.LastJoinedRoom;
 		}
 
 		if (args == null)
@@ -386,9 +386,9 @@ public class SfsBase2X
 			args = new SFSObject();
 		}
 
-		trace("send server commande : " + cmd + " to room " + (currentRoom != null ? currentRoom.Name : "null"));
+		trace("send server commande : " + cmd + " to room " + (targetRoom != null ? targetRoom.Name : "null"));
 		
-		smartFox.Send (new ExtensionRequest (cmd, args, currentRoom));
+		smartFox.Send (new ExtensionRequest (cmd, args, targetRoom));
 
 	}
 
