@@ -81,7 +81,7 @@ public class SfsBase2X
 
 		// The socket policy is fetched from the BlueBox port before connecting, with the same port
 		// and polling rate used for the HTTP fallback below.
-		Security.PrefetchSocketPolicy(hostname, Convert.ToInt32(GDDefines.GetInt("SMARTFOX_BLUEBOX_PORT")), GDDefines.GetInt("SMARTFOX_BLUEBOX_POLLINGRATE")); 
+		Security.PrefetchSocketPolicy(hostname, GDDefines.GetInt("SMARTFOX_BLUEBOX_PORT"), GDDefines.GetInt("SMARTFOX_BLUEBOX_POLLINGRATE")); 
 		cfg.HttpPort = GDDefines.GetInt("SMARTFOX_BLUEBOX_PORT");
 		
 		cfg.UseBlueBox = true;
