@@ -56,13 +56,13 @@ public class SfsBase2X
 			return;
 		}
 
-		int lowestPort = serverPortTCP;
+		int tcpPort = serverPortTCP;
 
-		trace("Connect by TCP on Port " + lowestPort);
+		trace("Connect by TCP on Port " + tcpPort);
 
 		smartFox = new SmartFox(true);
 		
-		int serverPort = lowestPort;
+		int serverPort = tcpPort;
 
 
 		userVariables = new Hashtable();
