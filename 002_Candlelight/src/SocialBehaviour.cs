@@ -591,11 +591,11 @@ public class SocialBehaviour : MonoBehaviour
 		int cardfactionCount = 0;
 		// Counts the clan deck cards that appear in the allowed list. The inner break counts each
 		// card once even if the allowed list repeats its id.
-		foreach (SimpleJSON.JSONNode item in Datas_Card.clan_card[0]["cards"].AsArray)
+		foreach (SimpleJSON.JSONNode clanCard in Datas_Card.clan_card[0]["cards"].AsArray)
 		{
-			foreach (SimpleJSON.JSONNode item2 in Datas_Card.allowed_card.AsArray)
+			foreach (SimpleJSON.JSONNode allowedCardId in Datas_Card.allowed_card.AsArray)
 			{
-				if (item["id"].AsInt == item2.AsInt)
+				if (clanCard["id"].AsInt == allowedCardId.AsInt)
 				{
 					cardfactionCount += 1;
 					break;
