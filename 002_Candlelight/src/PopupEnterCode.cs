@@ -117,8 +117,7 @@ public class PopupEnterCode : PopupAlertInputText
             }
         }
         int intTry;
-        bool result = int.TryParse(letter.keyCode.ToString(), out intTry);
-        if (result)
+        if (int.TryParse(letter.keyCode.ToString(), out intTry))
         {
             if (intTry == 10)
             {
