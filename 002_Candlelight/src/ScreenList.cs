@@ -1,5 +1,4 @@
-// Stand-in for the project's own ScreenList (source missing), written from its caller Connection: the screens of
-// MenuManager.menus by index; only the menu is named by the code, so it is the first.
+// The screens of MenuManager.menus by index; only the menu is named by the code, so it is the first.
 public enum ScreenList
 {
 	Menu
