@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers (SocialBehaviour, App): the social SmartFox client. It logs into the social
+// The social SmartFox client. It logs into the social
 // zone with the player's token, sends the Social extension commands and turns the server's replies and pushes into
 // SocialListener calls. Messages arrive as the app's serialized proxies (MessageProxy).
 using System.Collections;
