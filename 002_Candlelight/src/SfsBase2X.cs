@@ -56,13 +56,13 @@ public class SfsBase2X
 			return;
 		}
 
-		int lowestPort = serverPortTCP;
+		int tcpPort = serverPortTCP;
 
-		trace("Connect by TCP on Port " + lowestPort);
+		trace("Connect by TCP on Port " + tcpPort);
 
 		smartFox = new SmartFox(true);
 		
-		int serverPort = lowestPort;
+		int serverPort = tcpPort;
 
 
 		userVariables = new Hashtable();
@@ -81,7 +81,7 @@ public class SfsBase2X
 
 		// The socket policy is fetched from the BlueBox port before connecting, with the same port
 		// and polling rate used for the HTTP fallback below.
-		Security.PrefetchSocketPolicy(hostname, Convert.ToInt32(GDDefines.GetInt("SMARTFOX_BLUEBOX_PORT")), GDDefines.GetInt("SMARTFOX_BLUEBOX_POLLINGRATE")); 
+		Security.PrefetchSocketPolicy(hostname, GDDefines.GetInt("SMARTFOX_BLUEBOX_PORT"), GDDefines.GetInt("SMARTFOX_BLUEBOX_POLLINGRATE")); 
 		cfg.HttpPort = GDDefines.GetInt("SMARTFOX_BLUEBOX_PORT");
 		
 		cfg.UseBlueBox = true;
@@ -369,16 +369,16 @@ public class SfsBase2X
 			return;
 		}
 
-		Room currentRoom = null;
+		Room targetRoom = null;
 		// A roomId of -1 targets the last joined room; an unknown id yields a null room, and the
 		// request is still sent.
 		if (roomId != -1)
 		{
-			currentRoom = smartFox.GetRoomById(roomId);
+			targetRoom = smartFox.GetRoomById(roomId);
 		}
 		else
 		{
-			currentRoom = smartFox.LastJoinedRoom;
+			targetRoom = smartFox.LastJoinedRoom;
 		}
 
 		if (args == null)
@@ -386,9 +386,9 @@ public class SfsBase2X
 			args = new SFSObject();
 		}
 
-		trace("send server commande : " + cmd + " to room " + (currentRoom != null ? currentRoom.Name : "null"));
+		trace("send server commande : " + cmd + " to room " + (targetRoom != null ? targetRoom.Name : "null"));
 		
-		smartFox.Send (new ExtensionRequest (cmd, args, currentRoom));
+		smartFox.Send (new ExtensionRequest (cmd, args, targetRoom));
 
 	}
 
