@@ -98,7 +98,7 @@ public class WelcomeNews : MonoBehaviour
 			// filtered list.
 			for( int i = dots.Count-1; i >= 0; i-- )
 			{
-				WelcomeDot dot = this.dots[i] as WelcomeDot;
+				WelcomeDot dot = this.dots[i];
 				UnityEngine.Object.Destroy( dot.gameObject );
 			}
 		}
@@ -224,7 +224,7 @@ public class WelcomeNews : MonoBehaviour
 		
 		for( int i = 0; i < dots.Count; i++ )
 		{
-			WelcomeDot dot = dots[i] as WelcomeDot;
+			WelcomeDot dot = dots[i];
 			if( dot.GetIndex() == this.currentIndex )
 				dot.SetSelected(true);
 			else
