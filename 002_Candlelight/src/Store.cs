@@ -27,7 +27,7 @@ public class Store : MonoBehaviour {
         {
             Hashtable product = productList [i];
 
-            Transform newProductInstance = (Transform)Instantiate (prefabProduct);
+            Transform newProductInstance = Instantiate (prefabProduct);
 
             newProductInstance.transform.parent = list;
             // Setting parent keeps world scale, so local scale is reset after reparenting.
