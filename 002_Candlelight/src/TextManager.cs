@@ -92,7 +92,7 @@ public class TextManager : MonoBehaviour {
         {
             // Reads each <string key="..."> element as the trimmed text of its first child (an empty
             // element gives an empty text). A later duplicate key overrides an earlier one.
-            dico[((XmlNode)node.Attributes["key"]).Value] = (node.FirstChild ?? node).InnerText.Trim();
+            dico[node.Attributes["key"].Value] = (node.FirstChild ?? node).InnerText.Trim();
         }
         foreach (XmlNode child in node.ChildNodes)
             RecursiveNodeToDico(dico, child);
