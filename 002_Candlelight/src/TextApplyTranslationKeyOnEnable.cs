@@ -6,13 +6,13 @@ using UnityEngine;
 public class TextApplyTranslationKeyOnEnable : BaseTextFunction
 {
     public string key;
-    bool e;
+    bool applied;
     void OnEnable()
     {
-        if (!e)
+        if (!applied)
         {
             GetComponent<UnityEngine.UI.Text>().text = Translator.tr(key,key);
-            e = true;
+            applied = true;
         }
     }
 
