@@ -35,7 +35,7 @@ public class TimeUI {
         if (!init) { Init();  }
 
         // Multiplying by 10000000 converts seconds into TimeSpan ticks.
-        TimeSpan timeLeft = new TimeSpan((App.GetServerTime() - _time) * 10000000L);
+        TimeSpan timeLeft = new TimeSpan((App.GetServerTime() - _time) * TimeSpan.TicksPerSecond);
         string time = "";
 
         //In min  
@@ -77,7 +77,7 @@ public class TimeUI {
         if (!init) { Init(); }
 
         // if left is <= 0, make sure it doesn't display -1
-        TimeSpan timeLeft = (_timeLeft >= 0) ? new TimeSpan(_timeLeft * 10000000L) : new TimeSpan(0);
+        TimeSpan timeLeft = (_timeLeft >= 0) ? new TimeSpan(_timeLeft * TimeSpan.TicksPerSecond) : new TimeSpan(0);
         string time = "";
 
         //days
