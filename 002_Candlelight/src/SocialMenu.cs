@@ -122,7 +122,7 @@ public class SocialMenu : MonoBehaviour
     {
         // Players with a team and anonymous players (negative id) land on HOME (9); everyone else
         // lands on SEARCH_TEAM (3).
-        OpenPanel(SocialPlayer.instance.GetPlayerTeam() != null || EredanPlayer.id < 0 ? 9 : 3);
+        OpenPanel(SocialPlayer.instance.GetPlayerTeam() != null || EredanPlayer.id < 0 ? HOME : SEARCH_TEAM);
     }
 
     public void TryAnonymousOpenPanel(int _panelID)
