@@ -245,12 +245,12 @@ public class TeamInfoPanel : SocialWindowPanel {
 		ArrayList objectList = new ArrayList();
 		// Looks for the local player among the members, and a match makes this "My team" and fills
 		// the modify panel.
-		foreach (TeamMemberProxy r in members) {
-			if (r.GetTeamMember().GetPlayerID() == GameManager.instance.GetPlayerID()) {
-				playerMemberTeamProxy = r;
+		foreach (TeamMemberProxy member in members) {
+			if (member.GetTeamMember().GetPlayerID() == GameManager.instance.GetPlayerID()) {
+				playerMemberTeamProxy = member;
 			}
 			Hashtable hashtable = new Hashtable ();
-			hashtable["member"] = r;
+			hashtable["member"] = member;
 			objectList.Add(hashtable);
 		}
 		this.fgScrollList.LoadData(objectList);
