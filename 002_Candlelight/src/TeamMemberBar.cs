@@ -54,7 +54,7 @@ public class TeamMemberBar : FGListItem {
 			return;
 		}
 
-		TeamRole memberRole = SocialPlayer.instance.GetPlayerMember().GetRole();
+		TeamRole playerRole = SocialPlayer.instance.GetPlayerMember().GetRole();
 		
 		TeamRole rolePromotion = TeamSystem.GetShortestStrongestRole(member.GetTeamMember().GetRole());
 		
@@ -69,7 +69,7 @@ public class TeamMemberBar : FGListItem {
 		// True when the promotion would raise the member to the viewer's own power and the viewer
 		// has no higher role to move to, so the viewer steps down; this path asks for confirmation
 		// first.
-		bool givingLeadership = rolePromotion != null && rolePromotion.GetPower() == memberRole.GetPower() && TeamSystem.GetShortestStrongestRole(memberRole) == null;
+		bool givingLeadership = rolePromotion != null && rolePromotion.GetPower() == playerRole.GetPower() && TeamSystem.GetShortestStrongestRole(playerRole) == null;
 
 		if(isOnSameTeam && hasPowerOnHim) {
 			if(!isOurself && rolePromotion != null) {
