@@ -316,11 +316,11 @@ namespace inferno {
 			List<RaycastResult> results = new List<RaycastResult>();
 			EventSystem.current.RaycastAll( eventData, results );
 			if (results.Count > 0) {
-				DragAndDropElement elt1 = results [0].gameObject.GetComponent<DragAndDropElement> ();
-				if ((elt1 != null) && elt1.CanDrag (this)) {
-					return elt1;
+				DragAndDropElement topElement = results [0].gameObject.GetComponent<DragAndDropElement> ();
+				if ((topElement != null) && topElement.CanDrag (this)) {
+					return topElement;
 				}
-				if ((elt1 == null) && castThroughLayers) {
+				if ((topElement == null) && castThroughLayers) {
 					for (int i = 1; i < results.Count; ++i) {
 						DragAndDropElement elt = results [i].gameObject.GetComponent<DragAndDropElement> ();
 						if ((elt != null) && elt.CanDrag (this)) {
