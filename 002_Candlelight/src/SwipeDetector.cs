@@ -147,13 +147,13 @@ public class SwipeDetector : MonoBehaviour
         if (Input.touchCount == 0) { return; }
 
         // Only the first touch is read, and any other fingers are ignored.
-        Touch touches = Input.touches[0];
+        Touch touch = Input.touches[0];
 
-        switch (touches.phase)
+        switch (touch.phase)
         {
             case TouchPhase.Began:
                 swiping = true;
-                startPosition = touches.position;
+                startPosition = touch.position;
                 break;
             case TouchPhase.Moved:
                 // The swiping flag is set and cleared here but nothing reads it, so a swipe is
@@ -163,7 +163,7 @@ public class SwipeDetector : MonoBehaviour
             case TouchPhase.Ended:
                 // The start position comes from the last Began, so an Ended without a Began uses a
                 // stale or zero start.
-                HandleSwipe(startPosition, touches.position);
+                HandleSwipe(startPosition, touch.position);
                 break;
         }
     }
