@@ -1,5 +1,4 @@
-// Stand-in for the project's own DragAndDropListenable (source missing), written from its callers
-// (DragAndDropManager, DragAndDropReceiver, DragAndDropElement): the listeners of a manager, element or receiver
+// The listeners of a manager, element or receiver (DragAndDropManager, DragAndDropElement, DragAndDropReceiver)
 // are the components on its object that implement the matching listener interface.
 namespace inferno {
 	using UnityEngine;

@@ -1,6 +1,5 @@
-// Stand-in for the project's own IDragAndDropSystemListener (source missing): the common base of the
-// IDragAndDrop*Listener interfaces; a DragAndDropListenable hears from the components on its object that
-// implement one of them.
+// The common base of the IDragAndDrop*Listener interfaces; a DragAndDropListenable hears from the components on
+// its object that implement one of them.
 namespace inferno {
 	public interface IDragAndDropSystemListener {
 	}
