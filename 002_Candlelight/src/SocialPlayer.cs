@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: the player's social state, loaded with the player data
+// The player's social state, loaded with the player data
 // (player:{team:<Team>, member:<TeamMember>, unreads_count}) and pulled again every pullInfoDelay seconds.
 using System.Collections;
 using System.Collections.Generic;

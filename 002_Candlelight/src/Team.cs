@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers. Reads {className:"Team", Team:{id, name, description, location, type, minimum_score, score, members_count}}.
+// Reads {className:"Team", Team:{id, name, description, location, type, minimum_score, score, members_count}}.
 using System.Collections;
 
 public class Team {

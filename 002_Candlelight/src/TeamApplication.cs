@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: a pending request to join a team (MessageTeamRequestProxy.GetTeamRequest).
+// A pending request to join a team (MessageTeamRequestProxy.GetTeamRequest).
 // Reads {className:"TeamApplication", TeamApplication:{id}}.
 using System.Collections;
 

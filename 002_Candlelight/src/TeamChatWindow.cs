@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: the team chat. It shows the messages the social server sends as bars,
+// The team chat. It shows the messages the social server sends as bars,
 // reports the last one seen, and holds the chat, challenge and fragment request controls.
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: a team invitation still open (MessageTeamInvitationProxy.GetTeamInvitation).
+// A team invitation still open (MessageTeamInvitationProxy.GetTeamInvitation).
 // Reads {className:"TeamInvitation", TeamInvitation:{id}}.
 using System.Collections;
 

@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers. Reads {className:"TeamMember", TeamMember:{id, player_id, team_id, role_id, last_message_id_seen}}.
+// Reads {className:"TeamMember", TeamMember:{id, player_id, team_id, role_id, last_message_id_seen}}.
 using System.Collections;
 
 public class TeamMember {

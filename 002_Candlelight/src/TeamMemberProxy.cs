@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers: a member with the player's nickname and score.
+// A member with the player's nickname and score.
 // Reads {className:"TeamMemberProxy", TeamMemberProxy:{member:<TeamMember>, nickname, score}}.
 using System.Collections;
 

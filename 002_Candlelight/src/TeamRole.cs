@@ -1,4 +1,4 @@
-// Project class rebuilt from its callers (TeamSystem builds one per role of team_system_data).
+// TeamSystem builds one per role of team_system_data.
 public class TeamRole {
 
 	public readonly int id;
