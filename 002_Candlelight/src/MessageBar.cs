@@ -29,7 +29,7 @@ public abstract class MessageBar : MonoBehaviour
 		sourcePlayerNameText.text = string.Empty;
 		if (message.GetSignature() is MessageSignaturePlayer)
 		{
-			MessageSignaturePlayer signature = message.GetSignature();
+			MessageSignaturePlayer signature = message.GetSignature() as MessageSignaturePlayer;
 			sourcePlayerNameText.text = signature.GetPlayerName();
 
 			if (sourcePlayerTeamNameText != null)
@@ -54,7 +54,7 @@ public abstract class MessageBar : MonoBehaviour
 
 	public void ShowPopupInteraction()
 	{
-		MessageSignaturePlayer signaturePlayer = message.GetSignature();
+		MessageSignaturePlayer signaturePlayer = message.GetSignature() as MessageSignaturePlayer;
 		if (signaturePlayer != null)
 		{
 			SocialPopup.instance.SetTitle(signaturePlayer.GetPlayerName());

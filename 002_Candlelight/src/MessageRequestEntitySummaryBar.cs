@@ -39,7 +39,7 @@ public class MessageRequestEntitySummaryBar : MonoBehaviour {
 		}
 		FragmentDatas.SetImage(entityIconAsyncImage, messageRequestEntityProxy.GetRequestEntity().GetEntityID());
 
-		MessageSignaturePlayer signature = messageRequestEntityProxy.GetSignature();
+		MessageSignaturePlayer signature = messageRequestEntityProxy.GetSignature() as MessageSignaturePlayer;
 		if (signature != null) {
 			sourcePlayerNameText.text = signature.GetPlayerName();
 
