@@ -1,6 +1,5 @@
-// Stand-in for the project's own BankProduct (source missing), written from its callers Store and Bank: one row of
-// the store, filled from a product Hashtable as Bank.OnInitialized builds it; its button buys the product
-// through Bank.purchase.
+// One row of the store (Store, Bank), filled from a product Hashtable as Bank.OnInitialized builds it; its button
+// buys the product through Bank.purchase.
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

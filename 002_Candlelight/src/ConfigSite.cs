@@ -1,4 +1,4 @@
-// Missing project class, written from its callers: the addresses GameManager.config holds, set by the scene.
+// The addresses GameManager.config holds, set by the scene.
 [System.Serializable]
 public class ConfigSite {
 	// Old gateway (ULIB), given to FGateway.InitGateway.

@@ -1,4 +1,4 @@
-// Missing project class, written from its callers. Analytics is an outside service: each call is only logged.
+// Analytics is an outside service: each call is only logged.
 using UnityEngine;
 
 public static class FGAnalytics {

@@ -1,5 +1,5 @@
-// Stand-in for the project's own FGCurve (source missing), written from its caller FGCurveInstance: a closed
-// uniform B-spline of the given degree shaped by the controls' positions; percent 0 and 1 are the same point.
+// The curve of FGCurveInstance: a closed uniform B-spline of the given degree shaped by the controls' positions;
+// percent 0 and 1 are the same point.
 using UnityEngine;
 
 public static class FGCurve

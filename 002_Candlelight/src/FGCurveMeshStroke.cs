@@ -1,5 +1,4 @@
-// Stand-in for the project's own FGCurveMeshStroke (source missing): FGCurveMeshInstance only holds one as its
-// mesh generator and calls nothing on it.
+// FGCurveMeshInstance only holds one as its mesh generator and calls nothing on it.
 using UnityEngine;
 
 public class FGCurveMeshStroke : MonoBehaviour

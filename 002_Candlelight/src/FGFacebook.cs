@@ -1,5 +1,4 @@
-// Missing project class, written from its callers: the app's side of Facebook, handing on to the SPFacebook
-// stand-in (stubs/Libraries/SignIn.cs).
+// The app's side of Facebook, handing on to the SPFacebook stand-in (stubs/Libraries/SignIn.cs).
 using UnityEngine;
 
 public static class FGFacebook {

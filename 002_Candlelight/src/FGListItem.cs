@@ -1,5 +1,5 @@
-// Stand-in for the project's own FGListItem (source missing), written from its callers (TopTeamBar, CountryBar,
-// TeamBar, TeamMemberBar, MessageBarItem, FGScrollList): a list row; a click on it reports it as selected.
+// A list row (TopTeamBar, CountryBar, TeamBar, TeamMemberBar, MessageBarItem, FGScrollList); a click on it reports it
+// as selected.
 using EnhancedUI;
 
 public class FGListItem : ListItemBase

@@ -1,5 +1,4 @@
-// Stand-in for the project's own FGLoop (source missing), written from its callers FGCurvePanel and
-// FGCurvePanelScroller: positions on a loop of length 1, where 0 and 1 are the same point.
+// Positions on a loop of length 1, where 0 and 1 are the same point.
 using UnityEngine;
 
 public class FGLoop

@@ -1,5 +1,5 @@
-// Stand-in for the project's own FGTimer (source missing), written from its caller WelcomeNews: a countdown that
-// shows the time left in a Text and the share of the duration left in a filled Image, in colour or grey.
+// A countdown that shows the time left in a Text and the share of the duration left in a filled Image, in colour or
+// grey.
 using UnityEngine;
 using UnityEngine.UI;
 

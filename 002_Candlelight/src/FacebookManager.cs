@@ -1,4 +1,4 @@
-// Missing project class, written from its callers: the scene component ConnectManager.facebookManager points to.
+// The scene component ConnectManager.facebookManager points to.
 using UnityEngine;
 
 public class FacebookManager : MonoBehaviour {

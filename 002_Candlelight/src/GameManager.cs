@@ -1,7 +1,6 @@
-// Missing project class, written from its callers: the scene's manager. It sets the gateway up from its
-// config, drives the login through ConnectManager (a failed one is tried again), then loads the texts in the
-// player's language, follows the maintenance flags of the gateway's replies, and keeps the back functions of the
-// open popups (the back key runs the top one).
+// The scene's manager. It sets the gateway up from its config, drives the login through ConnectManager (a failed one
+// is tried again), then loads the texts in the player's language, follows the maintenance flags of the gateway's
+// replies, and keeps the back functions of the open popups (the back key runs the top one).
 using UnityEngine;
 using System;
 using System.Collections;

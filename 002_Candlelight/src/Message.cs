@@ -1,5 +1,5 @@
-// The base of the inbox and chat messages. Each class level keeps its
-// fields under its own name: {className:X, Message:{id, date}, X:{...}} (date in Unix seconds).
+// The base of the inbox and chat messages. Each class level keeps its fields under its own name: {className:X,
+// Message:{id, date}, X:{...}} (date in Unix seconds).
 using System;
 using System.Collections;
 using Sfs2X.Entities.Data;

@@ -1,5 +1,4 @@
-// The mailbox window; showing it hides the team and top windows and
-// reloads the inbox.
+// The mailbox window; showing it hides the team and top windows and reloads the inbox.
 using UnityEngine;
 
 public class MessageWindow : SocialWindow {

@@ -1,5 +1,5 @@
-// Named events with no or one argument. Listeners are the
-// Callback delegates of FTweener.cs; MessengerHelper.cs calls Cleanup when a level loads.
+// Named events with no or one argument. Listeners are the Callback delegates of FTweener.cs; MessengerHelper.cs calls
+// Cleanup when a level loads.
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
-// The app's side of the platform game services (Google Play
-// Games / Game Center). It hands on to the sign-in stand-in (stubs/Libraries/SignIn.cs) and tells ConnectManager
-// the outcome through Messenger.
+// The app's side of the platform game services (Google Play Games / Game Center). It hands on to the sign-in stand-in
+// (stubs/Libraries/SignIn.cs) and tells ConnectManager the outcome through Messenger.
 using UnityEngine;
 using System.Collections;
 

@@ -1,6 +1,6 @@
-// The social SmartFox client. It logs into the social
-// zone with the player's token, sends the Social extension commands and turns the server's replies and pushes into
-// SocialListener calls. Messages arrive as the app's serialized proxies (MessageProxy).
+// The social SmartFox client. It logs into the social zone with the player's token, sends the Social extension
+// commands and turns the server's replies and pushes into SocialListener calls. Messages arrive as the app's
+// serialized proxies (MessageProxy).
 using System.Collections;
 using System.Collections.Generic;
 using Sfs2X.Core;

@@ -1,5 +1,5 @@
-// The player's social state, loaded with the player data
-// (player:{team:<Team>, member:<TeamMember>, unreads_count}) and pulled again every pullInfoDelay seconds.
+// The player's social state, loaded with the player data (player:{team:<Team>, member:<TeamMember>, unreads_count})
+// and pulled again every pullInfoDelay seconds.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

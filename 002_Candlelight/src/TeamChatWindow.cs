@@ -1,5 +1,5 @@
-// The team chat. It shows the messages the social server sends as bars,
-// reports the last one seen, and holds the chat, challenge and fragment request controls.
+// The team chat. It shows the messages the social server sends as bars, reports the last one seen, and holds the
+// chat, challenge and fragment request controls.
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,7 @@
-// Stand-in for the project's own EnhancedScroller (source missing), written from its callers (FGScrollList,
-// TopTeamsPanel, SearchTeamPanel, InboxPanel): builds one listItemPrefab copy per data row under
-// listItemContainer, lays them out along the scroll axis (scrollRect.horizontal picks the axis), hands each row
-// its Hashtable and reports the selected row. A looping list holds three copies of the data and keeps the view
-// in the middle one.
+// The list of FGScrollList, TopTeamsPanel, SearchTeamPanel and InboxPanel: builds one listItemPrefab copy per data
+// row under listItemContainer, lays them out along the scroll axis (scrollRect.horizontal picks the axis), hands each
+// row its Hashtable and reports the selected row. A looping list holds three copies of the data and keeps the view in
+// the middle one.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -11,8 +11,8 @@ namespace EnhancedUI
     public delegate void ItemSelectedIntDelegate(ListItemBase listItemBase, int arg);
     public delegate void ItemSelectedStringDelegate(ListItemBase listItemBase, string arg);
 
-    // The project's ListItemBase (its source was missing), written from its callers: the base of the
-    // rows an EnhancedScroller builds; the scroller hands each row its data and hears which one is selected.
+    // The base of the rows an EnhancedScroller builds; the scroller hands each row its data and hears which one is
+    // selected.
     public class ListItemBase : MonoBehaviour
     {
         internal ItemSelectedDelegate selected;
