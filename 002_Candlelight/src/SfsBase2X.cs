@@ -56,13 +56,11 @@ public class SfsBase2X
 			return;
 		}
 
-		int tcpPort = serverPortTCP;
-
-		trace("Connect by TCP on Port " + tcpPort);
+		trace("Connect by TCP on Port " + serverPortTCP);
 
 		smartFox = new SmartFox(true);
 		
-		int serverPort = tcpPort;
+		int serverPort = serverPortTCP;
 
 
 		userVariables = new Hashtable();
